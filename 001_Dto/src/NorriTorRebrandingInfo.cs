@@ -1,0 +1,9 @@
+/// <summary>
+/// Const values are compiled into callers; rebuild them after editing.
+/// </summary>
+internal struct NorriTorRebrandingInfo
+{
+    public const string ServiceName = "Jalmetix Indicator Configurator";
+    public const string ServiceDescription = "Configures the network settings of Jalmetix Indicators when they are connected.";
+    public const string IndicatorName = "Jalmetix 100 Indicator";
+}

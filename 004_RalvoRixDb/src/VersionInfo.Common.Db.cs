@@ -1,0 +1,12 @@
+using System.Reflection;
+
+/// <summary>
+/// Const values are compiled into callers, so changes need rebuilding them.
+/// </summary>
+internal struct VersionInfo
+{
+    public const string Year = "2019";
+    public const string AssemblyVersion = "1.0";
+    public const string AssemblyFileVersion = "1.0";
+    public const string AssemblyInformationalVersion = "1.0.27f22a48";
+}

@@ -1,0 +1,13 @@
+using System.Reflection;
+
+/// <summary>
+/// Constants are copied into callers at compile time, so rebuild callers after edits.
+/// </summary>
+internal struct VersionInfo
+{
+    public const string Year = "2019";
+
+    public const string AssemblyVersion = "1.0";
+    public const string AssemblyFileVersion = "1.0";
+    public const string AssemblyInformationalVersion = "1.0.27f22a48";
+}

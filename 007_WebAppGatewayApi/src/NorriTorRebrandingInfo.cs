@@ -1,0 +1,11 @@
+#pragma warning disable CS0169
+
+/// <summary>
+/// Display names and the description for the indicator configurator service.
+/// </summary>
+struct NorriTorRebrandingInfo
+{
+	public const string ServiceName = "Jalmetix Indicator Configurator";
+	public const string ServiceDescription = "Configures the network settings of Jalmetix Indicators when they are connected.";
+	public const string IndicatorName = "Jalmetix 100 Indicator";
+}

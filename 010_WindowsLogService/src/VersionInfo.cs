@@ -1,0 +1,10 @@
+internal struct VersionInfo
+{
+    public const string Year = "2019";
+    public const string AssemblyVersion = "1.0";
+    public const string AssemblyFileVersion = "1.0";
+    /// <summary>
+    /// Built from AssemblyVersion, so changing that version changes this one too.
+    /// </summary>
+    public const string AssemblyInformationalVersion = AssemblyVersion + ".27f22a48";
+}

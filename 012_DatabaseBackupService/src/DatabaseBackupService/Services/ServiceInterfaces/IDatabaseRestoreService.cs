@@ -1,0 +1,7 @@
+namespace DatabaseBackupService.Services.ServiceInterfaces
+{
+    public interface IDatabaseRestoreService
+    {
+        void RestoreDatabase(string backupFileName);
+    }
+}

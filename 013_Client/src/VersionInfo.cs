@@ -1,0 +1,11 @@
+internal struct VersionInfo
+{
+    public const string Year = "2019";
+
+    /// <summary>
+    /// Missing version parts count as zero, so 1.0 means 1.0.0.0.
+    /// </summary>
+    public const string AssemblyVersion = "1.0";
+    public const string AssemblyFileVersion = "1.0";
+    public const string AssemblyInformationalVersion = "1.0.27f22a48";
+}

@@ -1,0 +1,10 @@
+internal struct VersionInfo
+{
+    public const string Year = "2019";
+    public const string AssemblyVersion = "1.0";
+    public const string AssemblyFileVersion = "1.0";
+    /// <summary>
+    /// Only the informational version carries a suffix after the number.
+    /// </summary>
+    public const string AssemblyInformationalVersion = "1.0.27f22a48";
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Consts are inlined at compile time; a version change reaches only rebuilt assemblies.
+/// </summary>
+internal struct VersionInfo
+{
+    public const string Year = "2019";
+    public const string AssemblyVersion = "1.0";
+    public const string AssemblyFileVersion = "1.0";
+    public const string AssemblyInformationalVersion = "1.0.27f22a48";
+}

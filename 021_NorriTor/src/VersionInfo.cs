@@ -1,0 +1,11 @@
+/// <summary>
+/// Attribute arguments must be compile-time constants, which is why versions are kept as const
+/// strings.
+/// </summary>
+internal struct VersionInfo
+{
+    public const string Year = "2019";
+    public const string AssemblyVersion = "1.0";
+    public const string AssemblyFileVersion = "1.0";
+    public const string AssemblyInformationalVersion = "1.0.27f22a48";
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace DorriNo.StandaloneApp.Frontend.SystemReport.Modules
+{
+    public class NoDeviceConnectedException : Exception
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace DorriNo.StandaloneApp.ViewModel
+{
+    using GalaSoft.MvvmLight;
+
+    public class MainViewModel : ViewModelBase
+    {
+        public MainViewModel()
+        {
+        }
+    }
+}

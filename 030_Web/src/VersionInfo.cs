@@ -1,0 +1,10 @@
+/// <summary>
+/// Version strings as const values, so they can be used as attribute arguments.
+/// </summary>
+internal struct VersionInfo
+{
+    public const string Year = "2019";
+    public const string AssemblyVersion = "1.0";
+    public const string AssemblyFileVersion = "1.0";
+    public const string AssemblyInformationalVersion = "1.0.27f22a48";
+}

@@ -1,0 +1,10 @@
+namespace RalvoRix.Dto
+{
+    public enum LaserPower
+    {
+        Off = 0,
+        Low,
+        Medium,
+        High,
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Names and description for the configurator; as consts, consumers need rebuilding after any edit.
+/// </summary>
+internal struct NorriTorRebrandingInfo
+{
+    public const string ServiceName = "Jalmetix Indicator Configurator";
+    public const string ServiceDescription = "Configures the network settings of Jalmetix Indicators when they are connected.";
+    public const string IndicatorName = "Jalmetix 100 Indicator";
+}

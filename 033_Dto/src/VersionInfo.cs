@@ -1,0 +1,12 @@
+/// <summary>
+/// Consts are fixed at compile time, so every consumer must be rebuilt after a version change.
+/// </summary>
+internal struct VersionInfo
+{
+    public const string Year = "2019";
+	
+    public const string AssemblyVersion = "1.0";
+    public const string AssemblyFileVersion = "1.0";
+
+    public const string AssemblyInformationalVersion = "1.0.27f22a48";
+}

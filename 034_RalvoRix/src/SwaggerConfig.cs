@@ -1,0 +1,22 @@
+using DorriNo.Common.Web.Swagger;
+using System;
+using System.IO;
+using System.Web.Http;
+
+namespace RalvoRix
+{
+	public class SwaggerConfig
+	{
+		public static void Register(HttpConfiguration config)
+		{
+			SwaggerUtil.EnableSwagger(config, "RalvoRix API", "Internal DorriNo micro-service.", GetXmlCommentsPath("RalvoRix.xml"), GetXmlCommentsPath("RalvoRix.Dto.xml"));
+		}
+
+		private static string GetXmlCommentsPath(string name)
+		{
+			// XML documentation files are looked up in the bin folder under the application base
+			// directory.
+			return Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"bin\"), name);
+		}
+	}
+}

@@ -1,0 +1,20 @@
+using ConfigurationService.Client;
+using System.Web.Hosting;
+
+
+namespace IndicatorGatewayApi
+{
+    public class AppProperties : AppPropertiesBase
+    {
+        public static AppPropertiesBase Instance { get; set; }
+
+        public override void Preload(bool invalidateCache = false) {
+            base.Preload(invalidateCache);
+            Client.NewPropertiesApi().GetPropertiesAsync("IndicatorGatewayApi");
+
+            var webConfigPath = HostingEnvironment.MapPath("~/AppSettings.config");
+
+            UpdateConfigFile(webConfigPath, "Logentries.Token", GetProperty(LogEntriesToken).StringValue());
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Web;
+
+namespace IndicatorGatewayApi
+{
+    public class WebApiApplication : HttpApplication
+    {
+        protected void Application_Start()
+        {
+        }
+    }
+}

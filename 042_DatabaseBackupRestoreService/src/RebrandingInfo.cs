@@ -1,0 +1,25 @@
+using System.Diagnostics.CodeAnalysis;
+
+/// <summary>
+/// Product branding constants. Const values are copied into every referencing assembly, so those
+/// assemblies must be rebuilt after a change.
+/// </summary>
+[ExcludeFromCodeCoverage]
+internal struct RebrandingInfo
+{
+    public const string Company = "Jalmetix AB";
+    public const string Copyright = "Copyright ©Jalmetix AB 2019";
+
+    public const string ProductShortName = "DorriNo";
+    public const string ProductName = "Jalmetix DorriNo Pharma";
+    public const string AssemblyName = "DorriNo";
+
+    public const string IndicatorProductName = "Indicator 100";
+	public const string ThreatSpectShortName = "ThreatSpect";
+
+    public const string ContactName = "Jalmetix";
+    public const string ContactUrl = "http://www.jalmetix.com/contact/";
+
+    public const string DatabaseName = "dorrino.local";
+    public const string InternalName = "dorrino";
+}

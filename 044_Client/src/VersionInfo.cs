@@ -1,0 +1,11 @@
+/// <summary>
+/// Constants, so they can be passed straight to assembly version attributes.
+/// </summary>
+internal struct VersionInfo
+{
+	public const string Year = "2019";
+
+	public const string AssemblyVersion = "1.0";
+    public const string AssemblyFileVersion = "1.0";
+    public const string AssemblyInformationalVersion = "1.0.27f22a48";
+}

@@ -1,0 +1,11 @@
+// ReSharper disable InconsistentNaming
+internal struct VersionInfo
+{
+	public const string Year = "2019";
+	public const string AssemblyVersion = "1.0";
+	public const string AssemblyFileVersion = "1.0";
+	/// <summary>
+	/// Starts with the same "1.0" as the two versions above, plus a suffix.
+	/// </summary>
+	public const string AssemblyInformationalVersion = "1.0.27f22a48";
+}
