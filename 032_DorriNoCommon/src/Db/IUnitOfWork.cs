@@ -1,0 +1,9 @@
+using System.Data.Entity;
+
+namespace DorriNo.Common.Db
+{
+    public interface IUnitOfWork<T> where T : DbContext
+    {
+        void SaveChanges();
+    }
+}
