@@ -89,7 +89,7 @@ namespace ConfigurationService.Repository
             if (dbBackupType == null)
             {
                 // Kind used when none has been stored.
-                return DatabaseBackupType.Compressed_Backup;
+                return DatabaseBackupType.Full;
             }
             else
             {

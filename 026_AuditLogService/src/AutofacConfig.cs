@@ -37,7 +37,7 @@ namespace AuditLogService
 
         public static void Register(ContainerBuilder builder, AppPropertiesBase appProperties)
         {
-            builder.RegisterAllAttributedTypes(Assembly.GetExecutingAssembly(), Assembly.Load("DorriNo.Common"), Assembly.Load("DorriNo.Common.Web"), Assembly.Load("AuditLogService.Db"));
+            builder.RegisterAllAttributedTypes(new[] { Assembly.GetExecutingAssembly(), Assembly.Load("DorriNo.Common"), Assembly.Load("DorriNo.Common.Web"), Assembly.Load("AuditLogService.Db") });
             builder.RegisterType<FileSystem>().AsImplementedInterfaces();
 
             RegisterMiddlewares(builder, appProperties);

@@ -10,5 +10,6 @@ namespace RalvoRix.Dto
         Synced,
         Processing,
         Unknown = -1,
+        Failed = 4,
     }
 }

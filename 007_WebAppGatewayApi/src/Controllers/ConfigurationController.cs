@@ -47,14 +47,14 @@ namespace WebAppGatewayApi.Controllers
 
         private SyncStatus GetDeviceSyncStatus(SyncStatus commandSyncStatus, SyncStatus settingsSyncStatus, bool isOnline)
         {
-            if (settingsSyncStatus == SyncStatus.None)
+            if (settingsSyncStatus == SyncStatus.NotSynced)
             {
-                return SyncStatus.None;
+                return SyncStatus.NotSynced;
             }
 
-            if (settingsSyncStatus == SyncStatus.Error || commandSyncStatus == SyncStatus.Error)
+            if (settingsSyncStatus == SyncStatus.Failed || commandSyncStatus == SyncStatus.Error)
             {
-                return SyncStatus.Error;
+                return SyncStatus.Failed;
             }
 
             if (settingsSyncStatus == SyncStatus.Pending || commandSyncStatus == SyncStatus.Pending)
@@ -62,9 +62,9 @@ namespace WebAppGatewayApi.Controllers
                 return SyncStatus.Pending;
             }
 
-            if (settingsSyncStatus == SyncStatus.Success && commandSyncStatus == SyncStatus.Success && isOnline)
+            if (settingsSyncStatus == SyncStatus.Synced && commandSyncStatus == SyncStatus.Success && isOnline)
             {
-                return SyncStatus.Success;
+                return SyncStatus.Synced;
             }
 
             return SyncStatus.Unknown;

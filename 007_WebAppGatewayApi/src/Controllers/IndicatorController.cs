@@ -69,7 +69,7 @@ namespace WebAppGatewayApi.Controllers
 			await commandApi.Post(new NewIndicatorCommandDto
 			{
 				Indicators = new[] { indicatorId },
-				Type = IndicatorCommandType.DeviceReboot,
+				Type = IndicatorCommandType.RebootDevice,
 				IsSystemCommand = false
 			});
 		}
@@ -84,7 +84,7 @@ namespace WebAppGatewayApi.Controllers
 			await commandApi.Post(new NewIndicatorCommandDto
 			{
 				Indicators = new[] { indicatorId },
-				Type = IndicatorCommandType.GetLogData,
+				Type = IndicatorCommandType.DebugLogsFromDevice,
 				IsSystemCommand = false
 			});
 		}

@@ -6,7 +6,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using System.Web.Http;
 using AutoMapper;
-using DorriNo.Common.DtoValidation;
 using DorriNo.Common.Web;
 using DorriNo.Common.Web.Audit;
 using DorriNo.Common.Web.Exceptions;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AutoMapper;
-using DorriNo.Common.Extensions;
 using MeasurementService.Dto;
 using WebAppGatewayApi.Dto;
 using WebAppGatewayApi.Indicators.Dto;

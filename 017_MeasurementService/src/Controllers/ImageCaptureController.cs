@@ -76,7 +76,7 @@ namespace MeasurementService.Controllers
             await imageCaptureService.AddImageCaptureFile(imageCapture, imageData, userName);
             // The CREATE event for an image capture is raised here on file upload; AddImageCapture
             // raises none.
-            eventClient.TenantEvent(EventType.CREATE, imageCapture.Id, "ImageCapture", userName);
+            eventClient.TenantEvent(EventType.Added, imageCapture.Id, "ImageCapture", userName);
         }
 
         [HttpPut]
@@ -93,7 +93,7 @@ namespace MeasurementService.Controllers
                 unitOfWork.SaveChanges();
                 // Published only after SaveChanges succeeds, so a not-found error or a failed save
                 // sends no UPDATE event.
-                eventClient.TenantEvent(EventType.UPDATE, imageCapture.Id, "ImageCapture", userName);
+                eventClient.TenantEvent(EventType.Updated, imageCapture.Id, "ImageCapture", userName);
             }
             catch (ItemNotFoundException e)
             {

@@ -564,7 +564,7 @@ namespace MeasurementService.Controllers
         {
             var items = _libraryService.GetLibraryItems(libraryId, libraryVersion, paginationParameters).ToList();
             var spectrumDataIds = items.Select(i => i.MeasurementData.ProcessedSpectrum.SpectrumDataId).ToList();
-            var blobs = await _blobRepositoryClient.GetBlobs(Repository.Measurement, spectrumDataIds, true);
+            var blobs = await _blobRepositoryClient.GetBlobs(Repository.DefaultTenant, spectrumDataIds, true);
             foreach (var blob in blobs)
             {
                 blobDictionary[blob.Path] = blob.Bytes;
@@ -598,7 +598,7 @@ namespace MeasurementService.Controllers
         /// </summary>
         private Task AddSpectrumToBlobService(Spectrum spectrum, SpectrumDataDto data)
         {
-            _blobRepositoryClient.PutBlob(data, Repository.Measurement, spectrum.SpectrumDataId, true).Wait();
+            _blobRepositoryClient.PutBlob(data, Repository.DefaultTenant, spectrum.SpectrumDataId, true).Wait();
             return Task.CompletedTask;
         }
         

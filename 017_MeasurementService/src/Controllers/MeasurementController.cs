@@ -145,7 +145,7 @@ namespace MeasurementService.Controllers
                 // commas, e.g. "m1,m2,m3".
                 var measurementIds = addMeasurementsDto.Measurements.Select(m => m.ResultEntry.Id).ToList();
 
-                _eventClient.TenantEvent(EventType.Create, string.Join(",", measurementIds), "Measurement", GetUserName());
+                _eventClient.TenantEvent(EventType.Added, string.Join(",", measurementIds), "Measurement", GetUserName());
             }
             catch (InvalidStateException ex)
             {
@@ -159,7 +159,7 @@ namespace MeasurementService.Controllers
         public void UpdateMeasurement(string measurementId, [FromBody] UpdateMeasurementDto dto)
         {
             _log.Info($"PUT UpdateMeasurement {measurementId}");
-            _log.Debug($"UpdateMeasurementDto: {_jsonHelper.Serialize(dto, DebugLevel.High)}");
+            _log.Debug($"UpdateMeasurementDto: {_jsonHelper.Serialize(dto)}");
 
             try
             {
@@ -169,7 +169,7 @@ namespace MeasurementService.Controllers
                 _measurementService.UpdateMeasurement(measurementId, dto.Tag, measurementData, dto.DefaultMatchLibraryItemId, userName);
                 SaveChanges();
 
-                _eventClient.TenantEvent(EventType.Update, measurementId, "Measurement", userName);
+                _eventClient.TenantEvent(EventType.Updated, measurementId, "Measurement", userName);
             }
             catch (ItemNotFoundException ex)
             {
@@ -237,7 +237,7 @@ namespace MeasurementService.Controllers
         private Task AddSpectrumToBlobService(MeasurementService.Db.Data.Spectrum spectrum, SpectrumDataDto data)
         {
             // Measurement spectra go to the Measurements repository under SpectrumDataId.
-            return _blobRepositoryClient.PutBlob(data, BlobRepositoryService.Client.Repository.Measurements, spectrum.SpectrumDataId);
+            return _blobRepositoryClient.PutBlob(data, BlobRepositoryService.Client.Repository.DefaultTenant, spectrum.SpectrumDataId);
         }
 
         private void AddLibraryItemReferences(AddMeasurementDto addMeasurementDto, Measurement measurement, Dictionary<string, LibraryItemDto> libraryItemLookup)

@@ -55,7 +55,7 @@ namespace MeasurementService.Controllers
 
             // Catalogue spectra are read from the Libraries blob repository, not from the
             // Measurements repository.
-            var points = await spectrumService.GetSpectrumPoints(libraryItem.MeasurementData.ProcessedSpectrum, Repository.Libraries);
+            var points = await spectrumService.GetSpectrumPoints(libraryItem.MeasurementData.ProcessedSpectrum, Repository.SpecStore);
 
             return new LibraryItemDetailsDto
             {

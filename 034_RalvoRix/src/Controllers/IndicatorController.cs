@@ -147,7 +147,7 @@ namespace RalvoRix.Controllers
             string indicatorFile = $"{fileType}:{fileId}";
             var entry = _auditContext.Entry;
             entry?.AddEntity(Entity.Types.IndicatorFile, indicatorFile, null, null, null);
-            commandService.CreateCommand(IndicatorCommandType.UpdateFile, indicatorId, false, GetUserName(), new List<string> { indicatorFile });
+            commandService.CreateCommand(IndicatorCommandType.UpdateFileToDevice, indicatorId, false, GetUserName(), new List<string> { indicatorFile });
         }
 
         [Route("{indicatorId}/upgrade")]

@@ -81,7 +81,7 @@ namespace RalvoRix.Controllers
                 foreach (string indicatorId in librariesToIndicator.IndicatorIds)
                 {
                     log.Info($"Send Library {libraryKey.Id}/{libraryKey.Version} to indicator {indicatorId}");
-                    commandService.CreateCommand(IndicatorCommandType.UpdateLibrary, indicatorId, false, GetUserName(),
+                    commandService.CreateCommand(IndicatorCommandType.LibraryToDevice, indicatorId, false, GetUserName(),
                         new[] { $"{libraryKey.Id}/{libraryKey.Version}" });
 
                     IndicatorLibrary indicatorLibrary = new IndicatorLibrary

@@ -120,10 +120,10 @@ namespace RalvoRix.Controllers
 
             // The event below is raised only after this await completes. A failed upload throws,
             // and no event is sent.
-            await blobRepositoryClient.PutBlob(debugLog, Repository.MonitoringBlobs, path, false);
+            await blobRepositoryClient.PutBlob(debugLog, Repository.DefaultTenant, path, false);
 
             // The event payload is the blob path. This action writes nothing to either database.
-            eventClient.TenantEvent(EventType.IndicatorDebugLogReceived, path, "DeviceDebugLogs", indicatorId);
+            eventClient.TenantEvent(EventType.DeviceDeubLogs, path, "DeviceDebugLogs", indicatorId);
         }
     }
 }

@@ -6,7 +6,10 @@ namespace EventService.Client
         Updated,
         Removed,
         DeviceOnlineStatus,
-        DeviceDeubLogs
+        DeviceDeubLogs,
+        Info,
+        StateChange,
+        Debug
     }
 
     /// <summary>

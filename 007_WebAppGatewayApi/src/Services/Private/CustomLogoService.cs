@@ -50,7 +50,7 @@ namespace WebAppGatewayApi.Services.Private
                 return null;
 
             // Reads bypass the cache, matching the uncached write in SetCustomLogo.
-            return await blobRepositoryClient.GetBlob(Repository.Tenant, Path, useCache: false);
+            return await blobRepositoryClient.GetBlob(Repository.DefaultTenant, Path);
         }
 
         public async Task SetCustomLogo(byte[] bytes)
@@ -61,7 +61,7 @@ namespace WebAppGatewayApi.Services.Private
             CheckPermissions(user);
 
             log.Info($"Setting logo for {user.CurrentTenant}");
-            await blobRepositoryClient.PutBlob(bytes, Repository.Tenant, Path, useCache: false);
+            await blobRepositoryClient.PutBlob(bytes, Repository.DefaultTenant, Path);
         }
 
         public async Task ClearCustomLogo()
@@ -70,7 +70,7 @@ namespace WebAppGatewayApi.Services.Private
             CheckPermissions(user);
 
             log.Info($"Clearing logo for {user.CurrentTenant}");
-            await blobRepositoryClient.DeleteBlob(Repository.Tenant, Path);
+            await blobRepositoryClient.DeleteBlob(Repository.DefaultTenant, Path);
         }
 
         /// <summary>

@@ -58,7 +58,7 @@ namespace DatabaseBackupService.Services
             }
             var backupName = Path.GetFileName(backupPath);
             var backupType = CheckBackupType(backupName);
-            if (backupType == DatabaseBackupType.None)
+            if (backupType == DatabaseBackupType.Undefined)
             {
                 throw new FileNotFoundException();
             }
@@ -95,7 +95,7 @@ namespace DatabaseBackupService.Services
             {
                 return DatabaseBackupType.Incremental;
             }
-            return DatabaseBackupType.None;
+            return DatabaseBackupType.Undefined;
         }
 
         /// <summary>

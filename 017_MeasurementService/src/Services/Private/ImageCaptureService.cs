@@ -62,7 +62,7 @@ namespace MeasurementService.Services.Private
             log.Info($"Adding image capture file {imageCapture.Id} by {userName}");
             // Only the blob is stored, under the capture's Path in the internal repository; no
             // database record is written here.
-            await this.blobRepositoryClient.PutBlob(imageData,Repository.Internal, imageCapture.Path);
+            await this.blobRepositoryClient.PutBlob(imageData,Repository.DefaultTenant, imageCapture.Path);
         }
 
         /// <inheritdoc />
@@ -117,7 +117,7 @@ namespace MeasurementService.Services.Private
         public async Task<byte[]> GetImageCaptureFile(string imageCaptureId)
         {
             var imageCapture = this.GetImageCapture(imageCaptureId);
-            return await blobRepositoryClient.GetBlob(Repository.Internal, imageCapture.Path);
+            return await blobRepositoryClient.GetBlob(Repository.DefaultTenant, imageCapture.Path);
         }
     }
 }

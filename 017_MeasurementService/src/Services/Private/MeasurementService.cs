@@ -64,7 +64,7 @@ namespace MeasurementService.Services.Private
           {
             IdList = addedMeasurementIds,
             Indicators = new List<string>(new[] {indicatorId}),
-            Type = IndicatorCommandType.GetMeasurementData,
+            Type = IndicatorCommandType.MeasurementsFromDevice,
             IsSystemCommand = true
           };
 

@@ -144,7 +144,7 @@ namespace MeasurementService.Services.Private
 
       // Each id maps to itself, so a blob keeps the same id in the tenant store.
       var spectrumIds = spectrums.ToDictionary(key => key.Key, value => value.Value.SpectrumDataId);
-      blobRepositoryClient.CopyBlobs(Repository.SpecStore, Repository.Tenant, spectrumIds, false, true);
+      blobRepositoryClient.CopyBlobs(Repository.SpecStore, Repository.DefaultTenant, spectrumIds, false, true);
     }
 
     private Library GetOrCreateLibrary(Library library, ILibraryRepository libraryRepository)

@@ -43,7 +43,7 @@ namespace MeasurementService.Services.Private
         public Task<IList<PointDto>> GetSpectrumPoints(Spectrum spectrum)
         {
             // Without an explicit repository, spectra are read from the internal repository.
-            return GetSpectrumPoints(spectrum, Repository.Internal);
+            return GetSpectrumPoints(spectrum, Repository.DefaultTenant);
         }
 
         /// <summary>
@@ -108,7 +108,7 @@ namespace MeasurementService.Services.Private
             var spectrumDataId = spectrum.SpectrumDataId;
             if (spectrumDataId != null)
             {
-                spectrumData = await this.blobRepositoryClient.GetBlobAsObject<TSpectrumDataDto>(Repository.Internal, spectrumDataId, encrypted: true);
+                spectrumData = await this.blobRepositoryClient.GetBlobAsObject<TSpectrumDataDto>(Repository.DefaultTenant, spectrumDataId, decompress: true);
             }
 
             if (spectrumData != null)

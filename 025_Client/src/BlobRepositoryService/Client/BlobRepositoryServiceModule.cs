@@ -10,7 +10,7 @@ namespace BlobRepositoryService.Client
             // The client is exposed only through its interfaces, such as IBlobRepositoryClient.
             builder.RegisterType<BlobRepositoryClient>().AsImplementedInterfaces();
             // The IBlobApi proxy is built from the module's ServiceUrl and MediaType.
-            builder.Register(c => c.GetClient<IBlobApi>(ServiceUrl, MediaType));
+            builder.Register(c => RestHttpClient.GetClient<IBlobApi>(c, ServiceUrl, MediaType));
         }
     }
 }

@@ -9,7 +9,7 @@ namespace AuthorizationService.Client
         {
             builder.Register(c => RestHttpClient.GetClient<IAuthenticationApi>(c, this.ServiceUrl, this.MediaType));
             builder.Register((c, p) => RestHttpClient.GetClient<IUserApi>(c, this.ServiceUrl, this.MediaType, p));
-            builder.Register(c => RestHttpClient.GetClient<IRoleApi>(c, this.ServiceUrl, this.MediaType));
+            builder.Register((c, p) => RestHttpClient.GetClient<IRoleApi>(c, this.ServiceUrl, this.MediaType, p));
             builder.Register(c => RestHttpClient.GetClient<IConfirmationTokenApi>(c, this.ServiceUrl, this.MediaType));
         }
     }

@@ -8,7 +8,7 @@ namespace AuthorizationService.Client
     public interface IUserApi
     {
         [Get("/api/users")]
-        Task<IEnumerable<UserDto>> GetUsers([Query("rolecontext")] string roleContext, [Query("usertype")] UserType userType, [Query("rolename")] string roleName = null);
+        Task<IEnumerable<UserDto>> GetUsers([Query("rolecontext")] string roleContext, [Query("usertype")] UserType userType = UserType.User, [Query("rolename")] string roleName = null);
 
         [Get("/api/users/{userId}")]
         Task<UserDto> GetUser([Path] int userId);

@@ -7,6 +7,8 @@ namespace TenantService.Dto
         /// </summary>
         Unknown = int.MinValue,
         Exit = 0,
-        Basic = 100
+        Basic = 100,
+        Limited = 50,
+        Full = 200
     };
 }

@@ -132,7 +132,7 @@ namespace RalvoRix.Services.Private
                 // The new row is numbered one above the latest version, or 1 when none exists. It
                 // is marked NotSynchronized because the server now holds settings the device has
                 // not received yet.
-                settings.SyncStatus = SyncStatus.NotSynchronized;
+                settings.SyncStatus = SyncStatus.NotSynced;
                 settingsRepository.Add(settings, userName, false);
                 log.Debug(string.Format("Updated by user. Differences: {0}", result.DifferencesString));
                 AuditSettings(settings);
@@ -176,14 +176,14 @@ namespace RalvoRix.Services.Private
             if (result.AreEqual)
             {
                 log.Info(string.Format("Settings on {0} are synchronized", settings.IndicatorId));
-                currentSettings.SyncStatus = SyncStatus.Synchronized;
+                currentSettings.SyncStatus = SyncStatus.Synced;
             }
-            else if (currentSettings == null || currentSettings.SyncStatus == SyncStatus.Synchronized)
+            else if (currentSettings == null || currentSettings.SyncStatus == SyncStatus.Synced)
             {
                 // No server copy, or one already in sync, means the device is the source of truth.
                 // Its settings become the next version, already marked Synchronized.
                 settings.Version = (settingsRepository.GetLatestVersion(settings.IndicatorId) ?? 0) + 1;
-                settings.SyncStatus = SyncStatus.Synchronized;
+                settings.SyncStatus = SyncStatus.Synced;
                 settingsRepository.Add(settings, userName, false);
                 log.Debug(string.Format("Updated on indicator. Differences: {0}", result.DifferencesString));
                 AuditSettings(settings);

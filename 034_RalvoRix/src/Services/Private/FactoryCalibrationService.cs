@@ -17,7 +17,7 @@ namespace RalvoRix.Services.Private
 		/// </summary>
 		private const bool Compress = true;
 		private const string Path = "factorycalibration";
-		private const Repository DatabaseRepository = Repository.Database;
+		private const Repository DatabaseRepository = Repository.Default;
 
 		private readonly IBlobRepositoryClient _blobRepositoryClient;
 		private readonly Func<AccessMode, IFactoryCalibrationRepository> _factoryCalibrationRepositoryProvider;

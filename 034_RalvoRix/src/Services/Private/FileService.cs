@@ -72,7 +72,7 @@ namespace RalvoRix.Services.Private
             if (file == null)
                 throw new ObjectNotFoundException($"File {id} not found.");
             AuditFile(file);
-            var result = await _blobRepositoryClient.GetBlob(Repository.Jalmetix, Path + file.Path);
+            var result = await _blobRepositoryClient.GetBlob(Repository.Default, Path + file.Path);
             // A database row whose blob is missing is reported as not found, with the path in the
             // message instead of the id.
             if (result == null)

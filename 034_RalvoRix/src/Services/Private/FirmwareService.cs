@@ -95,7 +95,7 @@ namespace RalvoRix.Services.Private
             // A null or empty file still stores the firmware record, but no blob is uploaded.
             if ((file ?? new byte[0]).Length != 0)
             {
-                await this.blobRepositoryClient.PutBlob(file, Repository.Jalmetix, Path + firmware.FileName);
+                await this.blobRepositoryClient.PutBlob(file, Repository.Default, Path + firmware.FileName);
             }
         }
 
@@ -107,7 +107,7 @@ namespace RalvoRix.Services.Private
             {
                 this.firmwareRepositoryProvider(AccessMode.ReadWrite).Delete(firmware.Id);
                 AuditFirmware(firmware);
-                this.blobRepositoryClient.DeleteBlob(Repository.Jalmetix, Path + firmware.FileName);
+                this.blobRepositoryClient.DeleteBlob(Repository.Default, Path + firmware.FileName);
             }
         }
 
@@ -167,7 +167,7 @@ namespace RalvoRix.Services.Private
         public byte[] GetFirmwareFile(string version)
         {
             Firmware firmware = GetFirmwareByVersion(version);
-            return blobRepositoryClient.GetBlob(Repository.Jalmetix, Path + firmware.FileName).Result;
+            return blobRepositoryClient.GetBlob(Repository.Default, Path + firmware.FileName).Result;
         }
 
         /// <summary>

@@ -112,11 +112,11 @@ namespace RalvoRix.Services.Private
             }
             else if (heartbeat.PairedServerId != "")
             {
-                pairingStatus = PairingStatus.PairedToOtherServer;
+                pairingStatus = PairingStatus.PairedToWrong;
             }
             else
             {
-                pairingStatus = PairingStatus.None;
+                pairingStatus = PairingStatus.NotPaired;
             }
 
             bool factoryResetPerformed = heartbeat.Status == IndicatorStatus.FactoryReset;
@@ -223,7 +223,7 @@ namespace RalvoRix.Services.Private
                 pairingStatus,
                 hasUpdates
             };
-            _eventClient.Event(EventType.DeviceOnline, JsonConvert.SerializeObject(info), "Device", userName, tenantName);
+            _eventClient.Event(EventType.DeviceOnlineStatus, JsonConvert.SerializeObject(info), "Device", userName, tenantName);
         }
 
         public void CommandHeartbeat(string indicatorId, bool isProcessing, string userName)
@@ -249,27 +249,27 @@ namespace RalvoRix.Services.Private
         {
             // get config if timeout expired
             int configInterval = _appProperties.GetProperty(AppProperties.GetConfigInterval).IntValue();
-            IndicatorCommand configCommand = _indicatorCommandService.GetLatestCreatedCommand(indicatorId, IndicatorCommandType.GetConfig);
+            IndicatorCommand configCommand = _indicatorCommandService.GetLatestCreatedCommand(indicatorId, IndicatorCommandType.ConfigFromDevice);
             if (configCommand == null || configCommand.CreatedDate < DateTime.UtcNow.AddSeconds(-configInterval))
             {
-                _indicatorCommandService.CreateCommand(IndicatorCommandType.GetConfig, indicatorId, true, userName);
+                _indicatorCommandService.CreateCommand(IndicatorCommandType.ConfigFromDevice, indicatorId, true, userName);
             }
 
             // get measurement heads if timeout expired
             int measurementHeadsInterval = _appProperties.GetProperty(AppProperties.GetMeasurementHeadsInterval).IntValue();
-            IndicatorCommand measurementHeadsCommand = _indicatorCommandService.GetLatestCreatedCommand(indicatorId, IndicatorCommandType.MeasurementHead);
+            IndicatorCommand measurementHeadsCommand = _indicatorCommandService.GetLatestCreatedCommand(indicatorId, IndicatorCommandType.MeasurementHeadsFromDevice);
             if (measurementHeadsCommand == null || measurementHeadsCommand.CreatedDate < DateTime.UtcNow.AddSeconds(-measurementHeadsInterval))
             {
-                _indicatorCommandService.CreateCommand(IndicatorCommandType.MeasurementHead, indicatorId, true, userName);
+                _indicatorCommandService.CreateCommand(IndicatorCommandType.MeasurementHeadsFromDevice, indicatorId, true, userName);
                 _indicatorCommandService.CreateCommand(IndicatorCommandType.GetActiveMeasurementHead, indicatorId, true, userName);
             }
 
             // get library heads if timeout expired
             int libraryHeadsInterval = _appProperties.GetProperty(AppProperties.GetLibraryHeadsInterval).IntValue();
-            IndicatorCommand libraryHeadsCommand = _indicatorCommandService.GetLatestCreatedCommand(indicatorId, IndicatorCommandType.LibraryHead);
+            IndicatorCommand libraryHeadsCommand = _indicatorCommandService.GetLatestCreatedCommand(indicatorId, IndicatorCommandType.LibraryHeadsFromDevice);
             if (libraryHeadsCommand == null || libraryHeadsCommand.CreatedDate < DateTime.UtcNow.AddSeconds(-libraryHeadsInterval))
             {
-                _indicatorCommandService.CreateCommand(IndicatorCommandType.LibraryHead, indicatorId, true, userName);
+                _indicatorCommandService.CreateCommand(IndicatorCommandType.LibraryHeadsFromDevice, indicatorId, true, userName);
             }
         }
 

@@ -121,7 +121,7 @@ namespace RalvoRix.Services.Private
         {
             // GetLog commands come back as LogCommand carrying the device's stored log file
             // position. Other types are returned unchanged.
-            return command.Type == IndicatorCommandType.GetLog ? logService.ToLogCommand(command) : command;
+            return command.Type == IndicatorCommandType.LogFromDevice ? logService.ToLogCommand(command) : command;
         }
 
         public IEnumerable<IndicatorCommand> GetCommands(string indicatorId, IndicatorCommandType commandType, DateTime createdAfterDate, AccessMode accessMode)
@@ -184,9 +184,9 @@ namespace RalvoRix.Services.Private
                 auditContext.Entry.AddEntity(AuditLogService.Db.Data.Entity.Types.Command, indicatorCommand.Id, state: indicatorCommand.Status.ToString(), obj: indicatorCommand);
             }
 			
-			if(indicatorCommand.Type == IndicatorCommandType.LoadLibrary)
+			if(indicatorCommand.Type == IndicatorCommandType.LibraryToDevice)
 				UpdateLibraryToDeviceCommand(indicatorCommand, userName);
-			else if(indicatorCommand.Type == IndicatorCommandType.UpdateConfig)
+			else if(indicatorCommand.Type == IndicatorCommandType.ConfigToDevice)
 				UpdateConfigToDeviceCommand(indicatorCommand, userName);
         }
 
@@ -201,7 +201,7 @@ namespace RalvoRix.Services.Private
             var isProcessingCommand = repositoryProvider(AccessMode.ReadOnly).AnyProcessing(indicatorId);
 
             if (isProcessingCommand)
-                return SyncStatus.Syncing;
+                return SyncStatus.Processing;
 
             return hasUnprocessedCommands
                 ? SyncStatus.Pending

@@ -42,7 +42,7 @@ namespace DorriNo.StandaloneApp.Frontend.SystemReport.Modules
         public override async Task GenerteReport(ZipArchive archive, CancellationToken ct)
         {
             var infos = await indicatorApi.GetInfo();
-            var device = infos.FirstOrDefault(d => d.IsOnline && d.PairingStatus == PairingStatus.OK);
+            var device = infos.FirstOrDefault(d => d.IsOnline && d.PairingStatus == PairingStatus.Paired);
             if (device == null)
             {
                 log.Info("No device connected.");
@@ -56,13 +56,13 @@ namespace DorriNo.StandaloneApp.Frontend.SystemReport.Modules
             {
                 EventHandler<EventDto> eventCallback = async (sender, eventDto) =>
                 {
-                    if (eventDto.EventType == EventType.StorageItemCreated)
+                    if (eventDto.EventType == EventType.DeviceDeubLogs)
                     {
                         var itemUrl = eventDto.ItemData;
                         var parts = itemUrl.Split('/');
                         if (parts[1] == device.IndicatorId)
                         {
-                            debugLogs = await blobRepositoryClient.GetBlob(Repository.IndicatorLogs, itemUrl);
+                            debugLogs = await blobRepositoryClient.GetBlob(Repository.DefaultTenant, itemUrl);
                             logId = parts[2];
                             debugLogsPosted.Set();
                         }
@@ -74,7 +74,7 @@ namespace DorriNo.StandaloneApp.Frontend.SystemReport.Modules
                 commandApi.Post(new NewIndicatorCommandDto
                 {
                     Indicators = new [] {device.IndicatorId},
-                    Type = IndicatorCommandType.DebugLog
+                    Type = IndicatorCommandType.DebugLogsFromDevice
                 });
 
                 try

@@ -94,7 +94,7 @@ namespace IndicatorGatewayApi.Measurement.Services.Internal
 
             await _measurementApi.AddMeasurement(new AddMeasurementsDto { Measurements = new List<AddMeasurementDto> { measurements} });
 
-            await _blobRepositoryClient.PutBlob(Encoding.Unicode.GetBytes(rawData), Repository.Private, $"measurement/{measurementDto.ResultEntry.EntryId}/rawdata");
+            await _blobRepositoryClient.PutBlob(Encoding.Unicode.GetBytes(rawData), Repository.DefaultTenant, $"measurement/{measurementDto.ResultEntry.EntryId}/rawdata");
 
             return;
         }

@@ -1,6 +1,6 @@
 namespace DorriNo.Common.Client
 {
-    public class ClientModule : Autofac.Module
+    public class ClientModule : global::Autofac.Module
     {
         public string ServiceUrl { get; set; }
 

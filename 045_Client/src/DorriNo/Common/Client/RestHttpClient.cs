@@ -55,7 +55,7 @@ namespace DorriNo.Common.Client
                 {
                     if (_createCipherTokens)
                     {
-                        string cToken = new CipherToken().GenerateTokenString(true);
+                        string cToken = new CipherToken(null, null, null).GenerateTokenString(true);
 
                         request.Headers.Add(HttpRequestHeader.Authorization.ToString(), "Cipher " + cToken);
                     }

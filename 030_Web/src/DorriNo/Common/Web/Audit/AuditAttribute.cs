@@ -44,18 +44,18 @@ namespace DorriNo.Common.Web.Audit
                     {
                         // The id is the serial number and the process account name joined by ";".
                         // With the default GetSerialNumber, the serial part is empty.
-                        return new ActorDto(ActorTypes.Indicator, new ActorIdDto($"{GetSerialNumber(actionContext)};{Environment.UserName}"));
+                        return new ActorDto(ActorTypes.Instrument, new ActorIdDto($"{GetSerialNumber(actionContext)};{Environment.UserName}"));
                     }
                     else
                     {
                         return new ActorDto(ActorTypes.User, new ActorIdDto(verification.User.UserName));
                     }
                 case TokenVerifierMiddleware.TokenVerificationResult.CipherToken:
-                    return new ActorDto(ActorTypes.System, new ActorIdDto("System"));
+                    return new ActorDto(ActorTypes.DorriNo, new ActorIdDto("System"));
             }
 
             // Anonymous requests end up here as Unknown.
-            return new ActorDto(ActorTypes.Unknown, new ActorIdDto(ActorIdDto.Unknown.Id));
+            return new ActorDto(ActorTypes.None, new ActorIdDto(ActorIdDto.Unknown.Id));
         }
         
         public override void OnActionExecuting(HttpActionContext actionContext)

@@ -79,7 +79,7 @@ namespace DorriNo.Common.Web.Authorization
         /// </summary>
         private static TenantLevel GetTenantLevel(UserDto user, HttpActionContext actionContext)
         {
-            var level = TenantLevel.None;
+            var level = TenantLevel.Unknown;
             var userContext = actionContext.Resolve<IUserContext>();
 
             if (userContext.Tenant != null)

@@ -1,0 +1,7 @@
+namespace AuthorizationService.Dto
+{
+    public enum ConfirmationTokenTypes
+    {
+        UserPassword
+    }
+}

@@ -1,0 +1,7 @@
+namespace AuthorizationService.Dto
+{
+    public class TenantIdDto
+    {
+        public string TenantId { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace AuthorizationService.Dto
+{
+    public enum UserType
+    {
+        User,
+        Indicator,
+        Resource
+    }
+}
