@@ -38,7 +38,7 @@ namespace Common.Tests
         }
 
         /// <summary>
-        /// Echoes the body with its Content-Type; the Authorization header goes to lastAuthorization.
+        /// Echoes the body with its Content-Type and hands the Authorization header to the callback.
         /// </summary>
         private static LocalServer EchoServer(Action<string> authorization = null) => new LocalServer((req, resp) =>
         {
