@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data.Entity;
+using System.Data.Entity.Infrastructure;
+using System.IO;
+using System.Linq;
+using AuditLogService.Db.Data;
+using ConfigurationService.Repository.Data;
+using Npgsql;
+using WindowsLogService.Db;
+using Xunit;
+
+namespace Data.Tests
+{
+    /// <summary>
+    /// The test database (the named connection in App.config), made anew from the shipped schema files in schema/.
+    /// </summary>
+    public sealed class TestDatabase
+    {
+        public static readonly string ConnectionString = ConfigurationManager.ConnectionStrings["DatabaseConnectionString"].ConnectionString;
+
+        /// <summary>
+        /// Each schema file and the context whose model it holds.
+        /// </summary>
+        public static readonly Dictionary<string, Func<DbContext>> Schemas = new Dictionary<string, Func<DbContext>>
+        {
+            ["AuditLog"] = () => new AuditLogDbContext(ConnectionString, false),
+            ["Configuration"] = () => new ConfigurationDbContext(),
+            ["WindowsLog"] = () => new WindowsLogServiceDbContext(),
+        };
+
+        public static string SchemaFolder
+        {
+            get
+            {
+                var folder = AppDomain.CurrentDomain.BaseDirectory;
+                while (!Directory.Exists(Path.Combine(folder, "schema")))
+                    folder = Path.GetDirectoryName(folder.TrimEnd('/', '\\'));
+                return Path.Combine(folder, "schema");
+            }
+        }
+
+        public TestDatabase()
+        {
+            var name = new NpgsqlConnectionStringBuilder(ConnectionString).Database;
+            Admin("DROP DATABASE IF EXISTS \"" + name + "\" WITH (FORCE)");
+            Admin("CREATE DATABASE \"" + name + "\"");
+            using (var connection = new NpgsqlConnection(ConnectionString))
+            {
+                connection.Open();
+                foreach (var schema in Schemas.Keys.Where(s => File.Exists(Path.Combine(SchemaFolder, s + ".sql"))))
+                    using (var command = new NpgsqlCommand(File.ReadAllText(Path.Combine(SchemaFolder, schema + ".sql")), connection))
+                        command.ExecuteNonQuery();
+            }
+        }
+
+        private static void Admin(string sql)
+        {
+            using (var connection = new NpgsqlConnection(new NpgsqlConnectionStringBuilder(ConnectionString) { Database = "postgres" }.ConnectionString))
+            using (var command = new NpgsqlCommand(sql, connection))
+            {
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
+        }
+    }
+
+    [CollectionDefinition("Database")]
+    public class DatabaseCollection : ICollectionFixture<TestDatabase>
+    {
+    }
+
+    [Collection("Database")]
+    public class SchemaTests
+    {
+        /// <summary>
+        /// The shipped schema files are the provider's DDL for the models; DORRINO_WRITE_SCHEMA=1 writes them anew.
+        /// </summary>
+        [Fact]
+        public void ShippedSchemaFilesMatchTheModels()
+        {
+            foreach (var schema in TestDatabase.Schemas)
+            {
+                string script;
+                using (var context = schema.Value())
+                    script = ((IObjectContextAdapter)context).ObjectContext.CreateDatabaseScript();
+                var path = Path.Combine(TestDatabase.SchemaFolder, schema.Key + ".sql");
+                if (Environment.GetEnvironmentVariable("DORRINO_WRITE_SCHEMA") == "1")
+                    File.WriteAllText(path, script);
+                Assert.Equal(script, File.ReadAllText(path));
+            }
+        }
+    }
+}
