@@ -6,6 +6,7 @@ using RalvoRix.Db.Models;
 using RalvoRix.Dto;
 using RalvoRix.Services;
 using File = RalvoRix.Db.Data.File;
+using IndicatorLibraryState = RalvoRix.Db.Data.IndicatorLibraryState;
 
 namespace RalvoRix
 {
@@ -100,7 +101,7 @@ namespace RalvoRix
                 .IgnoreBaseModel()
                 .ForMember(m => m.Indicator, static o => o.Ignore())
                 .ForMember(m => m.IndicatorId, static o => o.Ignore())
-                .ForMember(m => m.State, static o => o.MapFrom(s => IndicatorLibraryState.Installed))
+                .ForMember(m => m.State, static o => o.MapFrom(s => IndicatorLibraryState.Active))
                 .ForMember(m => m.Id, static o => o.Ignore())
                 .ForMember(m => m.DownloadDate, static o => o.Ignore());
 

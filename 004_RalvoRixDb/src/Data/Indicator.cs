@@ -19,7 +19,8 @@ namespace RalvoRix.Db.Data
         Idle = 4,
         Measuring = 5,
         Rebooting = 6,
-        Processing = -1
+        Processing = -1,
+        FactoryReset = -2
     }
 
     /// <summary>

@@ -23,7 +23,8 @@ namespace RalvoRix.Db.Data
         UpdateFileToDevice = 9,
         RebootDevice = 10,
         FactoryCalibrationFromDevice = 12,
-        FactoryCalibrationToDevice = 13
+        FactoryCalibrationToDevice = 13,
+        GetActiveMeasurementHead = 14
     }
 
     public enum IndicatorCommandStatus
@@ -34,7 +35,9 @@ namespace RalvoRix.Db.Data
         Rejected = 3,
         Done = 4,
         Processing = 5,
-        Error = 6
+        Error = 6,
+        FinishedWithErrors = 7,
+        Waiting = 8
     }
 
     public class IndicatorCommand : BaseModel

@@ -30,7 +30,8 @@ namespace RalvoRix.Db.Data
         NotSynced = 0,
         Pending = 1,
         Synced = 2,
-        Processing = 3
+        Processing = 3,
+        Failed = 4
     }
 
     /// <summary>

@@ -6,7 +6,6 @@ namespace RalvoRix.Db.Migrations
     using System.Data.Entity.Migrations.Infrastructure;
     using System.Resources;
     
-    [GeneratedCode("EntityFramework.Migrations", "6.1.3-40302")]
     public sealed partial class HeartbeatUpdate : DbMigration
     {
         public override void Up()

@@ -5,6 +5,7 @@ using RalvoRix.Db.Data ;
 
 namespace RalvoRix.Db.Repositories {
 	
+#if false // duplicate of the public IDeviceInfoRepository in IDeviceInfoRepository.cs, which is the one built
 	/// <summary>
 	/// Device information is looked up by the indicator it belongs to.
 	/// </summary>
@@ -14,6 +15,7 @@ namespace RalvoRix.Db.Repositories {
 		
 	}
 	
+#endif
 	[InstancePerDependency]
 	class DeviceInfoRepository : RepositoryBase<NorviViaDbContext, DeviceInfo>, IDeviceInfoRepository { 
 

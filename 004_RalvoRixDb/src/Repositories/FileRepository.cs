@@ -5,12 +5,14 @@ using RalvoRix.Db.Data ;
 
 namespace RalvoRix.Db.Repositories {
 	
+#if false // duplicate of the public IFileRepository in IFileRepository.cs, which is the one built
 	internal interface IFileRepository : IRepository<NorviViaMasterDbContext, File> {
 		
 		File GetByPath(string filePath);
 		
 	}
 	
+#endif
 	[InstancePerDependency]
 	class FileRepository : RepositoryBase<NorviViaMasterDbContext, File>, IFileRepository { 
 

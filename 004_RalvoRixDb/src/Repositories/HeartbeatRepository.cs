@@ -4,10 +4,12 @@ using RalvoRix.Db.Data ;
 
 namespace RalvoRix.Db.Repositories {
 	
+#if false // duplicate of the public IHeartbeatRepository in IHeartbeatRepository.cs, which is the one built
 	internal interface IHeartbeatRepository : IRepository<NorviViaDbContext, Heartbeat> {
 		void Update(Heartbeat currentHeartbeat, Heartbeat heartbeat, string userName);
  } 
 	
+#endif
 	[InstancePerDependency]
 	class HeartbeatRepository : RepositoryBase<NorviViaDbContext, Heartbeat>, IHeartbeatRepository { 
 

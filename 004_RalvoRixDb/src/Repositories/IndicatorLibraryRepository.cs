@@ -6,6 +6,7 @@ using RalvoRix.Db.Models ;
 
 namespace RalvoRix.Db.Repositories {
 	
+#if false // duplicate of the public IIndicatorLibraryRepository in IIndicatorLibraryRepository.cs, which is the one built
 	internal interface IIndicatorLibraryRepository : IRepository<NorviViaDbContext, IndicatorLibrary> {
 		
 		System.Collections.Generic.IEnumerable<IndicatorLibrary> GetByIndicator(string indicatorId);
@@ -15,6 +16,7 @@ namespace RalvoRix.Db.Repositories {
 		
 	}
 	
+#endif
 	[InstancePerDependency]
 	class IndicatorLibraryRepository : RepositoryBase<NorviViaDbContext, IndicatorLibrary>, IIndicatorLibraryRepository { 
 

@@ -4,12 +4,14 @@ using RalvoRix.Db.Data ;
 
 namespace RalvoRix.Db.Repositories {
 	
+#if false // duplicate of the public ILogEntryRepository in ILogEntryRepository.cs, which is the one built
 	internal interface ILogEntryRepository : IRepository<NorviViaDbContext, LogEntry> {
 		
 		System.Linq.IQueryable<LogEntry> GetByIndicatorId(string indicatorId);
 		
 	}
 	
+#endif
 	[InstancePerDependency]
 	class LogEntryRepository : RepositoryBase<NorviViaDbContext, LogEntry>, ILogEntryRepository { 
 

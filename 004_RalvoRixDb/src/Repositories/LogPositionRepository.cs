@@ -7,7 +7,7 @@ namespace RalvoRix.Db.Repositories {
 	/// <summary>
 	/// Log positions in the device database use only the base repository's generic operations.
 	/// </summary>
-	internal interface ILogPositionRepository : IRepository<NorviViaDbContext, LogPosition> { }
+	public interface ILogPositionRepository : IRepository<NorviViaDbContext, LogPosition> { }
 	
 	[InstancePerDependency]
 	class LogPositionRepository : RepositoryBase<NorviViaDbContext, LogPosition>, ILogPositionRepository { 

@@ -6,6 +6,7 @@ using RalvoRix.Db.Data ;
 
 namespace RalvoRix.Db.Repositories {
 	
+#if false // duplicate of the public ISettingsRepository in ISettingsRepository.cs, which is the one built
 	internal interface ISettingsRepository : IRepository<NorviViaDbContext, Settings> {
 		
 		int? GetLatestVersion(string indicatorId);
@@ -14,6 +15,7 @@ namespace RalvoRix.Db.Repositories {
 		
 	}
 	
+#endif
 	[InstancePerDependency]
 	class SettingsRepository : RepositoryBase<NorviViaDbContext, Settings>, ISettingsRepository { 
 

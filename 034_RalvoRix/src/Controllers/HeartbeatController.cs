@@ -11,6 +11,7 @@ using RalvoRix.Db;
 using RalvoRix.Db.Data;
 using RalvoRix.Dto;
 using RalvoRix.Services;
+using IndicatorCommandStatus = RalvoRix.Db.Data.IndicatorCommandStatus;
 using System.Web.Http;
 
 namespace RalvoRix.Controllers
@@ -66,7 +67,7 @@ namespace RalvoRix.Controllers
 
             if (commandsCreated)
             {
-                commands = commandService.GetCommands(heartbeat.IndicatorId, IndicatorCommandStatus.Created, AccessMode.ReadOnly).OrderBy(i => i.CreatedDate).Select(Mapper.Map<IndicatorCommand, IndicatorCommandDto>).ToList();
+                commands = commandService.GetCommands(heartbeat.IndicatorId, IndicatorCommandStatus.New, AccessMode.ReadOnly).OrderBy(i => i.CreatedDate).Select(Mapper.Map<IndicatorCommand, IndicatorCommandDto>).ToList();
             }
             else
             {

@@ -16,6 +16,7 @@ using System.Collections.Generic;
 using System.Data.Entity.Core;
 using System.Web.Http;
 using Entity = AuditLogService.Db.Data.Entity;
+using IndicatorCommandType = RalvoRix.Db.Data.IndicatorCommandType;
 using AuditLogDbContext = AuditLogService.Db.Data.AuditLogDbContext;
 
 namespace RalvoRix.Controllers

@@ -13,6 +13,8 @@ using RalvoRix.Services;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.Http;
+using IndicatorCommandType = RalvoRix.Db.Data.IndicatorCommandType;
+using IndicatorLibraryState = RalvoRix.Db.Data.IndicatorLibraryState;
 
 namespace RalvoRix.Controllers
 {
@@ -88,7 +90,7 @@ namespace RalvoRix.Controllers
                     {
                         LibraryId = libraryKey.Id,
                         LibraryVersion = libraryKey.Version,
-                        State = IndicatorLibraryState.Created,
+                        State = IndicatorLibraryState.New,
                         IndicatorId = indicatorId
                     };
                     indicatorLibraryService.AddLibrary(indicatorLibrary, GetUserName());

@@ -14,7 +14,6 @@ namespace RalvoRix.Services.Private
     using DorriNo.Common.Db;
     using BlobRepositoryService.Client;
     using RalvoRix.Db;
-    using RalvoRix.Db.Extensions;
     using RalvoRix.Db.Repositories;
     using File = RalvoRix.Db.Data.File;
 

@@ -1,6 +1,5 @@
 using RalvoRix.Db.Data;
 using RalvoRix.Db.Repositories;
-using RalvoRix.Dto;
 using ConfigurationService.Client;
 using ConfigurationService.Dto;
 using DorriNo.Common;
@@ -251,13 +250,13 @@ namespace RalvoRix.Services.Private
                     return IndicatorLibraryState.New;
                 case IndicatorCommandStatus.Processing:
                     return IndicatorLibraryState.Pending;
-                case IndicatorCommandStatus.Failed:
+                case IndicatorCommandStatus.Error:
                 case IndicatorCommandStatus.Aborted:
                     return IndicatorLibraryState.Failed;
                 case IndicatorCommandStatus.FinishedWithErrors:
                     return IndicatorLibraryState.Pending;
-                case IndicatorCommandStatus.Finished:
-                    return IndicatorLibraryState.Synced;
+                case IndicatorCommandStatus.Done:
+                    return IndicatorLibraryState.Active;
                 case IndicatorCommandStatus.Waiting:
                     return IndicatorLibraryState.Failed;//Waiting is not applicable for library sync command
                 default:
@@ -277,11 +276,11 @@ namespace RalvoRix.Services.Private
                 case IndicatorCommandStatus.Processing:
                 case IndicatorCommandStatus.FinishedWithErrors:
                     return SyncStatus.Pending;
-                case IndicatorCommandStatus.Failed:
+                case IndicatorCommandStatus.Error:
                 case IndicatorCommandStatus.Aborted:
                 case IndicatorCommandStatus.Waiting:
                     return SyncStatus.Failed;
-                case IndicatorCommandStatus.Finished:
+                case IndicatorCommandStatus.Done:
                     return SyncStatus.Synced;
                 default:
                     throw new ArgumentOutOfRangeException();

@@ -114,21 +114,21 @@ namespace RalvoRix.Services.Private
 					// The incoming IndicatorId and State are overwritten; anything reported
 					// present counts as published.
 					library.IndicatorId = indicatorId;
-					library.State = IndicatorLibraryState.Published;
+					library.State = IndicatorLibraryState.Active;
 					repository.Add(library, userName, false);
 					AuditIndicatorLibrary(library);
 				}
-				else if (existingLibrary.State != IndicatorLibraryState.Published)
+				else if (existingLibrary.State != IndicatorLibraryState.Active)
 				{
 					log.Info($"Library {library.LibraryId}/{library.LibraryVersion} on indicator {indicatorId} is now marked as published.");
-					existingLibrary.State = IndicatorLibraryState.Published;
+					existingLibrary.State = IndicatorLibraryState.Active;
 					repository.Update(existingLibrary, userName);
 					AuditIndicatorLibrary(existingLibrary);
 				}
 			}
 
 			// Check for removed libraries against existing libraries
-			foreach (var existingLibrary in allExistingLibraries.Where(ex => !indicatorLibraries.Any(il => il.LibraryId == ex.LibraryId && il.LibraryVersion == ex.LibraryVersion) && ex.State == IndicatorLibraryState.Published))
+			foreach (var existingLibrary in allExistingLibraries.Where(ex => !indicatorLibraries.Any(il => il.LibraryId == ex.LibraryId && il.LibraryVersion == ex.LibraryVersion) && ex.State == IndicatorLibraryState.Active))
 			{
 				// Only Published entries reach here. If another version of the same library id is
 				// listed, this one was replaced: stored v2 with v3 reported becomes Upgraded.
