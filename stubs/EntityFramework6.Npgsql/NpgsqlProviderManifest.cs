@@ -39,7 +39,8 @@ namespace Npgsql
             var types = Types.Values.Select(t => t.Name).Distinct().Select(n =>
                 $"<Type Name=\"{n}\" PrimitiveTypeKind=\"{Types.First(t => t.Value.Name == n).Key}\">{Facets(n)}</Type>");
             return "<ProviderManifest Namespace=\"Npgsql\" xmlns=\"http://schemas.microsoft.com/ado/2006/04/edm/providermanifest\"><Types>"
-                + string.Join("", types) + "<Type Name=\"varchar\" PrimitiveTypeKind=\"String\">" + Facets("varchar") + "</Type></Types></ProviderManifest>";
+                + string.Join("", types) + "<Type Name=\"varchar\" PrimitiveTypeKind=\"String\">" + Facets("varchar") + "</Type>"
+                + "<Type Name=\"nvarchar\" PrimitiveTypeKind=\"String\">" + Facets("varchar") + "</Type></Types></ProviderManifest>";
         }
 
         static string Facets(string name)
@@ -63,6 +64,8 @@ namespace Npgsql
             }
         }
 
+        // nvarchar: the SQL Server name a model gives in [Column(TypeName)], stored as varchar or text.
+
         // Contains on a local list becomes IN (...).
         public override bool SupportsInExpression() => true;
 
@@ -73,7 +76,8 @@ namespace Npgsql
             var edm = PrimitiveType.GetEdmPrimitiveType(((PrimitiveType)storeType.EdmType).PrimitiveTypeKind);
             switch (storeType.EdmType.Name)
             {
-                case "varchar": return TypeUsage.CreateStringTypeUsage(edm, true, false, (int)storeType.Facets["MaxLength"].Value);
+                case "varchar":
+                case "nvarchar": return TypeUsage.CreateStringTypeUsage(edm, true, false, (int)storeType.Facets["MaxLength"].Value);
                 case "text": return TypeUsage.CreateStringTypeUsage(edm, true, false);
                 case "numeric": return TypeUsage.CreateDecimalTypeUsage(edm, (byte)storeType.Facets["Precision"].Value, (byte)storeType.Facets["Scale"].Value);
                 default: return TypeUsage.CreateDefaultTypeUsage(edm);

@@ -94,7 +94,7 @@ namespace Npgsql
 
         static string ColumnType(EdmProperty p)
         {
-            var name = p.TypeUsage.EdmType.Name;
+            var name = p.TypeUsage.EdmType.Name == "nvarchar" ? "varchar" : p.TypeUsage.EdmType.Name;
             var type = name == "varchar" && p.MaxLength.HasValue ? "varchar(" + p.MaxLength + ")"
                 : name == "numeric" && p.Precision.HasValue ? "numeric(" + p.Precision + ", " + (p.Scale ?? 0) + ")" : name;
             if (!p.IsStoreGeneratedIdentity) return type;

@@ -8,6 +8,7 @@ using System.Linq;
 using AuditLogService.Db.Data;
 using ConfigurationService.Repository.Data;
 using Npgsql;
+using RalvoRix.Db;
 using WindowsLogService.Db;
 using Xunit;
 
@@ -28,6 +29,8 @@ namespace Data.Tests
             ["AuditLog"] = () => new AuditLogDbContext(ConnectionString, false),
             ["Configuration"] = () => new ConfigurationDbContext(),
             ["WindowsLog"] = () => new WindowsLogServiceDbContext(),
+            ["Indicator"] = () => new NorviViaDbContext(ConnectionString, false),
+            ["IndicatorMaster"] = () => new NorviViaMasterDbContext(ConnectionString, false),
         };
 
         public static string SchemaFolder
