@@ -44,7 +44,7 @@ namespace MeasurementService
                     }
                     if (measurementData.ProcessedSpectrum != null)
                     {
-                        measurementData.ProcessedSpectrum.Type = SpectrumType.Processed;
+                        measurementData.ProcessedSpectrum.Type = SpectrumType.ProcessedSpectrum;
                     }
                 });
 
@@ -134,7 +134,7 @@ namespace MeasurementService
                     }
                     if (measurementData.ProcessedSpectrum != null)
                     {
-                        measurementData.ProcessedSpectrum.Type = SpectrumType.Processed;
+                        measurementData.ProcessedSpectrum.Type = SpectrumType.ProcessedSpectrum;
                     }
                 });
 

@@ -5,7 +5,6 @@ using System.Data.Entity.Migrations.Infrastructure;
 
 namespace MeasurementService.Db.Migrations
 {
-    [GeneratedCode("EntityFramework.Migrations", "6.1.3-40302")]
     public sealed partial class InitialDatabaseCreation : DbMigration, IMigrationMetadata
     {
         public override void Up()

@@ -3,6 +3,7 @@ using MeasurementService.Db.Data;
 using MeasurementService.Dto;
 using MeasurementService.Db.Models;
 using DorriNo.Common.Db;
+using LibraryState = MeasurementService.Db.Data.LibraryState;
 
 namespace MeasurementService.Services
 {

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
 using DorriNo.Common.Csv;
 
@@ -9,6 +10,7 @@ namespace DorriNo.Common.Db
     /// A list of scalar values stored in one column (SerializedValue, an EF complex type property)
     /// as a CSV line with the collection's separator.
     /// </summary>
+    [ComplexType]
     public abstract class PersistableScalarCollection<T> : ICollection<T>
     {
         private readonly List<T> items;

@@ -7,6 +7,8 @@ using MeasurementService.Db.Data;
 using DorriNo.Common.Db;
 using MeasurementService.Db.Models;
 using DorriNo.Common.Autofac;
+using LibraryState = MeasurementService.Db.Data.LibraryState;
+using LibraryItemState = MeasurementService.Db.Data.LibraryItemState;
 
 namespace MeasurementService.Db.Repositories.Private
 {

@@ -96,7 +96,7 @@ namespace MeasurementService.Services.Private
             // stays active. Until Update runs, both rows are active.
             imageCaptureRepository.Add(imageCapture, userName);
 
-            existingImageCapture.State = ImageCaptureState.Archived;
+            existingImageCapture.State = ImageCaptureState.Inactive;
             imageCaptureRepository.Update(existingImageCapture, userName);
         }
 

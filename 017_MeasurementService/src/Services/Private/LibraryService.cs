@@ -14,6 +14,9 @@ using MeasurementService.Db.Models;
 using MeasurementService.Db.Repositories;
 using MeasurementService.Dto;
 using MeasurementService.Services;
+using LibraryState = MeasurementService.Db.Data.LibraryState;
+using LibraryItemState = MeasurementService.Db.Data.LibraryItemState;
+using SubstanceDataType = MeasurementService.Db.Data.SubstanceDataType;
 
 namespace MeasurementService.Services.Private
 {
@@ -335,7 +338,7 @@ namespace MeasurementService.Services.Private
             if (library == null)
             {
                 var oldMirrorLibrary = libraryRepository.Get(libraryItem.LibraryId);
-                if (oldMirrorLibrary != null && !oldMirrorLibrary.State.HasFlag(LibraryState.Mirrored))
+                if (oldMirrorLibrary != null && !oldMirrorLibrary.State.HasFlag(LibraryState.Mirror))
                 {
                     throw new InvalidStateException("Can't create mirror library when a non-mirror library exists with a different version.");
                 }
@@ -344,12 +347,12 @@ namespace MeasurementService.Services.Private
                 {
                     Id = libraryItem.LibraryId,
                     Version = libraryItem.LibraryVersion,
-                    State = LibraryState.Mirrored,
+                    State = LibraryState.Mirror,
                     LibraryItems = new List<LibraryItem>()
                 };
                 libraryRepository.Add(library);
             }
-            else if (!library.State.HasFlag(LibraryState.Mirrored))
+            else if (!library.State.HasFlag(LibraryState.Mirror))
             {
                 throw new InvalidStateException("Can't add mirrored library items to an existing library.");
             }
@@ -400,7 +403,7 @@ namespace MeasurementService.Services.Private
             {
                 Id = libraryId,
                 Version = libraryRepo.GetNextVersionNo(libraryId),
-                State = LibraryState.Removed
+                State = LibraryState.Deleted
             };
             libraryRepo.Add(library, userName);
 
@@ -463,7 +466,7 @@ namespace MeasurementService.Services.Private
             }
             var library = this.GetLibrary(libraryId, libraryVersion.Value, language, userName, AccessMode.ReadOnly);
 
-            if (library == null || library.Library.State == LibraryState.Mirrored)
+            if (library == null || library.Library.State == LibraryState.Mirror)
             {
                 return null;
             }
@@ -715,7 +718,7 @@ namespace MeasurementService.Services.Private
             if (libraryItems.ContainsKey(measurementId))
             {
                 var existing = libraryItems[measurementId];
-                if (!existing.State.HasFlag(LibraryItemState.Removed))
+                if (!existing.State.HasFlag(LibraryItemState.Deleted))
                 {
                     // Nothing to do
                     this.log.Info($"{measurementId} is already added to {library.Id}/{library.Version}. Ignored.");
@@ -923,7 +926,7 @@ namespace MeasurementService.Services.Private
                     Id = libraryItem.Id,
                     LibraryId = libraryItem.LibraryId,
                     LibraryVersion = library.Version,
-                    State = LibraryItemState.Removed
+                    State = LibraryItemState.Deleted
                 };
                 // The marker row carries only the Id, library and version with state Removed, and
                 // no data.
@@ -933,7 +936,7 @@ namespace MeasurementService.Services.Private
             else
             {
                 // The item was created in the most recent version, update it directly so we won't have an item that neither exist nor remove
-                libraryItem.State = LibraryItemState.Removed;
+                libraryItem.State = LibraryItemState.Deleted;
                 this.AuditLibraryItem(libraryItem);
             }
         }
