@@ -7,6 +7,8 @@ using System.IO;
 using System.Linq;
 using AuditLogService.Db.Data;
 using ConfigurationService.Repository.Data;
+using CaseReportService.Db.Data;
+using MeasurementService.Db.Data;
 using Npgsql;
 using RalvoRix.Db;
 using WindowsLogService.Db;
@@ -31,6 +33,8 @@ namespace Data.Tests
             ["WindowsLog"] = () => new WindowsLogServiceDbContext(),
             ["Indicator"] = () => new NorviViaDbContext(ConnectionString, false),
             ["IndicatorMaster"] = () => new NorviViaMasterDbContext(ConnectionString, false),
+            ["Measurement"] = () => new MeasurementDbContext(ConnectionString, false),
+            ["CaseReport"] = () => new CaseReportDbContext(ConnectionString, false),
         };
 
         public static string SchemaFolder
