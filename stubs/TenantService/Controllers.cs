@@ -1,0 +1,125 @@
+// Stand-in for the TenantService: the routes of 047's ITenantApi and ILicenseApi.
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Web.Http;
+using TenantService.Dto;
+
+namespace TenantService
+{
+    [RoutePrefix("api/tenants")]
+    public class TenantsController : ApiController
+    {
+        private static List<TenantDto> Tenants => Program.Tenants;
+
+        private TenantDto Find(string tenant) => Tenants.FirstOrDefault(t => t.Id == tenant)
+            ?? throw new HttpResponseException(Request.CreateErrorResponse(HttpStatusCode.NotFound, $"No tenant {tenant}."));
+
+        private static TenantInfoDto Info(TenantDto t) => new TenantInfoDto { Id = t.Id, Name = t.Name, Level = t.Level };
+
+        [HttpGet, Route("")]
+        public IEnumerable<TenantDto> GetTenants()
+        {
+            lock (Tenants) return Tenants.ToArray();
+        }
+
+        [HttpGet, Route("ids")]
+        public IEnumerable<string> GetTenantIds()
+        {
+            lock (Tenants) return Tenants.Select(t => t.Id).ToArray();
+        }
+
+        [HttpGet, Route("info")]
+        public IEnumerable<TenantInfoDto> GetTenantInfos()
+        {
+            lock (Tenants) return Tenants.Select(Info).ToArray();
+        }
+
+        [HttpGet, Route("{tenant}")]
+        public TenantDto GetTenant(string tenant)
+        {
+            lock (Tenants) return Find(tenant);
+        }
+
+        [HttpGet, Route("{tenant}/info")]
+        public TenantInfoDto GetTenantInfo(string tenant)
+        {
+            lock (Tenants) return Info(Find(tenant));
+        }
+
+        [HttpGet, Route("{tenant}/level")]
+        public TenantLevel GetTenantLevel(string tenant)
+        {
+            lock (Tenants) return Find(tenant).Level;
+        }
+
+        [HttpGet, Route("{tenantId}/balance")]
+        public BalanceDto GetTenantBalance(string tenantId)
+        {
+            lock (Tenants) Find(tenantId);
+            return new BalanceDto { Balance = Billing.Balance };
+        }
+
+        [HttpPost, Route("")]
+        public void AddTenant([FromBody] TenantDto tenant)
+        {
+            lock (Tenants)
+            {
+                if (Tenants.Any(t => t.Id == tenant.Id))
+                {
+                    throw new HttpResponseException(Request.CreateErrorResponse(HttpStatusCode.Conflict, $"The tenant {tenant.Id} exists."));
+                }
+                tenant.Credits = 0;
+                Tenants.Add(tenant);
+            }
+        }
+
+        [HttpPut, Route("{tenant}")]
+        public void UpdateTenant(string tenant, [FromBody] TenantDto tenantData)
+        {
+            lock (Tenants)
+            {
+                var t = Find(tenant);
+                t.Name = tenantData.Name;
+                t.SqlConnectionRead = tenantData.SqlConnectionRead;
+                t.SqlConnectionWrite = tenantData.SqlConnectionWrite;
+                t.Level = tenantData.Level;
+            }
+        }
+    }
+
+    /// <summary>One credit per item; with no credits (unpaid) nothing is licensed and buying is refused.</summary>
+    [RoutePrefix("api/license")]
+    public class LicenseController : ApiController
+    {
+        [HttpPost, Route("")]
+        public void AddLicensedItems([FromBody] LicensedItemsDto dto)
+        {
+        }
+
+        [HttpPut, Route("buy")]
+        public void BuyLicensedItems([FromBody] LicensedItemsDto dto)
+        {
+            lock (typeof(Billing))
+            {
+                var cost = dto?.LicensedItemIds?.Count ?? 0;
+                if (Billing.Balance < cost)
+                {
+                    throw new HttpResponseException(Request.CreateErrorResponse(HttpStatusCode.PaymentRequired, $"Insufficient credits. Balance: {Billing.Balance}, cost: {cost}."));
+                }
+                Billing.Balance -= cost;
+            }
+        }
+
+        [HttpPost, Route("cost")]
+        public CostDto GetCost([FromBody] LicensedItemsDto dto) =>
+            new CostDto { ObjectId = dto?.LibraryId, CostToUse = dto?.LicensedItemIds?.Count ?? 0 };
+
+        [HttpGet, Route("costPerItem")]
+        public IEnumerable<CostDto> GetCostPerItem(string libraryId) => new CostDto[0];
+
+        [HttpGet, Route("isLicensed")]
+        public bool IsLicensed(string libraryId, string licensedItemId) => false;
+    }
+}

@@ -1,0 +1,58 @@
+// Stand-in for the TenantService: hosts the in-memory tenant and licence routes of 047 on the URL of its App.config.
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.IO;
+using System.Web.Http;
+using System.Web.Http.Controllers;
+using System.Web.Http.Dispatcher;
+using Microsoft.Owin.Hosting;
+using Newtonsoft.Json;
+using Owin;
+using TenantService.Dto;
+
+namespace TenantService
+{
+    public class Program
+    {
+        /// <summary>Every member is used under lock (Tenants).</summary>
+        public static List<TenantDto> Tenants;
+
+        static void Main()
+        {
+            // Serves requests until standard input closes or a line is read.
+            using (Start(ConfigurationManager.AppSettings["Url"]))
+            {
+                Console.ReadLine();
+            }
+        }
+
+        /// <summary>
+        /// Loads the tenants from TenantService.json beside the assembly and serves them at url.
+        /// </summary>
+        public static IDisposable Start(string url)
+        {
+            Tenants = JsonConvert.DeserializeObject<List<TenantDto>>(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TenantService.json")));
+            Tenants.ForEach(t => t.Credits = 0);
+            return WebApp.Start(new StartOptions(url), app =>
+            {
+                var config = new HttpConfiguration();
+                // Only this assembly's controllers, so it can share a process with other services.
+                config.Services.Replace(typeof(IHttpControllerTypeResolver), new DefaultHttpControllerTypeResolver(t =>
+                    t.Assembly == typeof(Program).Assembly && t.IsPublic && !t.IsAbstract && typeof(IHttpController).IsAssignableFrom(t)));
+                config.MapHttpAttributeRoutes();
+                config.Formatters.Remove(config.Formatters.XmlFormatter);
+                app.UseWebApi(config);
+            });
+        }
+    }
+
+    /// <summary>
+    /// Unpaid: no credits, nothing licensed or bought. Only a test's own call may set a balance;
+    /// no route or setting does.
+    /// </summary>
+    public static class Billing
+    {
+        public static int Balance { get; set; }
+    }
+}
