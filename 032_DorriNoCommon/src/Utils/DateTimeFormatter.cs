@@ -6,11 +6,12 @@ namespace DorriNo.Common.Utils
     public static class DateTimeFormatter
     {
         /// <summary>
-        /// ISO 8601 with milliseconds, e.g. 2019-07-18T09:23:53.123; no time zone is added.
+        /// e.g. 2019-07-18 09:23:53, no time zone: the form the audit log service parses back
+        /// (AuditLogService.MapperConfig).
         /// </summary>
         public static string FormatDateTime(DateTime dateTime)
         {
-            return dateTime.ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture);
+            return dateTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
         }
 
         /// <summary>
