@@ -1,0 +1,78 @@
+#!/usr/bin/env bash
+# Starts the local system: PostgreSQL and Redis (when not running), the databases (from schema/*.sql,
+# when missing), a build (when needed), the local configuration (scripts/local-config.csv), then each
+# service in the background. Logs: run/logs/<name>.log; pids: run/pids/<name>.pid. scripts/stop.sh ends it.
+set -uo pipefail
+cd "$(dirname "$0")/.."
+RUN=$PWD/run
+mkdir -p "$RUN/logs" "$RUN/pids"
+export PGHOST=${PGHOST:-localhost} PGUSER=${PGUSER:-postgres} PGPASSWORD=${PGPASSWORD:-postgres}
+export DEBIAN_FRONTEND=noninteractive
+failed=()
+
+need=()
+command -v mono >/dev/null || need+=(mono-complete)
+command -v pg_ctlcluster >/dev/null || need+=(postgresql)
+command -v redis-server >/dev/null || need+=(redis-server)
+if [ ${#need[@]} -gt 0 ]; then
+  apt-get update -qq && apt-get install -y -qq "${need[@]}" || exit 1
+fi
+
+if ! pg_lsclusters -h 15 main | grep -q online; then
+  pg_ctlcluster 15 main start && touch "$RUN/postgres.started" || exit 1
+fi
+su postgres -c "psql -qc \"ALTER USER postgres PASSWORD 'postgres'\"" || exit 1
+if ! redis-cli ping >/dev/null 2>&1; then
+  redis-server --daemonize yes --dir "$RUN" --pidfile "$RUN/redis.pid" --logfile "$RUN/logs/redis.log" || exit 1
+fi
+
+# create_database NAME SCHEMA_FILE...: makes the database when missing, and applies each file whose schema it lacks.
+create_database() {
+  local db=$1 file schema; shift
+  psql -d postgres -Atc 'SELECT datname FROM pg_database' | grep -qx "$db" || createdb "$db" || exit 1
+  for file in "$@"; do
+    schema=$(grep -m1 -o 'CREATE SCHEMA IF NOT EXISTS "[^"]*"' "$file" | cut -d'"' -f2)
+    if [ -z "$(echo "SELECT 1 FROM information_schema.schemata WHERE schema_name = :'schema'" | psql -d "$db" -At -v schema="$schema")" ]; then
+      psql -d "$db" -q -1 -v ON_ERROR_STOP=1 -f "$file" || exit 1
+    fi
+  done
+}
+create_database dorrino $(ls schema/*.sql | grep -v '/IndicatorMaster\.sql$')
+create_database dorrino_master schema/IndicatorMaster.sql
+
+# Builds when a service program is missing or older than a source file.
+newest=$(ls -t 050_ConfigurationService/bin/Debug/net48/ConfigurationService.exe 051_EventService/bin/Debug/net48/EventService.exe 2>/dev/null | tail -1)
+if [ -z "$newest" ] || [ -n "$(find . \( -path ./run -o -path ./.git -o -name bin -o -name obj \) -prune -o \( -name '*.cs' -o -name '*.csproj' -o -name App.config \) -newer "$newest" -print -quit)" ]; then
+  dotnet build DorriNo.sln || exit 1
+fi
+
+# The local configuration: every row of the file replaces the stored property of the same realm and name.
+psql -d dorrino -q -1 -v ON_ERROR_STOP=1 \
+  -c 'CREATE TEMP TABLE local_config ("Realm" text, "Name" text, "Value" text)' \
+  -c '\copy local_config FROM pstdin WITH (FORMAT csv, HEADER true, FORCE_NOT_NULL ("Value"))' \
+  -c 'DELETE FROM "Configuration"."Properties" p USING local_config l WHERE p."Realm" = l."Realm" AND p."Name" = l."Name"' \
+  -c 'INSERT INTO "Configuration"."Properties" ("Realm", "Name", "Value", "Updated", "CreatedDate") SELECT "Realm", "Name", "Value", now(), now() FROM local_config' \
+  < scripts/local-config.csv || exit 1
+
+# start_service NAME EXE URL: starts EXE under mono with a standard input that stays open, then waits
+# until URL answers (any HTTP status). A missing EXE is skipped.
+start_service() {
+  local name=$1 exe=$2 url=$3 pidfile=$RUN/pids/$1.pid
+  if [ ! -f "$exe" ]; then echo "$name: $exe not built, skipped"; return; fi
+  if [ -f "$pidfile" ] && kill -0 "$(cat "$pidfile")" 2>/dev/null; then echo "$name: already running"; return; fi
+  setsid bash -c 'tail -f /dev/null | exec mono "$0"' "$exe" >"$RUN/logs/$name.log" 2>&1 &
+  echo $! >"$pidfile"
+  for _ in $(seq 60); do
+    if [ "$(curl -s -o /dev/null -w '%{http_code}' "$url")" != 000 ]; then echo "$name: up at $url"; return; fi
+    sleep 1
+  done
+  echo "$name: did not answer at $url (see run/logs/$name.log)"
+  failed+=("$name")
+}
+
+start_service ConfigurationService 050_ConfigurationService/bin/Debug/net48/ConfigurationService.exe http://localhost:8081/properties/Services
+start_service AuthorizationService stubs/AuthorizationService/bin/Debug/net48/AuthorizationService.exe http://localhost:8082/
+start_service TenantService stubs/TenantService/bin/Debug/net48/TenantService.exe http://localhost:8083/
+start_service EventService 051_EventService/bin/Debug/net48/EventService.exe http://localhost:8088/swagger/docs/v1
+
+[ ${#failed[@]} -eq 0 ] || { echo "Not answering: ${failed[*]}"; exit 1; }
