@@ -74,5 +74,6 @@ start_service ConfigurationService 050_ConfigurationService/bin/Debug/net48/Conf
 start_service AuthorizationService stubs/AuthorizationService/bin/Debug/net48/AuthorizationService.exe http://localhost:8082/
 start_service TenantService stubs/TenantService/bin/Debug/net48/TenantService.exe http://localhost:8083/
 start_service EventService 051_EventService/bin/Debug/net48/EventService.exe http://localhost:8088/swagger/docs/v1
+start_service AuditLogService 026_AuditLogService/bin/Debug/net48/AuditLogService.exe http://localhost:8089/AuditLogService/swagger/docs/v1
 
 [ ${#failed[@]} -eq 0 ] || { echo "Not answering: ${failed[*]}"; exit 1; }
