@@ -25,7 +25,7 @@ namespace RalvoRix.Db.Repositories {
 		
 		public int? GetLatestVersion(string indicatorId)
 		{
-			return Query(s => s.IndicatorId == indicatorId).Max(s => s.Version) ;
+			return Query(s => s.IndicatorId == indicatorId).Max(s => (int?)s.Version) ;
 		}
 		
 		public Settings GetLatestSettings(string indicatorId)
