@@ -9,6 +9,7 @@ using AuditLogService.Db.Data;
 using ConfigurationService.Repository.Data;
 using Npgsql;
 using RalvoRix.Db;
+using WindowsAuthorizationService;
 using WindowsLogService.Db;
 using Xunit;
 
@@ -29,6 +30,7 @@ namespace Data.Tests
             ["AuditLog"] = () => new AuditLogDbContext(ConnectionString, false),
             ["Configuration"] = () => new ConfigurationDbContext(),
             ["WindowsLog"] = () => new WindowsLogServiceDbContext(),
+            ["Users"] = () => new DorriNoAuthorizationContext(),
             ["Indicator"] = () => new NorviViaDbContext(ConnectionString, false),
             ["IndicatorMaster"] = () => new NorviViaMasterDbContext(ConnectionString, false),
         };

@@ -3,7 +3,7 @@ using Microsoft.SqlServer.Management.Common;
 using Microsoft.SqlServer.Management.Smo;
 using System;
 using System.Configuration;
-using System.Data.SqlClient;
+using Microsoft.Data.SqlClient; // SMO 181 (the served version) takes Microsoft.Data.SqlClient connections
 using System.IO;
 
 namespace DatabaseBackupRestoreService
