@@ -56,7 +56,8 @@ namespace WindowsLogService
             appBuilder.UseWebApi(config);
             // The controller uses the static Mapper, so it has to be initialized here before any
             // request is mapped.
-            MapperConfig.Configure();
+            // The import reads the users through 024's repository, which maps with 024's maps.
+            AutoMapper.Mapper.Initialize(cfg => { MapperConfig.Configure(cfg); WindowsAuthorizationService.MapperConfig.Configure(cfg); });
         }
     }
 

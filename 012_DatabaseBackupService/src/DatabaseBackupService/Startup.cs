@@ -28,6 +28,8 @@ namespace DatabaseBackupService
         public void Configuration(IAppBuilder appBuilder)
         {
             var httpConfiguration = new HttpConfiguration();
+            // The controller's actions carry attribute routes only (the standalone registers them the same way).
+            WebApiConfig.Register(httpConfiguration);
 
             // This is the convention route, for controllers without attribute routes.
             httpConfiguration.Routes.MapHttpRoute(
