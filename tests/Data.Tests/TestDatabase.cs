@@ -11,6 +11,7 @@ using CaseReportService.Db.Data;
 using MeasurementService.Db.Data;
 using Npgsql;
 using RalvoRix.Db;
+using WindowsAuthorizationService;
 using WindowsLogService.Db;
 using Xunit;
 
@@ -31,6 +32,7 @@ namespace Data.Tests
             ["AuditLog"] = () => new AuditLogDbContext(ConnectionString, false),
             ["Configuration"] = () => new ConfigurationDbContext(),
             ["WindowsLog"] = () => new WindowsLogServiceDbContext(),
+            ["Users"] = () => new DorriNoAuthorizationContext(),
             ["Indicator"] = () => new NorviViaDbContext(ConnectionString, false),
             ["IndicatorMaster"] = () => new NorviViaMasterDbContext(ConnectionString, false),
             ["Measurement"] = () => new MeasurementDbContext(ConnectionString, false),
