@@ -54,6 +54,20 @@ psql -d dorrino -q -1 -v ON_ERROR_STOP=1 \
   -c 'INSERT INTO "Configuration"."Properties" ("Realm", "Name", "Value", "Updated", "CreatedDate") SELECT "Realm", "Name", "Value", now(), now() FROM local_config' \
   < scripts/local-config.csv || exit 1
 
+# WindowsAuthorizationService fixes https://localhost:8091/: bind a self-signed certificate to the port, as the
+# installer does with netsh on Windows, the Mono way (httpcfg), and let Mono's clients trust it.
+if [ ! -f ~/.mono/httplistener/8091.cer ]; then
+  cert=$RUN/cert; mkdir -p "$cert"
+  openssl req -x509 -newkey rsa:2048 -nodes -keyout "$cert/key.pem" -out "$cert/cert.pem" -days 3650 -subj /CN=localhost \
+    -addext "subjectAltName=DNS:localhost,IP:127.0.0.1" 2>/dev/null &&
+  openssl x509 -in "$cert/cert.pem" -outform der -out "$cert/8091.cer" &&
+  openssl rsa -in "$cert/key.pem" -outform PVK -pvk-none -out "$cert/8091.pvk" 2>/dev/null &&
+  httpcfg -add -port 8091 -cert "$cert/8091.cer" -pvk "$cert/8091.pvk" >/dev/null &&
+  cert-sync --quiet --user "$cert/cert.pem" || echo "WindowsAuthorizationService: no certificate bound to 8091"
+fi
+# WindowsLogService reads logons from the event log: Mono's file-based local log.
+export MONO_EVENTLOG_TYPE=local:$RUN/eventlog
+
 # start_service NAME EXE URL: starts EXE under mono with a standard input that stays open, then waits
 # until URL answers (any HTTP status). A missing EXE is skipped.
 start_service() {
@@ -63,7 +77,7 @@ start_service() {
   setsid bash -c 'tail -f /dev/null | exec mono "$0"' "$exe" >"$RUN/logs/$name.log" 2>&1 &
   echo $! >"$pidfile"
   for _ in $(seq 60); do
-    if [ "$(curl -s -o /dev/null -w '%{http_code}' "$url")" != 000 ]; then echo "$name: up at $url"; return; fi
+    if [ "$(curl -sk -o /dev/null -w '%{http_code}' "$url")" != 000 ]; then echo "$name: up at $url"; return; fi
     sleep 1
   done
   echo "$name: did not answer at $url (see run/logs/$name.log)"
@@ -75,5 +89,8 @@ start_service AuthorizationService stubs/AuthorizationService/bin/Debug/net48/Au
 start_service TenantService stubs/TenantService/bin/Debug/net48/TenantService.exe http://localhost:8083/
 start_service EventService 051_EventService/bin/Debug/net48/EventService.exe http://localhost:8088/swagger/docs/v1
 start_service AuditLogService 026_AuditLogService/bin/Debug/net48/AuditLogService.exe http://localhost:8089/AuditLogService/swagger/docs/v1
+start_service WindowsLogService 010_WindowsLogService/bin/Debug/net48/WindowsLogService.exe http://localhost:8090/api/windowsLog
+start_service WindowsAuthorizationService 024_WindowsAuthorizationService/bin/Debug/net48/WindowsAuthorizationService.exe https://localhost:8091/api/Users/GetDorriNoUserTypes
+start_service DatabaseBackupService 012_DatabaseBackupService/bin/Debug/net48/DatabaseBackupService.exe http://localhost:9000/DatabaseBackupService/api/databasebackup/getBackupConfiguration
 
 [ ${#failed[@]} -eq 0 ] || { echo "Not answering: ${failed[*]}"; exit 1; }
