@@ -194,7 +194,7 @@ namespace DorriNo.StandaloneApp
                 catch (AutomaticMigrationsDisabledException e)
                 {
                     log.Error($"Could not migrate db - the database is out of date ", e);
-                    if (backendStartup.DatabaseAttachment == DatabaseAttachments.Yes)
+                    if (backendStartup.DatabaseAttachment == DatabaseAttachments.DetachAndAttach)
                     {
                         // do not attempt to use a dropped db
                         i++;

@@ -6,9 +6,6 @@ using System.Windows.Input;
 using CefSharp;
 using CefSharp.Internals;
 using DorriNo.StandaloneApp.Backend.Services;
-using DorriNo.StandaloneApp.Frontend.ApplicationService;
-using DorriNo.StandaloneApp.Frontend.AuditLog;
-using DorriNo.StandaloneApp.Frontend.MeasurementReport;
 using log4net;
 
 namespace DorriNo.StandaloneApp.Frontend
@@ -16,7 +13,6 @@ namespace DorriNo.StandaloneApp.Frontend
     using System.Windows;
     using GalaSoft.MvvmLight;
     using GalaSoft.MvvmLight.CommandWpf;
-    using Jalmetix.ChemLink.Utility;
     using Properties;
     using SystemReport;
 
@@ -98,13 +94,13 @@ namespace DorriNo.StandaloneApp.Frontend
             if (Application.Current?.MainWindow != null && Application.Current.MainWindow.Equals(this))
             {
                 var result = MessageBox.Show(this,
-                    string.Format(Resources.Do_you_really_want_to_close_X, "Lab Dashboard Suite")
+                    string.Format(Properties.Resources.Do_you_really_want_to_close_X, "Lab Dashboard Suite")
                     + Environment.NewLine
                     + Environment.NewLine
-                    + Resources.All_unsaved_changes_will_be_lost
+                    + Properties.Resources.All_unsaved_changes_will_be_lost
                     + Environment.NewLine
-                    + Resources.Devices_will_not_be_able_to_connect_or_process_any_pending_commands,
-                    string.Format(Resources.Close_X, "Lab Dashboard Suite"),
+                    + Properties.Resources.Devices_will_not_be_able_to_connect_or_process_any_pending_commands,
+                    string.Format(Properties.Resources.Close_X, "Lab Dashboard Suite"),
                     MessageBoxButton.OKCancel,
                     MessageBoxImage.Warning);
 

@@ -9,7 +9,6 @@ using DorriNo.Common.Autofac;
 using DorriNo.Common.Token;
 using DorriNo.StandaloneApp.Backend;
 using log4net;
-using Microsoft.Owin.Security;
 
 namespace DorriNo.StandaloneApp.Frontend.SystemReport
 {

@@ -13,7 +13,6 @@ using DorriNo.StandaloneApp.Backend.Services;
 using DorriNo.StandaloneApp.Frontend.SystemReport.Modules;
 using GalaSoft.MvvmLight.CommandWpf;
 using log4net;
-using Jalmetix.ChemLink.Utility;
 using DorriNo.StandaloneApp.Properties;
 
 namespace DorriNo.StandaloneApp.Frontend.SystemReport

@@ -5,7 +5,7 @@ using log4net;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using AuditLogService.Db.Data.Entity;
+using static AuditLogService.Db.Data.Entity;
 using AuditLogService.Extensions;
 
 namespace DorriNo.StandaloneApp.Backend.Services.Firmwares
@@ -25,12 +25,12 @@ namespace DorriNo.StandaloneApp.Backend.Services.Firmwares
             var v = version?.Split(':').LastOrDefault();
             if (v != null)
             {
-                _auditContext.Entry?.AddEntity(Types.RequestedFirmware, v);
+                _auditContext.Entry?.AddEntity(Types.FirmwareVersion, v);
             }
             if (FirmwareFileHelper.ValidVersion(v))
             {
                 var upgradePath = FirmwareFileHelper.FirmwareUpgradeFilePath;
-                _auditContext.Entry?.AddEntity(Types.SendFirmwareFile, upgradePath);
+                _auditContext.Entry?.AddEntity(Types.FilePath, upgradePath);
                 retVal = new FileStream(upgradePath, FileMode.Open, FileAccess.Read);
             }
             return Task.FromResult(retVal);
