@@ -67,6 +67,7 @@ if [ ! -f ~/.mono/httplistener/8091.cer ]; then
 fi
 # WindowsLogService reads logons from the event log: Mono's file-based local log.
 export MONO_EVENTLOG_TYPE=local:$RUN/eventlog
+mkdir -p "$RUN/eventlog/Security"
 
 # start_service NAME EXE URL: starts EXE under mono with a standard input that stays open, then waits
 # until URL answers (any HTTP status). A missing EXE is skipped.
