@@ -7,6 +7,8 @@ namespace ThreatSpectGateway
     /// </summary>
     public class AppProperties : AppPropertiesBase
     {
+        public static readonly PropertyDescriptor ServiceBaseUrl = new PropertyDescriptor("ThreatSpectGateway", "BaseUrl", "http://*:8092");
+
         public static AppPropertiesBase Instance { get; set; }
 
         public override void Preload(bool invalidateCache = false)

@@ -39,7 +39,7 @@ namespace ThreatSpectGateway
             // Registered as both types so consumers can ask for either the concrete class or the
             // base.
             builder.RegisterInstance(appProperties).AsSelf().As<AppPropertiesBase>();
-            builder.RegisterAllAttributedTypes(new[] { Assembly.GetExecutingAssembly() },true);
+            builder.RegisterAllAttributedTypes(new[] { Assembly.GetExecutingAssembly(), Assembly.Load("DorriNo.Common") },true);
             builder.RegisterType<FileSystem>().AsImplementedInterfaces();
 
             RegisterMiddlewares(builder,appProperties);

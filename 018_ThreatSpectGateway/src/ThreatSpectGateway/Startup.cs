@@ -25,11 +25,13 @@ namespace ThreatSpectGateway
             // UseTimer from these properties.
             AppProperties.Instance.Preload();
 
-            GlobalConfiguration.Configure(WebApiConfig.Register);
+            // Self-hosted: its own configuration, as WebHost's GlobalConfiguration needs IIS.
+            var config = new HttpConfiguration();
+            WebApiConfig.Register(config);
 
-            AutofacConfig.Register(app, AppProperties.Instance, GlobalConfiguration.Configuration);
+            AutofacConfig.Register(app, AppProperties.Instance, config);
 
-            GlobalConfiguration.Configure(SwaggerConfig.Register);
+            SwaggerConfig.Register(config);
     
             // Configured last; request handling relies on the static Mapper being initialized.
             MapperConfig.Configure();
