@@ -94,4 +94,9 @@ start_service WindowsLogService 010_WindowsLogService/bin/Debug/net48/WindowsLog
 start_service WindowsAuthorizationService 024_WindowsAuthorizationService/bin/Debug/net48/WindowsAuthorizationService.exe https://localhost:8091/api/Users/GetDorriNoUserTypes
 start_service DatabaseBackupService 012_DatabaseBackupService/bin/Debug/net48/DatabaseBackupService.exe http://localhost:9000/DatabaseBackupService/api/databasebackup/getBackupConfiguration
 
+# The blob repository Default (BlobRepositoryService/DefaultConnectionString) is the master database.
+create_database dorrino_master schema/Blob.sql
+start_service BlobRepositoryService 037_BlobRepositoryService/bin/Debug/net48/BlobRepositoryService.exe http://localhost:8086/BlobRepositoryService/swagger/docs/v1
+start_service CaseReportService 027_CaseReportService/bin/Debug/net48/CaseReportService.exe http://localhost:8087/CaseReportService/swagger/docs/v1
+
 [ ${#failed[@]} -eq 0 ] || { echo "Not answering: ${failed[*]}"; exit 1; }

@@ -6,7 +6,6 @@ using DorriNo.Common.Db;
 using DorriNo.Common.Utils;
 using System;
 using System.Linq;
-using WebAppGatewayApi;
 
 namespace CaseReportService
 {
@@ -47,7 +46,7 @@ namespace CaseReportService
                     caseReport.Items = caseReport.Items.OrderBy(i => i.Order).ToList();
                 });
 
-            cfg.CreateMap<WebAppGatewayApi.CaseReport.Dto.CaseReportWebDto, CaseReportDto>();
+            // CaseReportWebDto -> CaseReportDto lives in the gateway (007 CaseReportMappingProfile): this service never receives one.
 
             cfg.CreateMap<CaseReportItemDto, CaseReportItem>()
                 .ForMember(m => m.CaseReportId, o => o.Ignore())
@@ -66,7 +65,7 @@ namespace CaseReportService
         /// </summary>
         private static string GetCaseReportDescription(CaseReport caseReport, object _)
         {
-            var caseReportItem = caseReport.Items.FirstOrDefault(item => item.ItemType == CaseReportItemType.RichText);
+            var caseReportItem = caseReport.Items.FirstOrDefault(item => item.ItemType == Db.Data.CaseReportItemType.Html);
             
             if (caseReportItem == null)
             {
@@ -102,7 +101,8 @@ namespace CaseReportService
             return instance.ForMember(m => m.CreatedBy, opt => opt.Ignore())
                                 .ForMember(m => m.CreatedDate, opt => opt.Ignore())
                                 .ForMember(m => m.UpdatedBy, opt => opt.Ignore())
-                                .ForMember(m => m.UpdatedDate, opt => opt.Ignore());
+                                .ForMember(m => m.UpdatedDate, opt => opt.Ignore())
+                                .ForMember(m => m.UpdateCount, opt => opt.Ignore());
         }
     }
 }

@@ -84,7 +84,7 @@ namespace BlobRepositoryService.Controllers {
           // The body is produced while the response is sent, so exceptions inside this delegate
           // are not caught by the handler below.
           r.Content = new PushStreamContent(async (stream, httpContent, transportContext) => {
-            using(var binaryWriter = new BinaryWriter(stream, Encoding.UTF8)) {
+            using(var binaryWriter = new BinaryWriter(stream, Encoding.UTF8, true)) {
               binaryWriter.Write(ProtocolName.ToCharArray());
               binaryWriter.Write(ProtocolVersion);
               // Paths are fetched 512 per repository call; for example, 1300 paths make batches of
@@ -154,7 +154,7 @@ namespace BlobRepositoryService.Controllers {
       if(entry == null) return;
 
       foreach(var path in paths)
-        entry.AddEntity(AuditLogService.Db.Data.Entity.Types.File, path);
+        entry.AddEntity(AuditLogService.Db.Data.Entity.Types.Blob, path);
       _auditLogService.UpdateEntry(entry);
       _auditLogUnitOfWork.SaveChanges();
     }
@@ -196,8 +196,8 @@ namespace BlobRepositoryService.Controllers {
 
           // The store runs only after the audit entry is saved, so a failed upload is still
           // audited.
-          rep.PutBlob(blob);
-          r = Request.CreateResponse(HttpStatusCode.OK);
+          // The answer is the repository's: false when the path is taken and overwrite is not set.
+          r = Request.CreateResponse(HttpStatusCode.OK, rep.PutBlob(blob));
         }
       } catch(Exception e) {
         _log.Error($"Could not upload blob {path}.", e);

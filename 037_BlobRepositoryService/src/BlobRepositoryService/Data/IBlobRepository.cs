@@ -14,7 +14,7 @@ namespace BlobRepositoryService.Data {
     BlobOut GetBlob(string path);
     IEnumerable<BlobOutWithPath> GetBlobs(IEnumerable<string> paths);
     /// <summary>
-    /// The controller ignores the returned flag and answers 200 whenever no exception is thrown.
+    /// The controller answers the returned flag (200 either way).
     /// </summary>
     bool PutBlob(BlobIn blob);
     void PutBlobs(IEnumerable<BlobIn> blobs);
