@@ -95,4 +95,9 @@ start_service WindowsAuthorizationService 024_WindowsAuthorizationService/bin/De
 start_service DatabaseBackupService 012_DatabaseBackupService/bin/Debug/net48/DatabaseBackupService.exe http://localhost:9000/DatabaseBackupService/api/databasebackup/getBackupConfiguration
 start_service ThreatSpectGateway 018_ThreatSpectGateway/bin/Debug/net48/ThreatSpectGateway.exe http://localhost:8092/api/v1/version
 
+# The blob repository Default (BlobRepositoryService/DefaultConnectionString) is the master database.
+create_database dorrino_master schema/Blob.sql
+start_service BlobRepositoryService 037_BlobRepositoryService/bin/Debug/net48/BlobRepositoryService.exe http://localhost:8086/BlobRepositoryService/swagger/docs/v1
+start_service CaseReportService 027_CaseReportService/bin/Debug/net48/CaseReportService.exe http://localhost:8087/CaseReportService/swagger/docs/v1
+
 [ ${#failed[@]} -eq 0 ] || { echo "Not answering: ${failed[*]}"; exit 1; }
