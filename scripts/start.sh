@@ -93,5 +93,6 @@ start_service AuditLogService 026_AuditLogService/bin/Debug/net48/AuditLogServic
 start_service WindowsLogService 010_WindowsLogService/bin/Debug/net48/WindowsLogService.exe http://localhost:8090/api/windowsLog
 start_service WindowsAuthorizationService 024_WindowsAuthorizationService/bin/Debug/net48/WindowsAuthorizationService.exe https://localhost:8091/api/Users/GetDorriNoUserTypes
 start_service DatabaseBackupService 012_DatabaseBackupService/bin/Debug/net48/DatabaseBackupService.exe http://localhost:9000/DatabaseBackupService/api/databasebackup/getBackupConfiguration
+start_service IndicatorService 034_RalvoRix/bin/Debug/net48/RalvoRix.exe http://localhost:8084/IndicatorService/swagger/docs/v1
 
 [ ${#failed[@]} -eq 0 ] || { echo "Not answering: ${failed[*]}"; exit 1; }

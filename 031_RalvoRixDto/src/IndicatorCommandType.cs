@@ -20,5 +20,6 @@ namespace RalvoRix.Dto
         RebootDevice,
         FactoryCalibrationFromDevice,
         FactoryCalibrationToDevice,
+        GetActiveMeasurementHead,
     }
 }

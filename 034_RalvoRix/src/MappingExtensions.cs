@@ -1,16 +1,13 @@
 using AutoMapper;
 using DorriNo.Common.Db;
-using RalvoRix.Dto.Indicator.Models;
-using RalvoRix.Dto.Property.Models;
 using System.Linq.Expressions;
-using RalvoRix.Dto.Audit.Events;
 
 namespace RalvoRix
 {
 	internal static class MappingExtensions
 	{
 		/// <summary>
-		/// Leaves the four audit fields on BaseModel unmapped, so a mapping never overwrites them
+		/// Leaves the audit fields on BaseModel unmapped, so a mapping never overwrites them
 		/// and configuration validation does not report them.
 		/// </summary>
 		public static IMappingExpression<TSource, TDestination> IgnoreBaseModel<TSource, TDestination>(this IMappingExpression<TSource, TDestination> instance) where TDestination : BaseModel
@@ -18,7 +15,8 @@ namespace RalvoRix
 			return instance.ForMember(m => m.CreatedBy, o => o.Ignore())
 							.ForMember(m => m.CreatedDate, o => o.Ignore())
 							.ForMember(m => m.UpdatedBy, o => o.Ignore())
-							.ForMember(m => m.UpdatedDate, o => o.Ignore());
+							.ForMember(m => m.UpdatedDate, o => o.Ignore())
+							.ForMember(m => m.UpdateCount, o => o.Ignore());
 		}
 	}
 }

@@ -14,9 +14,9 @@ namespace RalvoRix
 
 		private static string GetXmlCommentsPath(string name)
 		{
-			// XML documentation files are looked up in the bin folder under the application base
+			// Self-hosted: the XML documentation files sit beside the program, in the application base
 			// directory.
-			return Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"bin\"), name);
+			return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name);
 		}
 	}
 }

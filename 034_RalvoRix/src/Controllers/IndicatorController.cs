@@ -127,9 +127,9 @@ namespace RalvoRix.Controllers
             EntryDto entry = _auditContext.Entry;
             if (entry != null)
             {
-                entry.AddEntity(Entity.Types.Firmware, firmware.Id.ToString(), null, null, firmware);
-                entry.AddEntity(Entity.Types.Version, firmware.Version, null, null, firmware);
-                entry.AddEntity(Entity.Types.FileName, firmware.FileName, null, null, null);
+                entry.AddEntity(Entity.Types.FirmwareId, firmware.Id.ToString(), null, null, firmware);
+                entry.AddEntity(Entity.Types.FirmwareVersion, firmware.Version, null, null, firmware);
+                entry.AddEntity(Entity.Types.FilePath, firmware.FileName, null, null, null);
             }
         }
 
@@ -138,7 +138,7 @@ namespace RalvoRix.Controllers
             EntryDto entry = _auditContext.Entry;
             if (entry != null)
             {
-                entry.AddEntity(Entity.Types.FileName, file.Id.ToString(), null, null, null);
+                entry.AddEntity(Entity.Types.FileId, file.Id.ToString(), null, null, null);
                 entry.AddEntity(Entity.Types.FilePath, file.Path, null, null, null);
             }
         }
@@ -147,7 +147,7 @@ namespace RalvoRix.Controllers
         {
             string indicatorFile = $"{fileType}:{fileId}";
             var entry = _auditContext.Entry;
-            entry?.AddEntity(Entity.Types.IndicatorFile, indicatorFile, null, null, null);
+            entry?.AddEntity(Entity.Types.InstrumentFileId, indicatorFile, null, null, null);
             commandService.CreateCommand(IndicatorCommandType.UpdateFileToDevice, indicatorId, false, GetUserName(), new List<string> { indicatorFile });
         }
 

@@ -11,6 +11,7 @@ using RalvoRix.Db.Data;
 using RalvoRix.Dto;
 using RalvoRix.Services;
 using System.Collections.Generic;
+using System.Linq;
 using System.Data.Entity.Core;
 using System.Web.Http;
 
@@ -61,7 +62,8 @@ namespace RalvoRix.Controllers
         [Route("list")]
         public IEnumerable<SettingsTemplateDto> GetTemplates()
         {
-            return Mapper.Map<IEnumerable<Settings>, IList<SettingsTemplateDto>>(settingsTemplateService.GetTemplates());
+            // Materialised first: PostgreSQL runs one command at a time on a connection, so users cannot lazy-load while the query is read.
+            return Mapper.Map<IEnumerable<Settings>, IList<SettingsTemplateDto>>(settingsTemplateService.GetTemplates().ToList());
         }
 
         [Route("")]

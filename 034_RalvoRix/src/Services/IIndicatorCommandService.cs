@@ -11,7 +11,7 @@ namespace RalvoRix.Services
     /// </summary>
     public interface IIndicatorCommandService
     {
-        void CreateCommand(IndicatorCommandType commandType, string indicatorId, bool isSystemCommand, string userName, IList<string> idList);
+        void CreateCommand(IndicatorCommandType commandType, string indicatorId, bool isSystemCommand, string userName, IList<string> idList = null);
         /// <summary>
         /// Only this overload returns IQueryable, so callers can add filters before the query
         /// executes.
@@ -23,7 +23,7 @@ namespace RalvoRix.Services
         /// <summary>
         /// Only this lookup takes a nullable status, unlike the other status filters.
         /// </summary>
-        IndicatorCommand GetLatestCreatedCommand(string indicatorId, IndicatorCommandType commandType, IndicatorCommandStatus? status, AccessMode accessMode);
+        IndicatorCommand GetLatestCreatedCommand(string indicatorId, IndicatorCommandType commandType, IndicatorCommandStatus? status = null, AccessMode accessMode = AccessMode.ReadOnly);
         /// <summary>
         /// Returns the base type. Use GetTypedCommand when the fields of the derived command are
         /// needed.

@@ -148,7 +148,7 @@ namespace RalvoRix.Services.Private
             {
                 return;
             }
-            entryDto.AddEntity(Entity.Types.Settings, settings.Id.ToString(), settings.Version, settings.SyncStatus.ToString(), settings);
+            entryDto.AddEntity(Entity.Types.IndicatorSettings, settings.Id.ToString(), settings.Version, settings.SyncStatus.ToString(), settings);
         }
     
     
@@ -161,7 +161,7 @@ namespace RalvoRix.Services.Private
             }
             // Device info has no version, so it is keyed by indicator id and passed -1 in the
             // version slot.
-            entryDto.AddEntity(Entity.Types.DeviceInfo, deviceInfo.IndicatorId, -1, deviceInfo.status.ToString(), deviceInfo);
+            entryDto.AddEntity(Entity.Types.Device, deviceInfo.IndicatorId, -1, deviceInfo.status.ToString(), deviceInfo);
         }
     
         /// <summary>

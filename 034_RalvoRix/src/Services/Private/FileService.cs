@@ -55,7 +55,7 @@ namespace RalvoRix.Services.Private
             if (_auditContext.Entry != null)
             {
                 EntryDto entryDto = _auditContext.Entry;
-                entryDto.AddEntity(Entity.Types.File, file.Id.ToString());
+                entryDto.AddEntity(Entity.Types.FileId, file.Id.ToString());
                 entryDto.AddEntity(Entity.Types.FilePath, file.Path);
             }
         }
@@ -66,7 +66,7 @@ namespace RalvoRix.Services.Private
             var logEntry = _auditContext.Entry;
             // The requested id is recorded before the lookup, so a failed lookup still shows in
             // the audit entry.
-            logEntry?.AddEntity(Entity.Types.File, $"{id}");
+            logEntry?.AddEntity(Entity.Types.FileId, $"{id}");
             var file = _fileRepositoryProvider(AccessMode.Read).GetById(id);
             if (file == null)
                 throw new ObjectNotFoundException($"File {id} not found.");

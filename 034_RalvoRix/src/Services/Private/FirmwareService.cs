@@ -70,9 +70,9 @@ namespace RalvoRix.Services.Private
             if (auditContext.Entry != null)
             {
                 EntryDto entryDto = auditContext.Entry;
-                entryDto.AddEntity(Entity.Types.Firmware, firmware.Id.ToString(), obj:firmware);
+                entryDto.AddEntity(Entity.Types.FirmwareId, firmware.Id.ToString(), obj:firmware);
                 entryDto.AddEntity(Entity.Types.FirmwareVersion, firmware.Version, obj: firmware);
-                entryDto.AddEntity(Entity.Types.File, firmware.FileName);
+                entryDto.AddEntity(Entity.Types.FilePath, firmware.FileName);
             }
         }
     

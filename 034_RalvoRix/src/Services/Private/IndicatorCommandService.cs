@@ -180,7 +180,7 @@ namespace RalvoRix.Services.Private
         private void UpdatedCommand(IndicatorCommand indicatorCommand, string userName)
         {
             if(auditContext.Entry != null){
-                auditContext.Entry.AddEntity(AuditLogService.Db.Data.Entity.Types.Command, indicatorCommand.Id, state: indicatorCommand.Status.ToString(), obj: indicatorCommand);
+                auditContext.Entry.AddEntity(AuditLogService.Db.Data.Entity.Types.IndicatorCommand, indicatorCommand.Id, state: indicatorCommand.Status.ToString(), obj: indicatorCommand);
             }
 			
 			if(indicatorCommand.Type == IndicatorCommandType.LibraryToDevice)

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using AuditLogService.Dto;
 using AuditLogService.Extensions;
-using AuditLogService.Db.Data.Entity;
+using static AuditLogService.Db.Data.Entity;
 using log4net;
 using DorriNo.Common;
 using RalvoRix.Db.Models;

@@ -31,7 +31,7 @@ namespace RalvoRix.Services.Private
 
         public void CreateIndicator(Indicator indicator, string userName)
         {
-            repositoryProvider(AccessMode.ReadWrite).Add(indicator, userName);
+            repositoryProvider(AccessMode.ReadWrite).Add(indicator, userName, false);
             // With no audit entry, the record is still saved and only the audit entity is skipped.
             _auditContext.Entry?.AddEntity(AuditLogService.Db.Data.Entity.Types.Device, indicator.IndicatorId, -1, obj: indicator);
         }

@@ -39,7 +39,7 @@ namespace RalvoRix.Services.Private
             {
                 return;
             }
-            entryDto.AddEntity(Entity.Types.Settings, settings.Id.ToString(), settings.Version, settings.SyncStatus.ToString(), settings);
+            entryDto.AddEntity(Entity.Types.IndicatorSettings, settings.Id.ToString(), settings.Version, settings.SyncStatus.ToString(), settings);
         }
         /// <inheritdoc />
         public void CreateOrUpdateTemplate(Settings settings, string userName)
