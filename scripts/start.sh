@@ -99,5 +99,6 @@ start_service ThreatSpectGateway 018_ThreatSpectGateway/bin/Debug/net48/ThreatSp
 create_database dorrino_master schema/Blob.sql
 start_service BlobRepositoryService 037_BlobRepositoryService/bin/Debug/net48/BlobRepositoryService.exe http://localhost:8086/BlobRepositoryService/swagger/docs/v1
 start_service CaseReportService 027_CaseReportService/bin/Debug/net48/CaseReportService.exe http://localhost:8087/CaseReportService/swagger/docs/v1
+start_service IndicatorService 034_RalvoRix/bin/Debug/net48/RalvoRix.exe http://localhost:8084/IndicatorService/swagger/docs/v1
 
 [ ${#failed[@]} -eq 0 ] || { echo "Not answering: ${failed[*]}"; exit 1; }
