@@ -225,13 +225,14 @@ namespace Indicator.Tests
             await host.Api<IConfigurationApi>(token).Post(new IndicatorConfigurationDto
             {
                 IndicatorId = "ind-set", Timestamp = DateTime.UtcNow,
-                Settings = new SettingsDto { locale = "sv-SE", users = new List<IndicatorUserDto>() },
+                Settings = new SettingsDto { locale = "sv-SE", users = new List<IndicatorUserDto>(), network = new SettingsNetworkDto { ipAddress = "10.0.0.7", wlan = new SettingsNetworkWlanDto { ssid = "lab" } } },
                 DeviceInfo = new DeviceInfoDto { MacAddress = "00:11:22:33:44:55" }
             });
             var configurations = host.Api<IConfigurationApi>();
 
             var read = await configurations.Get("ind-set");
             Assert.Equal(("sv-SE", SyncStatus.Synced, "00:11:22:33:44:55"), (read.Settings.locale, read.Settings.SyncStatus, read.DeviceInfo.MacAddress));
+            Assert.Equal(("10.0.0.7", "lab"), (read.Settings.network.ipAddress, read.Settings.network.wlan.ssid));
             await configurations.Post("ind-set", new SettingsDto { locale = "en-GB", users = new List<IndicatorUserDto>() });
             Assert.Equal(("en-GB", SyncStatus.NotSynced), ((await configurations.GetSettings("ind-set")).locale, (await configurations.GetSettings("ind-set")).SyncStatus));
             await configurations.Synchronize("ind-set");
