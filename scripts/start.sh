@@ -69,13 +69,13 @@ fi
 export MONO_EVENTLOG_TYPE=local:$RUN/eventlog
 mkdir -p "$RUN/eventlog/Security"
 
-# start_service NAME EXE URL: starts EXE under mono with a standard input that stays open, then waits
-# until URL answers (any HTTP status). A missing EXE is skipped.
+# start_service NAME EXE URL [ARGS...]: starts EXE (with ARGS) under mono with a standard input that stays open,
+# then waits until URL answers (any HTTP status). A missing EXE is skipped.
 start_service() {
   local name=$1 exe=$2 url=$3 pidfile=$RUN/pids/$1.pid
   if [ ! -f "$exe" ]; then echo "$name: $exe not built, skipped"; return; fi
   if [ -f "$pidfile" ] && kill -0 "$(cat "$pidfile")" 2>/dev/null; then echo "$name: already running"; return; fi
-  setsid bash -c 'tail -f /dev/null | exec mono "$0"' "$exe" >"$RUN/logs/$name.log" 2>&1 &
+  setsid bash -c 'tail -f /dev/null | exec mono "$0" "$@"' "$exe" "${@:4}" >"$RUN/logs/$name.log" 2>&1 &
   echo $! >"$pidfile"
   for _ in $(seq 60); do
     if [ "$(curl -sk -o /dev/null -w '%{http_code}' "$url")" != 000 ]; then echo "$name: up at $url"; return; fi
@@ -93,5 +93,13 @@ start_service AuditLogService 026_AuditLogService/bin/Debug/net48/AuditLogServic
 start_service WindowsLogService 010_WindowsLogService/bin/Debug/net48/WindowsLogService.exe http://localhost:8090/api/windowsLog
 start_service WindowsAuthorizationService 024_WindowsAuthorizationService/bin/Debug/net48/WindowsAuthorizationService.exe https://localhost:8091/api/Users/GetDorriNoUserTypes
 start_service DatabaseBackupService 012_DatabaseBackupService/bin/Debug/net48/DatabaseBackupService.exe http://localhost:9000/DatabaseBackupService/api/databasebackup/getBackupConfiguration
+# IndicatorGateway (039) is an IIS site: its folder gets the build output in bin/ and Web.config, AppSettings.config
+# and Global.asax; the IIS stand-in hosts it.
+site=$RUN/sites/IndicatorGateway
+if [ -f 039_IndicatorGatewayApi/bin/Debug/net48/IndicatorGatewayApi.dll ]; then
+  mkdir -p "$site/bin" && cp 039_IndicatorGatewayApi/bin/Debug/net48/*.dll 039_IndicatorGatewayApi/bin/Debug/net48/*.XML "$site/bin/" &&
+  cp 039_IndicatorGatewayApi/Web.config 039_IndicatorGatewayApi/AppSettings.config 039_IndicatorGatewayApi/Global.asax "$site/"
+fi
+start_service IndicatorGateway stubs/IISHost/bin/Debug/net48/IISHost.exe http://localhost:9093/api/system/ping "$site" http://localhost:9093/
 
 [ ${#failed[@]} -eq 0 ] || { echo "Not answering: ${failed[*]}"; exit 1; }

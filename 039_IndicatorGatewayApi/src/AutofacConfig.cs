@@ -2,6 +2,7 @@ using System;
 using System.IO.Abstractions;
 using System.Reflection;
 using AuditLogService.Client;
+using AuthorizationService.Client;
 using Autofac;
 using Autofac.Integration.Owin;
 using Autofac.Integration.WebApi;
@@ -18,6 +19,7 @@ using IndicatorGatewayApi.Measurement.Services;
 using IndicatorGatewayApi.Measurement.Services.Internal;
 using TenantService.Client;
 using DorriNo.Common.Web.Owin.Middleware;
+using DorriNo.Common.Web.Owin.Middleware.Private;
 using System.Web.Http;
 
 namespace IndicatorGatewayApi
@@ -72,6 +74,12 @@ namespace IndicatorGatewayApi
             builder.RegisterModule(new AuditLogServiceModule
                 {ServiceUrl = auditLogServiceUrl, MediaType = mediaType});
 
+            var authorizationServiceUrl = appProperties.GetProperty(AppPropertiesBase.AuthorizationServiceUrl).StringValue();
+            builder.RegisterModule(new AuthorizationServiceModule {ServiceUrl = authorizationServiceUrl, MediaType = mediaType});
+            builder.RegisterType<CipherTokenVerifier>().AsImplementedInterfaces();
+
+            var eventServiceUrl = appProperties.GetProperty(AppPropertiesBase.EventServiceUrl).StringValue();
+            builder.RegisterModule(new EventServiceModule {ServiceUrl = eventServiceUrl, MediaType = mediaType});
             builder.RegisterType<EventClient>().AsImplementedInterfaces().WithParameter("serviceName",
                 "Indicator Gateway");
         }

@@ -4,7 +4,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using System.Web.Http;
-using AuditLogService.Db.Data.Entity;
+using static AuditLogService.Db.Data.Entity;
 using AuditLogService.Extensions;
 using DorriNo.Common.Web;
 using IndicatorGatewayApi.Indicator.Services;
@@ -42,7 +42,7 @@ namespace IndicatorGatewayApi.Indicator.Controllers
         {
             // Records the requested id in the audit entry before any lookup, so unknown types and
             // misses are also recorded. This is skipped when the request has no audit entry.
-            auditContext.Entry?.AddEntity(Types.File, fileId);
+            auditContext.Entry?.AddEntity(Types.FileId, fileId);
             HttpResponseMessage result = null;
             // The prefix picks the source. "fw:" ids go to the firmware service with the prefix
             // still attached, and "file:" ids go to the file API.

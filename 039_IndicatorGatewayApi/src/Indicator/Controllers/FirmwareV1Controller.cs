@@ -3,7 +3,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using System.Web.Http;
-using AuditLogService.Db.Data.Entity;
+using static AuditLogService.Db.Data.Entity;
 using AuditLogService.Extensions;
 using DorriNo.Common.Web;
 using IndicatorGatewayApi.Indicator.Services;
@@ -37,7 +37,7 @@ namespace IndicatorGatewayApi.Indicator.Controllers
         public async Task<HttpResponseMessage> GetFirmwareFile(string version)
         {
             // The version string itself is recorded as the audited file id.
-            auditContext.Entry?.AddEntity(Types.File, version);
+            auditContext.Entry?.AddEntity(Types.FileId, version);
             var result = new HttpResponseMessage(HttpStatusCode.OK);
             // Errors from the service are not caught here and propagate to the caller.
             var firmware = await firmwareService.GetFirmwareFile(version);

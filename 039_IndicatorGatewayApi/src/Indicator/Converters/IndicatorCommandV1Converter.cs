@@ -26,7 +26,7 @@ namespace IndicatorGatewayApi.Indicator.Converters
         private IndicatorCommandV1Dto ToTypedCommand(JObject obj)
         {
             var command = obj.ToObject<IndicatorCommandV1Dto>();
-            return command.Type == IndicatorCommandTypeV1.Log
+            return command.Type == IndicatorCommandTypeV1.LogFromDevice
                 ? obj.ToObject<LogCommandV1Dto>()
                 : command;
         }

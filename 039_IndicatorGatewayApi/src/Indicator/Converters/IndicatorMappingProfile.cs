@@ -121,7 +121,7 @@ namespace IndicatorGatewayApi.Indicator.Converters
 
             // Going back to V1, enable is true for every type except None.
             CreateMap<SettingsInstrumentScanAutoExposureDto, SettingsInstrumentScanAutoExposureV1Dto>()
-                .ForMember(m => m.enable, o => o.MapFrom(s => s.type != AutoExposureType.None));
+                .ForMember(m => m.enable, o => o.MapFrom(s => s.type != AutoExposureType.Off));
 
             CreateMap<SettingsInstrumentScanDto, SettingsInstrumentScanV1Dto>();
 
@@ -162,9 +162,9 @@ namespace IndicatorGatewayApi.Indicator.Converters
         /// </summary>
         private object MapAutoExposureType(SettingsInstrumentScanAutoExposureV1Dto arg, object c)
         {
-            return arg.type != AutoExposureTypeV1.None
+            return arg.type != AutoExposureTypeV1.Off
                 ? (object)arg.type
-                : (arg.enable ? AutoExposureType.Device : AutoExposureType.None);
+                : (arg.enable ? AutoExposureType.Standard : AutoExposureType.Off);
         }
 
         /// <summary>

@@ -168,8 +168,8 @@ namespace IndicatorGatewayApi.Measurement.Converters
                     o.Condition(c => c.Identify?.MixtureCompoundSolution != null);
                     o.MapFrom(s => s.Identify.MixtureCompoundSolution.MixturesSolutionSpectrum.FirstOrDefault());
                 })
-                .ForMember(m => m.StatusId, o => o.NullSubstitute(ResultId.Success))
-                .ForMember(m => m.StatusShift, o => o.NullSubstitute(ResultShift.NotShifted))
+                .ForMember(m => m.StatusId, o => o.NullSubstitute(ResultId.Ok))
+                .ForMember(m => m.StatusShift, o => o.NullSubstitute(ResultShift.None))
                 .AfterMap((measurementResultV1Dto, measurementResultDto) =>
                 {
                     // ResultMatches is ignored in the member map and filled here. This goes

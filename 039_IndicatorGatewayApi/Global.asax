@@ -1,0 +1,1 @@
+<%@ Application Codebehind="WebApiApplication.cs" Inherits="IndicatorGatewayApi.WebApiApplication" Language="C#" %>
