@@ -39,6 +39,7 @@ create_database() {
 }
 create_database dorrino $(ls schema/*.sql | grep -v '/IndicatorMaster\.sql$')
 create_database dorrino_master schema/IndicatorMaster.sql
+create_database dorrino_specstore schema/Measurement.sql
 
 # Builds when a service program is missing or older than a source file.
 newest=$(ls -t 050_ConfigurationService/bin/Debug/net48/ConfigurationService.exe 051_EventService/bin/Debug/net48/EventService.exe 2>/dev/null | tail -1)
@@ -93,5 +94,6 @@ start_service AuditLogService 026_AuditLogService/bin/Debug/net48/AuditLogServic
 start_service WindowsLogService 010_WindowsLogService/bin/Debug/net48/WindowsLogService.exe http://localhost:8090/api/windowsLog
 start_service WindowsAuthorizationService 024_WindowsAuthorizationService/bin/Debug/net48/WindowsAuthorizationService.exe https://localhost:8091/api/Users/GetDorriNoUserTypes
 start_service DatabaseBackupService 012_DatabaseBackupService/bin/Debug/net48/DatabaseBackupService.exe http://localhost:9000/DatabaseBackupService/api/databasebackup/getBackupConfiguration
+start_service MeasurementService 017_MeasurementService/bin/Debug/net48/MeasurementService.exe http://localhost:8085/MeasurementService/swagger/docs/v1
 
 [ ${#failed[@]} -eq 0 ] || { echo "Not answering: ${failed[*]}"; exit 1; }

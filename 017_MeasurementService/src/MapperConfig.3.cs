@@ -18,13 +18,13 @@ namespace MeasurementService
 			// instances with the source record.
 			cfg.CreateMap<SubstanceInformationRecordV1Dto, MeasurementService.Dto.SubstanceDataDto>()
 				.ForMember(m => m.CustomData, expression => expression.MapFrom(f => f))
-				.ForMember(m => m.DataTypes, expression => expression.MapFrom(f => f.EntrySubstanceInfoList.Select(m => (MeasurementService.Dto.SubstanceInformationType)m.EntrySubstanceInfoType).ToList()))
-				.ForMember(m => m.Language, expression => expression.MapFrom(f => f.EntryLanguage))
+				.ForMember(m => m.DataTypes, expression => expression.MapFrom(f => f.EntrySubstanceInfoList.Select(m => (MeasurementService.Dto.SubstanceInformationType)m).ToList()))
+				.ForMember(m => m.Language, expression => expression.MapFrom(f => MeasurementService.Converters.LanguageConverter.FromIndicatorLanguage(f.EntryLanguage)))
 				.ForMember(m => m.CasList, expression => expression.MapFrom(f => f.EntrySubstanceBasicInfo.EntryCasList.Select(m => m).ToList()))
 				.ForMember(m => m.Name, expression => expression.MapFrom(f => f.EntrySubstanceBasicInfo.EntryName))
 				.ForMember(m => m.Notes, expression => expression.MapFrom(f => f.EntrySubstanceBasicInfo.EntryNotes))
 				.ForMember(m => m.ReferenceUriList, expression => expression.MapFrom(f => f.EntrySubstanceBasicInfo.EntryReferenceUriList.Select(m => m).ToList()))
-				.ForMember(m => m.RegulatoryType, expression => expression.MapFrom(f => (int)f.EntrySubstanceBasicInfo.EntryRegulatoryType))
+				.ForMember(m => m.RegulatoryType, expression => expression.MapFrom(f => f.EntrySubstanceBasicInfo.EntryRegulatoryType))
 				.ForMember(m => m.SynonymList, expression => expression.MapFrom(f => f.EntrySubstanceBasicInfo.EntrySynonymList.Select(m => m).ToList()))
 				.ForMember(m => m.GhsData, expression => expression.MapFrom(f => f.EntrySubstanceInfo.EntryGhsInfo))
 				;
@@ -70,13 +70,13 @@ namespace MeasurementService
 			// spectrum type. Context, Sensor and Spectra are all built from the same
 			// MeasurementData through the maps below.
 			cfg.CreateMap<MeasurementService.Dto.FactoryLibraryItemDto, MeasurementV1Dto>()
-				.ForMember(m => m.EntryId, expression => expression.MapFrom(f => f.SubstanceId))
+				.ForMember(m => m.EntryId, expression => expression.MapFrom(f => $"201-{f.Id}"))
 				.ForMember(m => m.EntryVersion, expression => expression.MapFrom(f => 1))
 				.ForMember(m => m.Context, expression => expression.MapFrom(f => f.MeasurementData))
 				.ForMember(m => m.EntryCompoundInfo, expression => expression.MapFrom(f => f))
-				.ForMember(m => m.EntrySpectrumType, expression => expression.MapFrom(f => SpectrumTypeV1.eAbsorbance))
+				.ForMember(m => m.EntrySpectrumType, expression => expression.MapFrom(f => SpectrumTypeV1.RamanSpectrum))
 				.ForMember(m => m.EntryStructVersion, expression => expression.MapFrom(f => 1))
-				.ForMember(m => m.Result, expression => expression.MapFrom(f => f))
+				.ForMember(m => m.Result, expression => expression.Ignore())
 				.ForMember(m => m.EntryConfigIdList, expression => expression.MapFrom(f => new List<object>()))
 				.ForMember(m => m.Sensor, expression => expression.MapFrom(f => f.MeasurementData))
 				.ForMember(m => m.Spectra, expression => expression.MapFrom(f => f.MeasurementData))
@@ -85,36 +85,36 @@ namespace MeasurementService
 			// AggregationState is cast to a nullable enum by number. Category and action lists
 			// always export empty.
 			cfg.CreateMap<MeasurementService.Dto.FactoryLibraryItemDto, MeasurementCompoundInfoV1Dto>()
-				.ForMember(m => m.EntryAggregationState, expression => expression.MapFrom(f => (AggregationState?)f.AggregationState))
+				.ForMember(m => m.EntryAggregationState, expression => expression.MapFrom(f => (AggregationState?)f.MeasurementData.AggregationState))
 				.ForMember(m => m.EntryCategoryList, expression => expression.MapFrom(f => new List<string>()))
 				.ForMember(m => m.EntryActionIdList, expression => expression.MapFrom(f => new List<string>()))
-				.ForMember(m => m.EntryCasList, expression => expression.MapFrom(f => f.CasList))
-				.ForMember(m => m.EntryRegulatoryType, expression => expression.MapFrom(f => f.RegulatoryType))
-				.ForMember(m => m.EntryName, expression => expression.MapFrom(f => f.Name))
-				.ForMember(m => m.EntryNotes, expression => expression.MapFrom(f => f.Notes))
-				.ForMember(m => m.EntryReferenceUriList, expression => expression.MapFrom(f => f.ReferenceUriList))
-				.ForMember(m => m.EntrySynonymList, expression => expression.MapFrom(f => f.SynonymList))
+				.ForMember(m => m.EntryCasList, expression => expression.MapFrom(f => f.SubstanceData.First().CasList))
+				.ForMember(m => m.EntryRegulatoryType, expression => expression.MapFrom(f => DorriNo.Common.Utils.HexHelper.ToHex(f.SubstanceData.First().RegulatoryType)))
+				.ForMember(m => m.EntryName, expression => expression.MapFrom(f => GetSubstanceData(f).Name))
+				.ForMember(m => m.EntryNotes, expression => expression.MapFrom(f => GetSubstanceData(f).Notes))
+				.ForMember(m => m.EntryReferenceUriList, expression => expression.MapFrom(f => GetSubstanceData(f).ReferenceUriList))
+				.ForMember(m => m.EntrySynonymList, expression => expression.MapFrom(f => GetSubstanceData(f).SynonymList))
 				;
 
 			// Both resolution fields take the same Resolution value with no unit conversion, so a
 			// resolution of 4 is written as 4 cm-1 and also as 4 nm. The exposure mode is cast by
 			// number, so both enums must keep matching numeric values.
 			cfg.CreateMap<MeasurementService.Dto.MeasurementDataDto, MeasurementContextV1Dto>()
-				.ForMember(m => m.EntryCTemp, expression => expression.MapFrom(f => (object)f.ACquisitionParameter.CoolingTemperature))
-				.ForMember(m => m.EntryCm1Resolution, expression => expression.MapFrom(f => f.ACquisitionParameter.Resolution))
+				.ForMember(m => m.EntryCTemp, expression => expression.MapFrom(f => (object)f.CTemp))
+				.ForMember(m => m.EntryCm1Resolution, expression => expression.MapFrom(f => f.Cm1Resolution))
 				.ForMember(m => m.EntryGeolocation, expression => expression.MapFrom(f => f.Geolocation))
-				.ForMember(m => m.EntryInstrumentId, expression => expression.MapFrom(f => f.InstrumentId))
-				.ForMember(m => m.EntryKpaPressure, expression => expression.MapFrom(f => f.AtmspherePressure))
-				.ForMember(m => m.EntryLaserWavelength, expression => expression.MapFrom(f => f.MeasurParameter.ExciationWavelength))
+				.ForMember(m => m.EntryInstrumentId, expression => expression.MapFrom(f => f.DeviceId))
+				.ForMember(m => m.EntryKpaPressure, expression => expression.MapFrom(f => f.KpaPressure))
+				.ForMember(m => m.EntryLaserWavelength, expression => expression.MapFrom(f => f.LaserWavelength))
 				.ForMember(m => m.EntryLocation, expression => expression.MapFrom(f => f.Location))
-				.ForMember(m => m.EntryMwLaserPower, expression => expression.MapFrom(f => f.MeasurParameter.LaserPower))
-				.ForMember(m => m.EntryNmResolution, expression => expression.MapFrom(f => f.ACquisitionParameter.Resolution))
-				.ForMember(m => m.EntryNoScans, expression => expression.MapFrom(f => f.MeasurParameter.AccumulationsCount))
-				.ForMember(m => m.EntryExposureMode, expression => expression.MapFrom(f => (ExposureModeV1)f.MeasurParameter.ExposureMode))
-				.ForMember(m => m.EntryRHumidity, expression => expression.MapFrom(f => f.Humidity))
-				.ForMember(m => m.EntrySpectroscopist, expression => expression.MapFrom(f => f.Specturascopist))
+				.ForMember(m => m.EntryMwLaserPower, expression => expression.MapFrom(f => f.MwLaserPower))
+				.ForMember(m => m.EntryNmResolution, expression => expression.MapFrom(f => f.NmResolution))
+				.ForMember(m => m.EntryNoScans, expression => expression.MapFrom(f => f.NoScans))
+				.ForMember(m => m.EntryExposureMode, expression => expression.MapFrom(f => (ExposureModeV1)f.ExposureMode))
+				.ForMember(m => m.EntryRHumidity, expression => expression.MapFrom(f => f.RHumidity))
+				.ForMember(m => m.EntrySpectroscopist, expression => expression.MapFrom(f => f.Spectroscopist))
 				.ForMember(m => m.EntryTime, expression => expression.MapFrom(f => f.Time))
-				.ForMember(m => m.EntryTotScanTime, expression => expression.MapFrom(f => f.ACquisitionParameter.IntegrationTime))
+				.ForMember(m => m.EntryTotScanTime, expression => expression.MapFrom(f => f.TotScanTime))
 				;
 
 			// LocalDateTime converts to the server's own time zone, not the offset stored in the
@@ -130,7 +130,7 @@ namespace MeasurementService
 			cfg.CreateMap<MeasurementService.Dto.MeasurementDataDto, SensorV1Dto>()
 				.ForMember(m => m.Background, expression => expression.MapFrom(f => new List<List<string>>()))
 				.ForMember(m => m.Foreground, expression => expression.MapFrom(f => new List<List<string>>()))
-				.ForMember(m => m.SessionNumber, expression => expression.MapFrom(f => f.SessionId))
+				.ForMember(m => m.SessionNumber, expression => expression.MapFrom(f => f.SessionNo))
 				;
 
 			// Only processed spectra are carried over. Background and foreground spectra always
@@ -138,8 +138,8 @@ namespace MeasurementService
 			cfg.CreateMap<MeasurementService.Dto.MeasurementDataDto, SpectraV1Dto>()
 				.ForMember(m => m.Background, expression => expression.MapFrom(f => new List<SpectrumV1Dto>()))
 				.ForMember(m => m.Foreground, expression => expression.MapFrom(f => new List<SpectrumV1Dto>()))
-				.ForMember(m => m.ProcessedSpectrum, expression => expression.MapFrom(f => f.Spectrums))
-				.ForMember(m => m.SessionNumber, expression => expression.MapFrom(f => f.SessionId))
+				.ForMember(m => m.ProcessedSpectrum, expression => expression.MapFrom(f => new List<MeasurementService.Dto.SpectrumDto> { f.ProcessedSpectrum }))
+				.ForMember(m => m.SessionNumber, expression => expression.MapFrom(f => f.SessionNo))
 				;
 
 			// Quality values are read from the same SpectrumDto through the map that follows.
@@ -152,10 +152,10 @@ namespace MeasurementService
 			// Unlike factory items, the record version comes from VersionId. The struct version
 			// and data type are fixed at 1, and the config id list is always empty.
 			cfg.CreateMap<MeasurementService.Dto.SubstanceDataDto, SubstanceInformationRecordV1Dto>()
-				.ForMember(m => m.EntryId, expression => expression.MapFrom(f => f.SubstanceId))
-				.ForMember(m => m.EntryVersion, expression => expression.MapFrom(f => f.VersionId))
+				.ForMember(m => m.EntryId, expression => expression.Ignore())
+				.ForMember(m => m.EntryVersion, expression => expression.Ignore())
 				.ForMember(m => m.EntryConfigIdList, expression => expression.MapFrom(f => new List<object>()))
-				.ForMember(m => m.EntrySubstanceInfoList, expression => expression.MapFrom(f => f))
+				.ForMember(m => m.EntrySubstanceInfoList, expression => expression.MapFrom(f => f.DataTypes))
 				.ForMember(m => m.EntryLanguage, expression => expression.MapFrom(f => f.Language))
 				.ForMember(m => m.EntrySubstanceBasicInfo, expression => expression.MapFrom(f => f))
 				.ForMember(m => m.EntrySubstanceInfo, expression => expression.MapFrom(f => f))
@@ -181,7 +181,7 @@ namespace MeasurementService
 			// side.
 			cfg.CreateMap<MeasurementService.Dto.SubstanceDataDto, SubstanceInformationV1Dto>()
 				.ForMember(m => m.EntryCustomInfo, expression => expression.MapFrom(f => f.CustomData.Content))
-				.ForMember(m => m.EntryGhsInfo, expression => expression.MapFrom(f => f))
+				.ForMember(m => m.EntryGhsInfo, expression => expression.MapFrom(f => f.GhsData))
 				.ForMember(m => m.EntryNfpaInfo, expression => expression.MapFrom(f => new object()))
 				;
 

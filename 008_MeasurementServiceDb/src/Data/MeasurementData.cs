@@ -51,19 +51,19 @@ namespace MeasurementService.Db.Data
         /// This measurement's background spectrum.
         /// </summary>
         [IgnoreCompare]
-        public Spectrum Background { get; set; }
+        public virtual Spectrum Background { get; set; }
 
         /// <summary>
         /// This measurement's foreground spectrum.
         /// </summary>
         [IgnoreCompare]
-        public Spectrum Foreground { get; set; }
+        public virtual Spectrum Foreground { get; set; }
 
         /// <summary>
         /// This measurement's processed spectrum.
         /// </summary>
         [IgnoreCompare]
-        public Spectrum ProcessedSpectrum { get; set; }
+        public virtual Spectrum ProcessedSpectrum { get; set; }
 
         /// <summary>
         /// Device Id this spectrum was acquired with.

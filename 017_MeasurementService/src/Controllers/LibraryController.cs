@@ -170,11 +170,11 @@ namespace MeasurementService.Controllers
         /// </summary>
         private Dto.LibraryState LibraryStateConverter(LibraryState state, string checkedOutTo)
         {
-            if (checkedOutTo == GetUserName()) return Dto.LibraryState.CheckedOutByUser;
-            if (checkedOutTo != null) return Dto.LibraryState.CheckedOutByAnotherUser;
+            if (checkedOutTo == GetUserName()) return Dto.LibraryState.CheckedOutToYou;
+            if (checkedOutTo != null) return Dto.LibraryState.CheckedOutToOther;
             if (state.HasFlag(LibraryState.Draft)) return Dto.LibraryState.Draft;
             if (state.HasFlag(LibraryState.Published)) return Dto.LibraryState.Published;
-            if (state.HasFlag(LibraryState.CheckedIn)) return Dto.LibraryState.LegacyCheckedIn;
+            if (state.HasFlag(LibraryState.Locked)) return Dto.LibraryState.Locked;
             throw new Exception($"Invalid library state: {state}");
         }
 
@@ -269,7 +269,7 @@ namespace MeasurementService.Controllers
                 $"POST UpdateLibraryState {libraryId}/{libraryVersion} to state {state}/{checkedOutTo}");
             // Removing version 1 removes the whole library. Any other version, and every other
             // state, goes through a state update with the mapped state and check-out user.
-            if (state == Dto.LibraryState.Removed && libraryVersion == 1)
+            if (state == Dto.LibraryState.Deleted && libraryVersion == 1)
             {
                 _libraryService.RemoveLibrary(libraryId, GetUserName());
             }
@@ -565,8 +565,10 @@ namespace MeasurementService.Controllers
             var items = _libraryService.GetLibraryItems(libraryId, libraryVersion, paginationParameters).ToList();
             var spectrumDataIds = items.Select(i => i.MeasurementData.ProcessedSpectrum.SpectrumDataId).ToList();
             var blobs = await _blobRepositoryClient.GetBlobs(Repository.DefaultTenant, spectrumDataIds, true);
-            foreach (var blob in blobs)
+            // GetBlobs gives an enumerator over the response stream: read it once, then dispose it.
+            using (blobs) while (blobs.MoveNext())
             {
+                var blob = blobs.Current;
                 blobDictionary[blob.Path] = blob.Bytes;
             }
 
@@ -618,14 +620,14 @@ namespace MeasurementService.Controllers
                 // store counts as licensed.
                 switch (addLibraryItemsDto.LibraryItemSource)
                 {
-                    case Dto.LibraryItemSource.FromDetections:
+                    case Dto.LibraryItemSource.Measurements:
                         itemIds = _libraryService.AddLibraryItemsFromMeasurements(
                             libraryId,
                             addLibraryItemsDto.ObjectIds,
                             GetUserName());
                         licensedItemIds = new List<string>();
                         break;
-                    case Dto.LibraryItemSource.FromLibrary:
+                    case Dto.LibraryItemSource.Library:
                         itemIds = _libraryService.AddLibraryItemsFromLibrary(
                             libraryId,
                             addLibraryItemsDto.ObjectIds,
@@ -634,7 +636,7 @@ namespace MeasurementService.Controllers
                             out licensedItemIds,
                             GetUserName());
                         break;
-                    case Dto.LibraryItemSource.FromSpecStore:
+                    case Dto.LibraryItemSource.SpecStore:
                         itemIds = _libraryService.AddLibraryItemsFromSpecStore(
                             libraryId,
                             addLibraryItemsDto.FromCategoryId,
@@ -918,7 +920,7 @@ namespace MeasurementService.Controllers
             ILibraryFilePathProvider libraryFilePathProvider, int? libraryVersion = null)
         {
             List<string> createdFiles = new List<string>();
-            var library = _libraryService.GetLibrary(libraryId, libraryVersion, userName: GetUserName());
+            var library = _libraryService.GetLibrary(libraryId, libraryVersion, null, GetUserName());
             if (library == null || library.Library.State == LibraryState.Deleted)
                 throw NotFoundException("Item not found.");
 

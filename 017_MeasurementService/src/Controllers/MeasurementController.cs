@@ -236,8 +236,9 @@ namespace MeasurementService.Controllers
 
         private Task AddSpectrumToBlobService(MeasurementService.Db.Data.Spectrum spectrum, SpectrumDataDto data)
         {
-            // Measurement spectra go to the Measurements repository under SpectrumDataId.
-            return _blobRepositoryClient.PutBlob(data, BlobRepositoryService.Client.Repository.DefaultTenant, spectrum.SpectrumDataId);
+            // Measurement spectra go to the tenant's repository under SpectrumDataId, compressed as
+            // SpectrumService reads them.
+            return _blobRepositoryClient.PutBlob(data, BlobRepositoryService.Client.Repository.DefaultTenant, spectrum.SpectrumDataId, true);
         }
 
         private void AddLibraryItemReferences(AddMeasurementDto addMeasurementDto, Measurement measurement, Dictionary<string, LibraryItemDto> libraryItemLookup)
@@ -285,7 +286,7 @@ namespace MeasurementService.Controllers
                     var libraryItem = Mapper.Map<MeasurementService.Db.Data.LibraryItem>(libraryItemDto);
                     
                     //adding mirrored library items
-                    libraryItem.State = LibraryItemState.Editing;
+                    libraryItem.State = MeasurementService.Db.Data.LibraryItemState.PartialMirror;
                     _log.Info("Adding library item " + libraryItem.Id + " for library " + libraryItem.LibraryId + "/" + libraryItem.LibraryVersion + ".");
                     
                     PrepareSpectrum(libraryItemDto.MeasurementData.ProcessedSpectrum, libraryItem.MeasurementData.ProcessedSpectrum, spectra);
@@ -407,7 +408,7 @@ namespace MeasurementService.Controllers
         [Route("{measurementId}")]
         public async Task<MeasurementDetailsDto> GetMeasurement(string measurementId)
         {
-            var measurement = _measurementService.GetMeasurementWithResultLibraryitem(measurementId);
+            var measurement = _measurementService.GetMeasurementWithResultLibraryitem(measurementId, AccessMode.ReadOnly);
 
             if (measurement == null)
             {
@@ -435,7 +436,7 @@ namespace MeasurementService.Controllers
         [Route("{measurementId}/full/{spectrumFormat}")]
         public async Task<MeasurementDto> GetFullMeasurement(string measurementId, SpectrumFormat spectrumFormat)
         {
-            var measurement = _measurementService.GetMeasurement(measurementId);
+            var measurement = _measurementService.GetMeasurement(measurementId, AccessMode.ReadOnly);
 
             if (measurement == null)
             {
@@ -446,7 +447,7 @@ namespace MeasurementService.Controllers
             // afterwards, which the check below allows for.
             if (measurement.Result == null)
             {
-                measurement.Result = _measurementService.GetMeasurementResult(measurementId);
+                measurement.Result = _measurementService.GetMeasurementResult(measurementId, AccessMode.ReadOnly);
             }
 
             var data = Mapper.Map<MeasurementDto>(measurement);
@@ -468,7 +469,7 @@ namespace MeasurementService.Controllers
         [Route("{measurementId}/processedSpectrum/{spectrumFormat}")]
         public async Task<SpectrumDto> GetProcessedSpectrum(string measurementId, SpectrumFormat spectrumFormat)
         {
-            var measurement = _measurementService.GetMeasurement(measurementId);
+            var measurement = _measurementService.GetMeasurement(measurementId, AccessMode.ReadOnly);
 
             if (measurement == null)
             {

@@ -13,7 +13,8 @@ namespace MeasurementService.Helpers
         /// <summary>
         /// Found by name alone, which works only while string has a single Contains overload.
         /// </summary>
-        private static readonly MethodInfo ContainsMethod = typeof(string).GetMethod("Contains");
+        // Mono's string has more Contains overloads than .NET Framework's: name the one meant.
+        private static readonly MethodInfo ContainsMethod = typeof(string).GetMethod("Contains", new[] { typeof(string) });
 
         private static readonly MethodInfo StartsWithMethod =
             typeof(string).GetMethod("StartsWith", new[] { typeof(string) });

@@ -85,7 +85,7 @@ namespace MeasurementService.Services.Private
             // The comparison ignores key members, members marked IgnoreCompare, the created and
             // updated audit fields and differing runtime types. If the rest is equal, nothing is
             // written and no new version is made.
-            if (new CompareLogic(new ComparisonConfig() { IgnoreObjectTypes = true, AttributesToIgnore = { typeof(KeyAttribute), typeof(IgnoreCompareAttribute) }, MembersToIgnore = { nameof(BaseEntity.CreatedDate),nameof(BaseEntity.CreatedBy), nameof(BaseEntity.UpdatedDate), nameof(BaseEntity.UpdatedBy)} })
+            if (new CompareLogic(new ComparisonConfig() { IgnoreObjectTypes = true, AttributesToIgnore = { typeof(KeyAttribute), typeof(IgnoreCompareAttribute) }, MembersToIgnore = { nameof(BaseModel.CreatedDate),nameof(BaseModel.CreatedBy), nameof(BaseModel.UpdatedDate), nameof(BaseModel.UpdatedBy)} })
                 .Compare(existingImageCapture, imageCapture).AreEqual)
             {
                 log.Debug("Data is unchanged.");

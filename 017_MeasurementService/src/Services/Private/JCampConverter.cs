@@ -10,7 +10,7 @@ namespace MeasurementService.Services.Private
   /// </summary>
   internal static class JCampConverter
   {
-    public static IList<PointDto> GetJCampXy(string[] jCampData, bool limitRange)
+    public static IList<PointDto> GetJCampXy(this string[] jCampData, bool limitRange)
     {
       if (jCampData == null)
         return null;
@@ -62,7 +62,7 @@ namespace MeasurementService.Services.Private
             return pointList;
     }
 
-    public static List<string> GetJCampAsCsv(string[] jCampData, bool limitRange)
+    public static List<string> GetJCampAsCsv(this string[] jCampData, bool limitRange = false)
     {
       var ps = GetJCampXy(jCampData, limitRange);
 

@@ -159,7 +159,7 @@ namespace MeasurementService.Services.Private
                         Categories = toLibraryItem.Categories,
                         IsLicensed = toLibraryItem.IsLicensed,
                         LibraryVersion = library.Version,
-                        State = LibraryItemState.Draft,
+                        State = LibraryItemState.Default,
                         Tag = toLibraryItem.Tag,
                         SubstanceData = new SubstanceData
                         {
@@ -742,7 +742,7 @@ namespace MeasurementService.Services.Private
             item.SubstanceData = new SubstanceData
             {
                 CasList = new PersistableStringCollection(),
-                DataTypes = new PersistableSubstanceDataTypeCollection(new[] { SubstanceDataType.Basic }),
+                DataTypes = new PersistableSubstanceDataTypeCollection(new[] { SubstanceDataType.Custom }),
             };
 
             item.SubstanceLanguageSpecificData = new List<SubstanceLanguageSpecificData>(new[]

@@ -110,14 +110,14 @@ namespace MeasurementService.Services.Private
       // Audit data is recorded only when the request has an audit entry.
       if (auditEntry != null)
       {
-        auditEntry.AddEntity(Entity.Types.TypeMeasurement, measurement.Id, measurement.Version, measurement.State.ToString(), measurement);
-        auditEntry.AddEntity(Entity.Types.TypeDevice, measurement.MeasurementData.DeviceId);
-        auditEntry.AddEntity(Entity.Types.TypeDeviceSerialNumber, measurement.MeasurementData.DeviceSerialNumber);
-        auditEntry.AddEntity(Entity.Types.TypeSpectroscopist, measurement.MeasurementData.Spectroscopist);
+        auditEntry.AddEntity(Entity.Types.Measurement, measurement.Id, measurement.Version, measurement.State.ToString(), measurement);
+        auditEntry.AddEntity(Entity.Types.Device, measurement.MeasurementData.DeviceId);
+        auditEntry.AddEntity(Entity.Types.DeviceSerialNumber, measurement.MeasurementData.DeviceSerialNumber);
+        auditEntry.AddEntity(Entity.Types.Spectroscopist, measurement.MeasurementData.Spectroscopist);
         // SessionNo is optional and is audited only when present.
         if (measurement.MeasurementData.SessionNo != null)
         {
-          auditEntry.AddEntity(Entity.Types.TypeSessionNo, measurement.MeasurementData.SessionNo.Value.ToString());
+          auditEntry.AddEntity(Entity.Types.SessionNo, measurement.MeasurementData.SessionNo.Value.ToString());
         }
       }
     }
@@ -223,8 +223,8 @@ namespace MeasurementService.Services.Private
       {
         // The old version is audited after being set Inactive, so both versions appear with their
         // final states.
-        auditEntry.AddEntity(Entity.Types.TypeMeasurement, measurementId, measurement.Version, measurement.State.ToString(), measurement);
-        auditEntry.AddEntity(Entity.Types.TypeMeasurement, measurementId, updatedMeasurement.Version, updatedMeasurement.State.ToString(), updatedMeasurement);
+        auditEntry.AddEntity(Entity.Types.Measurement, measurementId, measurement.Version, measurement.State.ToString(), measurement);
+        auditEntry.AddEntity(Entity.Types.Measurement, measurementId, updatedMeasurement.Version, updatedMeasurement.State.ToString(), updatedMeasurement);
       }
     }
 

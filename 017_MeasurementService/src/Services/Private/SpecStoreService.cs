@@ -59,7 +59,7 @@ namespace MeasurementService.Services.Private
         return;
       }
 
-      auditEntry.AddEntity(Entity.Types.TypeLibrary, library.Id, library.Version, library.State.ToString(), library);
+      auditEntry.AddEntity(Entity.Types.Library, library.Id, library.Version, library.State.ToString(), library);
     }
 
     private void AuditLibraryItem(LibraryItem libraryItem)
@@ -71,7 +71,7 @@ namespace MeasurementService.Services.Private
       }
 
       // Library items are audited without a version.
-      auditEntry.AddEntity(Entity.Types.TypeLibraryItem, libraryItem.Id, null, libraryItem.State.ToString(), libraryItem);
+      auditEntry.AddEntity(Entity.Types.LibraryItem, libraryItem.Id, null, libraryItem.State.ToString(), libraryItem);
     }
 
     public IList<CategoryWithCount> GetCategories()
@@ -108,32 +108,34 @@ namespace MeasurementService.Services.Private
         AuditLibrary(specStoreItem.Library);
 
         var tenantItem = libraryItemRepository.GetLibraryItem(specStoreItem.LibraryId, specStoreItem.LibraryVersion, specStoreItem.Id, false);
+        // The spec store's blob path, taken before the tenant's save gives the spectrum its tenant id.
+        var specStoreSpectrumDataId = specStoreItem.MeasurementData.ProcessedSpectrum.SpectrumDataId;
 
         // A missing item is added and an incomplete one is overwritten. A complete one is left
         // alone, and its spectrum is not copied.
         if (tenantItem == null)
         {
           log.Debug($"Spec store item {specStoreItem.Id} for library {specStoreItem.LibraryId}/{specStoreItem.LibraryVersion} does not exist. Adding.");
-          specStoreItem.State = LibraryItemState.Active;
+          specStoreItem.State = LibraryItemState.Mirror;
           libraryItemRepository.Add(specStoreItem);
           // Keyed by SpectrumDataId so a spectrum shared by several items is copied only once.
-          spectrums[specStoreItem.MeasurementData.ProcessedSpectrum.SpectrumDataId] = specStoreItem.MeasurementData.ProcessedSpectrum;
+          spectrums[specStoreSpectrumDataId] = specStoreItem.MeasurementData.ProcessedSpectrum;
           AuditLibraryItem(specStoreItem);
           continue;
         }
 
-        if (tenantItem.State.HasFlag(LibraryItemState.Incomplete))
+        if (tenantItem.State.HasFlag(LibraryItemState.PartialMirror))
         {
           log.Debug($"Spec store item {specStoreItem.Id} for library {specStoreItem.LibraryId}/{specStoreItem.LibraryVersion} already exists, but is not complete. Updating.");
 
-          tenantItem.State = LibraryItemState.Active;
+          tenantItem.State = LibraryItemState.Mirror;
           tenantItem.Categories = specStoreItem.Categories;
           tenantItem.MeasurementData = specStoreItem.MeasurementData;
           tenantItem.SubstanceData = specStoreItem.SubstanceData;
           tenantItem.SubstanceLanguageSpecificData = specStoreItem.SubstanceLanguageSpecificData;
 
           libraryItemRepository.Update(tenantItem);
-          spectrums[specStoreItem.MeasurementData.ProcessedSpectrum.SpectrumDataId] = specStoreItem.MeasurementData.ProcessedSpectrum;
+          spectrums[specStoreSpectrumDataId] = specStoreItem.MeasurementData.ProcessedSpectrum;
           AuditLibraryItem(tenantItem);
         }
       }
@@ -142,9 +144,10 @@ namespace MeasurementService.Services.Private
       // blob copy leaves the rows saved.
       unitOfWork.SaveChanges();
 
-      // Each id maps to itself, so a blob keeps the same id in the tenant store.
+      // Each spec store path maps to the spectrum's tenant id, where SpectrumService reads it
+      // (target first, then the spec store as source).
       var spectrumIds = spectrums.ToDictionary(key => key.Key, value => value.Value.SpectrumDataId);
-      blobRepositoryClient.CopyBlobs(Repository.SpecStore, Repository.DefaultTenant, spectrumIds, false, true);
+      blobRepositoryClient.CopyBlobs(Repository.DefaultTenant, Repository.SpecStore, spectrumIds, false, true).Wait();
     }
 
     private Library GetOrCreateLibrary(Library library, ILibraryRepository libraryRepository)
@@ -161,7 +164,7 @@ namespace MeasurementService.Services.Private
       library.Data = null;
       library.LanguageSpecificData = null;
       library.LibraryItems = null;
-      library.State = LibraryState.Active;
+      library.State = LibraryState.Mirror;
 
       libraryRepository.Add(library, "", false);
       AuditLibrary(library);

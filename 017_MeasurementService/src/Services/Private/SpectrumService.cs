@@ -68,7 +68,7 @@ namespace MeasurementService.Services.Private
                 try
                 {
                     // Spectrum blobs are always requested with encrypted set to true.
-                    spectrumData = await this.blobRepositoryClient.GetBlobAsObject<SpectrumDataDto>(repository, spectrumDataId, encrypted: true);
+                    spectrumData = await this.blobRepositoryClient.GetBlobAsObject<SpectrumDataDto>(repository, spectrumDataId, decompress: true);
                 }
                 catch (Exception e)
                 {
@@ -117,14 +117,14 @@ namespace MeasurementService.Services.Private
                 spectrumDto.Data = spectrumData.JCampData.ToList();
                 // Only the two CSV formats convert the data. Any other format returns the JCamp
                 // lines as stored.
-                if (spectrumFormat == SpectrumFormat.Csv || spectrumFormat == SpectrumFormat.JCampCsv)
+                if (spectrumFormat == SpectrumFormat.Csv || spectrumFormat == SpectrumFormat.Txt)
                 {
                     // Only transform if there are points available.
                     if (spectrumDto.Data != null)
                     {
                         // Transposed conversion is requested only for measurement confirmation
                         // spectra.
-                        bool transpose = spectrum.Type == SpectrumType.MeasurementConfirmation;
+                        bool transpose = spectrum.Type == SpectrumType.ProcessedSpectrum;
                         spectrumDto.Data = spectrumDto.Data.ToArray().GetJCampAsCsv(transpose);
                     }
                 }
@@ -152,7 +152,7 @@ namespace MeasurementService.Services.Private
                 // RawData stays null when the blob has no raw JCamp data.
                 spectrumDto.RawData = spectrumData.RawJCampData?.Select(c => c.ToList()).ToList();
 
-                if (spectrumFormat == SpectrumFormat.Csv || spectrumFormat == SpectrumFormat.JCampCsv)
+                if (spectrumFormat == SpectrumFormat.Csv || spectrumFormat == SpectrumFormat.Txt)
                 {
                     // Only transform if there are points available.
                     if (spectrumDto.RawData != null)

@@ -1,0 +1,6 @@
+namespace MeasurementService.Services
+{
+    public interface IResultFileExportService
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using DorriNo.Common.Web.Swagger;
+using System;
+using System.IO;
+using System.Web.Http;
+
+namespace MeasurementService
+{
+    public class SwaggerConfig
+    {
+        public static void Register(HttpConfiguration config)
+        {
+            SwaggerUtil.EnableSwagger(config, "Measurement Service API", "Internal DorriNo micro-service.", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MeasurementService.xml"));
+        }
+    }
+}
