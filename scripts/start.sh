@@ -39,6 +39,7 @@ create_database() {
 }
 create_database dorrino $(ls schema/*.sql | grep -v '/IndicatorMaster\.sql$')
 create_database dorrino_master schema/IndicatorMaster.sql
+create_database dorrino_specstore schema/Measurement.sql
 
 # Builds when a service program is missing or older than a source file.
 newest=$(ls -t 050_ConfigurationService/bin/Debug/net48/ConfigurationService.exe 051_EventService/bin/Debug/net48/EventService.exe 2>/dev/null | tail -1)
@@ -109,5 +110,6 @@ if [ -f 039_IndicatorGatewayApi/bin/Debug/net48/IndicatorGatewayApi.dll ]; then
   cp 039_IndicatorGatewayApi/Web.config 039_IndicatorGatewayApi/AppSettings.config 039_IndicatorGatewayApi/Global.asax "$site/"
 fi
 start_service IndicatorGateway stubs/IISHost/bin/Debug/net48/IISHost.exe http://localhost:9093/api/system/ping "$site" http://localhost:9093/
+start_service MeasurementService 017_MeasurementService/bin/Debug/net48/MeasurementService.exe http://localhost:8085/MeasurementService/swagger/docs/v1
 
 [ ${#failed[@]} -eq 0 ] || { echo "Not answering: ${failed[*]}"; exit 1; }
