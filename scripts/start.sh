@@ -69,13 +69,14 @@ fi
 export MONO_EVENTLOG_TYPE=local:$RUN/eventlog
 mkdir -p "$RUN/eventlog/Security"
 
-# start_service NAME EXE URL: starts EXE under mono with a standard input that stays open, then waits
-# until URL answers (any HTTP status). A missing EXE is skipped.
+# start_service NAME EXE URL [ARGS...]: starts EXE (with ARGS) under mono with a standard input that stays open,
+# then waits until URL answers (any HTTP status). A missing EXE is skipped.
 start_service() {
   local name=$1 exe=$2 url=$3 pidfile=$RUN/pids/$1.pid
+  shift 3
   if [ ! -f "$exe" ]; then echo "$name: $exe not built, skipped"; return; fi
   if [ -f "$pidfile" ] && kill -0 "$(cat "$pidfile")" 2>/dev/null; then echo "$name: already running"; return; fi
-  setsid bash -c 'tail -f /dev/null | exec mono "$0"' "$exe" >"$RUN/logs/$name.log" 2>&1 &
+  setsid bash -c 'tail -f /dev/null | exec mono "$0" "$@"' "$exe" "$@" >"$RUN/logs/$name.log" 2>&1 &
   echo $! >"$pidfile"
   for _ in $(seq 60); do
     if [ "$(curl -sk -o /dev/null -w '%{http_code}' "$url")" != 000 ]; then echo "$name: up at $url"; return; fi
@@ -93,5 +94,9 @@ start_service AuditLogService 026_AuditLogService/bin/Debug/net48/AuditLogServic
 start_service WindowsLogService 010_WindowsLogService/bin/Debug/net48/WindowsLogService.exe http://localhost:8090/api/windowsLog
 start_service WindowsAuthorizationService 024_WindowsAuthorizationService/bin/Debug/net48/WindowsAuthorizationService.exe https://localhost:8091/api/Users/GetDorriNoUserTypes
 start_service DatabaseBackupService 012_DatabaseBackupService/bin/Debug/net48/DatabaseBackupService.exe http://localhost:9000/DatabaseBackupService/api/databasebackup/getBackupConfiguration
+# WebAppGateway (007) is an IIS site: its folder gets Web.config, AppSettings.config, Global.asax and bin/ (the build output).
+site=$RUN/sites/WebAppGateway
+mkdir -p "$site/bin" && cp -r 007_WebAppGatewayApi/bin/Debug/net48/. "$site/bin/" && cp 007_WebAppGatewayApi/{Web.config,AppSettings.config,Global.asax} "$site/" &&
+start_service WebAppGateway stubs/IISHost/bin/Debug/net48/IISHost.exe http://localhost:9092/swagger/docs/v1 "$site" http://*:9092/
 
 [ ${#failed[@]} -eq 0 ] || { echo "Not answering: ${failed[*]}"; exit 1; }

@@ -52,7 +52,7 @@ namespace WebAppGatewayApi.Controllers
                 return SyncStatus.NotSynced;
             }
 
-            if (settingsSyncStatus == SyncStatus.Failed || commandSyncStatus == SyncStatus.Error)
+            if (settingsSyncStatus == SyncStatus.Failed || commandSyncStatus == SyncStatus.Failed)
             {
                 return SyncStatus.Failed;
             }
@@ -62,7 +62,7 @@ namespace WebAppGatewayApi.Controllers
                 return SyncStatus.Pending;
             }
 
-            if (settingsSyncStatus == SyncStatus.Synced && commandSyncStatus == SyncStatus.Success && isOnline)
+            if (settingsSyncStatus == SyncStatus.Synced && commandSyncStatus == SyncStatus.Synced && isOnline)
             {
                 return SyncStatus.Synced;
             }

@@ -215,7 +215,7 @@ namespace WebAppGatewayApi.Controllers
         [Audit]
         public async Task Discard(string libraryId, int libraryVersion)
         {
-            await libraryApi.UpdateLibraryState(libraryId, libraryVersion, LibraryState.Discarded, null);
+            await libraryApi.UpdateLibraryState(libraryId, libraryVersion, LibraryState.DiscardedVersion, null);
         }
 
         [HttpDelete]
@@ -415,7 +415,7 @@ namespace WebAppGatewayApi.Controllers
                         // Any other state is reported as Deleted.
                         return new IndicatorWithLibraryInfoDto
                         {
-                            State = indicatorLibrary.State != IndicatorLibraryState.Published ? IndicatorLibraryState.Deleted : indicatorLibrary.State,
+                            State = indicatorLibrary.State != IndicatorLibraryState.Active ? IndicatorLibraryState.Removed : indicatorLibrary.State,
                             Title = indicatorLibrary.LibraryId + "/" + indicatorLibrary.LibraryVersion
                         };
                     }

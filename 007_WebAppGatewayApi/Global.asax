@@ -1,0 +1,1 @@
+<%@ Application Inherits="WebAppGatewayApi.WebApiApplication" Language="C#" %>

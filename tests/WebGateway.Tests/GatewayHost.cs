@@ -1,0 +1,195 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using System.Web.Http;
+using Autofac;
+using Common.Tests;
+using EventService.Client;
+using Microsoft.Owin.Hosting;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using WebAppGatewayApi;
+
+namespace WebGateway.Tests
+{
+    /// <summary>
+    /// The gateway as its Startup joins it (WebApiConfig, AutofacConfig, MapperConfig, EventConfig; not SwaggerConfig, whose
+    /// HostingEnvironment call turns Mono's configuration to a Web.config this test has not) on a free port; the sign-in and billing stand-ins in-process; one listener recording the calls that reach the other
+    /// back ends (each under its own base path) and keeping blobs; an SMTP listener keeping the mails; and a listener at
+    /// the ConfigurationService address of App.config serving the service URLs.
+    /// </summary>
+    public sealed class GatewayHost : IDisposable
+    {
+        public const string ConfigUrl = "http://localhost:29092/";
+        public const int SmtpPort = 29025;
+
+        public readonly ConcurrentQueue<string> Calls = new ConcurrentQueue<string>();
+        public readonly BlockingCollection<string> Mails = new BlockingCollection<string>();
+        public readonly string Url = $"http://localhost:{LocalServer.FreePort()}/";
+        private readonly ConcurrentDictionary<string, byte[]> blobs = new ConcurrentDictionary<string, byte[]>();
+        private readonly HttpListener config = new HttpListener();
+        private readonly TcpListener smtp = new TcpListener(IPAddress.IPv6Any, SmtpPort);
+        private readonly LocalServer backEnds;
+        private readonly List<IDisposable> hosts = new List<IDisposable>();
+
+        public GatewayHost()
+        {
+            var authorizationUrl = $"http://localhost:{LocalServer.FreePort()}/";
+            var tenantUrl = $"http://localhost:{LocalServer.FreePort()}/";
+            hosts.Add(AuthorizationService.Program.Start(authorizationUrl));
+            hosts.Add(TenantService.Program.Start(tenantUrl));
+            backEnds = new LocalServer(Answer);
+            var b = backEnds.Url;
+            var properties = new Dictionary<string, string>
+            {
+                ["Services/AuthorizationServiceUrl"] = authorizationUrl, ["Services/TenantServiceUrl"] = tenantUrl,
+                ["Services/RalvoRixUrl"] = b + "IndicatorService", ["Services/MeasurementServiceUrl"] = b + "MeasurementService",
+                ["Services/BlobRepositoryServiceUrl"] = b + "BlobRepositoryService", ["Services/CaseReportServiceUrl"] = b + "CaseReportService",
+                ["Services/AuditLogServiceUrl"] = b + "AuditLogService", ["Services/WindowsLogServiceURL"] = b + "WindowsLog",
+                ["Services/WindowsAuthorizationServiceUrl"] = b + "WindowsUsers", ["Services/DatabaseBackupServiceUrl"] = b + "DatabaseBackupService",
+                ["Services/EventServiceUrl"] = b + "EventService", ["Services/DefaultMediaType"] = "application/json",
+                ["Mail/Host"] = "localhost", ["Web/Url"] = "http://web.example", ["WebAppGateway/Url"] = Url.TrimEnd('/'),
+            };
+            config.Prefixes.Add(ConfigUrl);
+            config.Start();
+            Task.Run(() => ServeConfig(properties));
+            smtp.Server.DualMode = true;
+            smtp.Start();
+            Task.Run(ServeSmtp);
+
+            AppProperties.Instance = new AppProperties();
+            var httpConfiguration = new HttpConfiguration();
+            WebApiConfig.Register(httpConfiguration);
+            hosts.Add(WebApp.Start(new StartOptions(Url), app =>
+            {
+                var container = AutofacConfig.Register(app, AppProperties.Instance, httpConfiguration);
+                MapperConfig.Configure();
+                EventConfig.Configure(app, AppProperties.Instance, container.Resolve<IEventClient>());
+            }));
+        }
+
+        /// <summary>A client of the gateway, signed in as the user (or anonymous).</summary>
+        public async Task<HttpClient> Client(string user = null)
+        {
+            var client = new HttpClient { BaseAddress = new Uri(Url) };
+            if (user != null)
+            {
+                var login = await client.PostAsync("api/user/login", Json(new { User = user, Password = user }));
+                Assert(login.IsSuccessStatusCode, "login " + user);
+                var token = (string)JObject.Parse(await login.Content.ReadAsStringAsync())["authenticationInfo"]["token"];
+                client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+            }
+            return client;
+        }
+
+        public static StringContent Json(object value) => new StringContent(JsonConvert.SerializeObject(value), Encoding.UTF8, "application/json");
+
+        public bool Called(string call) => Calls.Any(c => c.StartsWith(call));
+
+        /// <summary>Whether the call reaches a back end within five seconds (some are sent without waiting).</summary>
+        public async Task<bool> Reached(string call)
+        {
+            for (var i = 0; i < 50 && !Called(call); i++) await Task.Delay(100);
+            return Called(call);
+        }
+
+        /// <summary>Back ends: blobs are kept; audit entries added; a library lib1 with two licensed items; everything else answers null.</summary>
+        private void Answer(HttpListenerRequest request, HttpListenerResponse response)
+        {
+            var path = request.Url.AbsolutePath;
+            Calls.Enqueue(request.HttpMethod + " " + request.Url.PathAndQuery);
+            if (path.StartsWith("/BlobRepositoryService/api/blobs/data/"))
+            {
+                byte[] blob;
+                if (request.HttpMethod == "POST")
+                {
+                    blobs[path] = LocalServer.ReadBody(request);
+                    LocalServer.WriteJson(response, 200, "true");
+                }
+                else if (blobs.TryGetValue(path, out blob))
+                    LocalServer.Write(response, 200, "application/octet-stream", blob);
+                else
+                    response.StatusCode = 404;
+            }
+            else if (path == "/AuditLogService/api/auditLog/entry")
+                LocalServer.WriteJson(response, 200, "{\"Entry\":{}}");
+            else if (path == "/MeasurementService/api/libraries/lib1/1")
+                LocalServer.WriteJson(response, 200, "{\"Id\":\"lib1\",\"Version\":1,\"Title\":\"Library one\"}");
+            else if (path == "/MeasurementService/api/libraries/lib1/1/licensedItems")
+                LocalServer.WriteJson(response, 200, "{\"LicencedItemIdList\":[\"a\",\"b\"]}");
+            else
+                LocalServer.WriteJson(response, 200, "null");
+        }
+
+        private async Task ServeConfig(Dictionary<string, string> properties)
+        {
+            while (config.IsListening)
+            {
+                HttpListenerContext ctx;
+                try { ctx = await config.GetContextAsync(); }
+                catch (Exception) { return; }
+                var key = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath).Substring("/properties/".Length);
+                string value;
+                if (properties.TryGetValue(key, out value))
+                    LocalServer.WriteJson(ctx.Response, 200, JsonConvert.SerializeObject(new { Realm = key.Split('/')[0], Name = key.Split('/')[1], Value = value }));
+                else if (!key.Contains("/"))
+                    LocalServer.WriteJson(ctx.Response, 200, "[]");
+                else
+                    ctx.Response.StatusCode = 404;
+                ctx.Response.Close();
+            }
+        }
+
+        /// <summary>Enough SMTP for one message per connection; each message's data is kept.</summary>
+        private async Task ServeSmtp()
+        {
+            while (true)
+            {
+                TcpClient connection;
+                try { connection = await smtp.AcceptTcpClientAsync(); }
+                catch (Exception) { return; }
+                using (connection)
+                using (var reader = new StreamReader(connection.GetStream()))
+                using (var writer = new StreamWriter(connection.GetStream()) { AutoFlush = true, NewLine = "\r\n" })
+                {
+                    writer.WriteLine("220 localhost");
+                    string line;
+                    while ((line = reader.ReadLine()) != null)
+                    {
+                        var verb = line.Split(' ')[0].ToUpperInvariant();
+                        if (verb == "DATA")
+                        {
+                            writer.WriteLine("354 go on");
+                            var data = new StringBuilder();
+                            while ((line = reader.ReadLine()) != ".") data.AppendLine(line);
+                            Mails.Add(data.ToString());
+                        }
+                        writer.WriteLine(verb == "QUIT" ? "221 bye" : "250 OK");
+                        if (verb == "QUIT") break;
+                    }
+                }
+            }
+        }
+
+        private static void Assert(bool condition, string what)
+        {
+            if (!condition) throw new InvalidOperationException(what + " failed");
+        }
+
+        public void Dispose()
+        {
+            hosts.ForEach(h => h.Dispose());
+            backEnds.Dispose();
+            config.Close();
+            smtp.Stop();
+        }
+    }
+}
