@@ -74,9 +74,11 @@ mkdir -p "$RUN/eventlog/Security"
 # then waits until URL answers (any HTTP status). A missing EXE is skipped.
 start_service() {
   local name=$1 exe=$2 url=$3 pidfile=$RUN/pids/$1.pid
+  shift 3
   if [ ! -f "$exe" ]; then echo "$name: $exe not built, skipped"; return; fi
   if [ -f "$pidfile" ] && kill -0 "$(cat "$pidfile")" 2>/dev/null; then echo "$name: already running"; return; fi
   setsid bash -c 'tail -f /dev/null | exec mono "$0" "$@"' "$exe" "${@:4}" >"$RUN/logs/$name.log" 2>&1 &
+  setsid bash -c 'tail -f /dev/null | exec mono "$0" "$@"' "$exe" "$@" >"$RUN/logs/$name.log" 2>&1 &
   echo $! >"$pidfile"
   for _ in $(seq 60); do
     if [ "$(curl -sk -o /dev/null -w '%{http_code}' "$url")" != 000 ]; then echo "$name: up at $url"; return; fi
@@ -111,5 +113,9 @@ if [ -f 039_IndicatorGatewayApi/bin/Debug/net48/IndicatorGatewayApi.dll ]; then
 fi
 start_service IndicatorGateway stubs/IISHost/bin/Debug/net48/IISHost.exe http://localhost:9093/api/system/ping "$site" http://localhost:9093/
 start_service MeasurementService 017_MeasurementService/bin/Debug/net48/MeasurementService.exe http://localhost:8085/MeasurementService/swagger/docs/v1
+# WebAppGateway (007) is an IIS site: its folder gets Web.config, AppSettings.config, Global.asax and bin/ (the build output).
+site=$RUN/sites/WebAppGateway
+mkdir -p "$site/bin" && cp -r 007_WebAppGatewayApi/bin/Debug/net48/. "$site/bin/" && cp 007_WebAppGatewayApi/{Web.config,AppSettings.config,Global.asax} "$site/" &&
+start_service WebAppGateway stubs/IISHost/bin/Debug/net48/IISHost.exe http://localhost:9092/swagger/docs/v1 "$site" http://*:9092/
 
 [ ${#failed[@]} -eq 0 ] || { echo "Not answering: ${failed[*]}"; exit 1; }
