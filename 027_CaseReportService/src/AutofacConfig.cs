@@ -55,7 +55,7 @@ namespace CaseReportService
               Assembly.Load("CaseReportService.Db"),
               Assembly.Load("AuditLogService"),
               Assembly.Load("AuditLogService.Db"),
-              // MeasurementService (017) joins this list again once it builds (issue 11); nothing here resolves its types.
+              Assembly.Load("MeasurementService"),
               Assembly.Load("MeasurementService.Db")
             }, true);
 
