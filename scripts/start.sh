@@ -57,7 +57,7 @@ psql -d dorrino -q -1 -v ON_ERROR_STOP=1 \
 
 # WindowsAuthorizationService fixes https://localhost:8091/: bind a self-signed certificate to the port, as the
 # installer does with netsh on Windows, the Mono way (httpcfg), and let Mono's clients trust it.
-if [ ! -f ~/.mono/httplistener/8091.cer ]; then
+if [ ! -f ~/.config/.mono/httplistener/8091.cer ]; then
   cert=$RUN/cert; mkdir -p "$cert"
   openssl req -x509 -newkey rsa:2048 -nodes -keyout "$cert/key.pem" -out "$cert/cert.pem" -days 3650 -subj /CN=localhost \
     -addext "subjectAltName=DNS:localhost,IP:127.0.0.1" 2>/dev/null &&
