@@ -93,7 +93,7 @@ start_service AuthorizationService stubs/AuthorizationService/bin/Debug/net48/Au
 start_service TenantService stubs/TenantService/bin/Debug/net48/TenantService.exe http://localhost:8083/
 start_service EventService 051_EventService/bin/Debug/net48/EventService.exe http://localhost:8088/swagger/docs/v1
 start_service AuditLogService 026_AuditLogService/bin/Debug/net48/AuditLogService.exe http://localhost:8089/AuditLogService/swagger/docs/v1
-start_service WindowsLogService 010_WindowsLogService/bin/Debug/net48/WindowsLogService.exe http://localhost:8090/api/windowsLog
+start_service WindowsLogService 010_WindowsLogService/bin/Debug/net48/WindowsLogService.exe http://localhost:8090/api/winlogs/list
 start_service WindowsAuthorizationService 024_WindowsAuthorizationService/bin/Debug/net48/WindowsAuthorizationService.exe https://localhost:8091/api/Users/GetDorriNoUserTypes
 start_service DatabaseBackupService 012_DatabaseBackupService/bin/Debug/net48/DatabaseBackupService.exe http://localhost:9000/DatabaseBackupService/api/databasebackup/getBackupConfiguration
 start_service ThreatSpectGateway 018_ThreatSpectGateway/bin/Debug/net48/ThreatSpectGateway.exe http://localhost:8092/api/v1/version

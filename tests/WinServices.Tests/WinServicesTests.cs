@@ -73,7 +73,7 @@ namespace WinServices.Tests
             Thread.Sleep(20);
         }
 
-        /// <summary>WindowsLogService.exe's host and its own request (api/windowsLog), over Mono's local event log.</summary>
+        /// <summary>WindowsLogService.exe's host and the gateway's route (api/winlogs/list), over Mono's local event log.</summary>
         [Fact]
         public async Task Logons_of_known_users_are_imported_from_the_security_log_and_listed_newest_first()
         {
@@ -89,12 +89,12 @@ namespace WinServices.Tests
             AutoMapper.Mapper.Reset();
             using (WebApp.Start<WindowsLogService.Startup>(url: url))
             {
-                var list = JsonConvert.DeserializeObject<WindowsLogEntryListDto>(await new HttpClient().GetStringAsync(url + "api/windowsLog"));
+                var list = JsonConvert.DeserializeObject<WindowsLogEntryListDto>(await new HttpClient().GetStringAsync(url + "api/winlogs/list"));
 
                 Assert.Equal(new[] { "Failed login", "Successful Login" }, list.WindowsLogEntries.Select(e => e.EventType));
                 Assert.All(list.WindowsLogEntries, e => Assert.Equal("lena", e.AccountName));
                 // A second import adds nothing: only events after the last stored one are taken.
-                list = JsonConvert.DeserializeObject<WindowsLogEntryListDto>(await new HttpClient().GetStringAsync(url + "api/windowsLog"));
+                list = JsonConvert.DeserializeObject<WindowsLogEntryListDto>(await new HttpClient().GetStringAsync(url + "api/winlogs/list"));
                 Assert.Equal(2, list.WindowsLogEntries.Count);
             }
         }

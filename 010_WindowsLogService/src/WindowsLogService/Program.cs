@@ -47,6 +47,8 @@ namespace WindowsLogService
         {
             // Configure Web API for self-host. 
             HttpConfiguration config = new HttpConfiguration();
+            // The attribute routes (api/winlogs/list) are the ones the gateway's client calls.
+            WebApiConfig.Register(config);
             config.Routes.MapHttpRoute(
                 name: "DefaultApi",
                 routeTemplate: "api/{controller}/{id}",
