@@ -69,7 +69,7 @@ namespace DorriNo.StandaloneApp.Backend.Services.Firmwares
         internal static int AsNumber(this string version)
         {
             var retVal = 0;
-            MatchCollection m = Regex.Matches(version, REGEX_NUMBER_MATCHING);
+            MatchCollection m = Regex.Matches(version ?? "", REGEX_NUMBER_MATCHING);
             
             if(m.Count>0)
             {
