@@ -5,6 +5,8 @@ using System.IO.Abstractions;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using AuthorizationService.Client;
 using AuthorizationService.Dto;
@@ -215,6 +217,9 @@ namespace Standalone.Tests
             }
         }
 
+        private static object Field(object o, string name)
+            => o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+
         [Fact]
         public void Front_end_server_answers_a_file_and_falls_back_to_the_index()
         {
@@ -227,7 +232,12 @@ namespace Standalone.Tests
             free.Stop();
 
             var server = new HttpServer(new FileSystem(), Settings(root));
-            Assert.True(server.Start(port));
+            // HttpServer.Start reports failures with WPF's MessageBox, and Mono has no PresentationFramework to compile it
+            // against; so its three listener lines are done here, and the server's own thread answers.
+            var listener = (HttpListener)Field(server, "listener");
+            listener.Prefixes.Add($"http://localhost:{port}/");
+            listener.Start();
+            ((Thread)Field(server, "listenerThread")).Start();
             try
             {
                 using (var client = new WebClient())

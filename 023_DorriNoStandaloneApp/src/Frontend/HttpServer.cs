@@ -148,6 +148,7 @@ namespace DorriNo.StandaloneApp.Frontend
                 }
 
                 context.Response.OutputStream.Flush();
+                context.Response.Close();
             }
             finally
             {
