@@ -113,6 +113,12 @@ if [ -f 039_IndicatorGatewayApi/bin/Debug/net48/IndicatorGatewayApi.dll ]; then
 fi
 start_service IndicatorGateway stubs/IISHost/bin/Debug/net48/IISHost.exe http://localhost:9093/api/system/ping "$site" http://localhost:9093/
 start_service MeasurementService 017_MeasurementService/bin/Debug/net48/MeasurementService.exe http://localhost:8085/MeasurementService/swagger/docs/v1
+# Mail from the web gateway (new users, password changes) goes to a local sink on port 25 (Mail/Host localhost):
+# each message is written to run/logs/mail.log.
+if ! { [ -f "$RUN/pids/MailSink.pid" ] && kill -0 "$(cat "$RUN/pids/MailSink.pid")" 2>/dev/null; }; then
+  setsid python3 -u -W ignore -m smtpd -n -c DebuggingServer localhost:25 >"$RUN/logs/mail.log" 2>&1 &
+  echo $! >"$RUN/pids/MailSink.pid"
+fi
 # WebAppGateway (007) is an IIS site: its folder gets Web.config, AppSettings.config, Global.asax and bin/ (the build output).
 site=$RUN/sites/WebAppGateway
 mkdir -p "$site/bin" && cp -r 007_WebAppGatewayApi/bin/Debug/net48/. "$site/bin/" && cp 007_WebAppGatewayApi/{Web.config,AppSettings.config,Global.asax} "$site/" &&
