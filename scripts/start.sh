@@ -39,7 +39,7 @@ create_database() {
 }
 create_database dorrino $(ls schema/*.sql | grep -v '/IndicatorMaster\.sql$')
 create_database dorrino_master schema/IndicatorMaster.sql
-create_database dorrino_specstore schema/Measurement.sql
+create_database dorrino_specstore schema/Measurement.sql schema/Blob.sql
 
 # Builds when a service program is missing or older than a source file.
 newest=$(ls -t 050_ConfigurationService/bin/Debug/net48/ConfigurationService.exe 051_EventService/bin/Debug/net48/EventService.exe 2>/dev/null | tail -1)
@@ -77,9 +77,9 @@ start_service() {
   shift 3
   if [ ! -f "$exe" ]; then echo "$name: $exe not built, skipped"; return; fi
   if [ -f "$pidfile" ] && kill -0 "$(cat "$pidfile")" 2>/dev/null; then echo "$name: already running"; return; fi
-  setsid bash -c 'tail -f /dev/null | exec mono "$0" "$@"' "$exe" "${@:4}" >"$RUN/logs/$name.log" 2>&1 &
-  setsid bash -c 'tail -f /dev/null | exec mono "$0" "$@"' "$exe" "$@" >"$RUN/logs/$name.log" 2>&1 &
-  echo $! >"$pidfile"
+  if [ "$(curl -sk -o /dev/null -w '%{http_code}' "$url")" != 000 ]; then echo "$name: something else answers at $url, not started"; failed+=("$name"); return; fi
+  # The pid recorded is the new session's leader, whose process group stop.sh ends.
+  setsid bash -c 'echo $$ >"$0"; tail -f /dev/null | exec mono "$1" "${@:2}"' "$pidfile" "$exe" "$@" >"$RUN/logs/$name.log" 2>&1 &
   for _ in $(seq 60); do
     if [ "$(curl -sk -o /dev/null -w '%{http_code}' "$url")" != 000 ]; then echo "$name: up at $url"; return; fi
     sleep 1
