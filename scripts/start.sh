@@ -108,7 +108,7 @@ start_service IndicatorService 034_RalvoRix/bin/Debug/net48/RalvoRix.exe http://
 # and Global.asax; the IIS stand-in hosts it.
 site=$RUN/sites/IndicatorGateway
 if [ -f 039_IndicatorGatewayApi/bin/Debug/net48/IndicatorGatewayApi.dll ]; then
-  mkdir -p "$site/bin" && cp 039_IndicatorGatewayApi/bin/Debug/net48/*.dll 039_IndicatorGatewayApi/bin/Debug/net48/*.XML "$site/bin/" &&
+  mkdir -p "$site/bin" && cp 039_IndicatorGatewayApi/bin/Debug/net48/*.dll 039_IndicatorGatewayApi/bin/Debug/net48/*.XML 039_IndicatorGatewayApi/bin/Debug/net48/*.exe "$site/bin/" &&
   cp 039_IndicatorGatewayApi/Web.config 039_IndicatorGatewayApi/AppSettings.config 039_IndicatorGatewayApi/Global.asax "$site/"
 fi
 start_service IndicatorGateway stubs/IISHost/bin/Debug/net48/IISHost.exe http://localhost:9093/api/system/ping "$site" http://localhost:9093/

@@ -89,7 +89,7 @@ namespace MeasurementService.Services.Private
 
         public IEnumerable<LibraryItemWithLanguage> GetLibraryItems(string libraryId, int libraryVersion, string language)
         {
-            return this.libraryItemRepositoryProvider(AccessMode.ReadOnly).GetLibraryItems(libraryId, libraryVersion, language);
+            return this.libraryItemRepositoryProvider(AccessMode.ReadOnly).GetLibraryItems(libraryId, libraryVersion, language).ToList();
         }
 
         public IEnumerable<LibraryItem> GetLibraryItems(string libraryId, int libraryVersion,
