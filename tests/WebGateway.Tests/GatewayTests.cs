@@ -35,7 +35,11 @@ namespace WebGateway.Tests
             var tenant = JObject.Parse(await admin.GetStringAsync("api/user/tenantData"));
             Assert.Equal(0, (int)tenant["balance"]);
             (await admin.GetAsync("api/user/logout")).EnsureSuccessStatusCode();
-            Assert.Equal(HttpStatusCode.Unauthorized, (await admin.GetAsync("api/user/tenantData")).StatusCode);
+            // Logout does not wait for the sign-in service, so the token ends a moment later.
+            var status = HttpStatusCode.OK;
+            for (var i = 0; i < 20 && status != HttpStatusCode.Unauthorized; i++, await Task.Delay(100))
+                status = (await admin.GetAsync("api/user/tenantData")).StatusCode;
+            Assert.Equal(HttpStatusCode.Unauthorized, status);
         }
 
         [Fact]
