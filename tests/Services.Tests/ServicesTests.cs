@@ -161,7 +161,7 @@ namespace Services.Tests
             var invalid = await Post("Cipher not-a-token");
             var first = await Post(token);
             // The verifier stores the token's id in Redis in the background.
-            await Task.Delay(500);
+            await Task.Delay(1000);
             var reused = await Post(token);
 
             Assert.Equal(HttpStatusCode.Forbidden, noToken);

@@ -185,7 +185,7 @@ namespace Web.Tests
 
             var (first, firstBody) = await fixture.Get("/Svc/api/test/service", token);
             // The verifier remembers the token's id in the background.
-            await Task.Delay(300);
+            await Task.Delay(1000);
             var (second, secondBody) = await fixture.Get("/Svc/api/test/service", token);
 
             Assert.Equal(HttpStatusCode.OK, first.StatusCode);
