@@ -41,7 +41,7 @@ namespace AuditLog.Tests
 
         public AuditLogHost()
         {
-            CreateDatabase();
+            Data.Tests.SchemaDatabase.Create(Database, "AuditLog");
             services.Prefixes.Add(ServicesUrl);
             services.Start();
             Task.Run(Answer);
@@ -97,27 +97,6 @@ namespace AuditLog.Tests
                 else
                     ctx.Response.StatusCode = 404;
                 ctx.Response.Close();
-            }
-        }
-
-        private static void CreateDatabase()
-        {
-            var folder = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(folder, "schema")))
-                folder = Path.GetDirectoryName(folder.TrimEnd('/', '\\'));
-            Execute(new NpgsqlConnectionStringBuilder(Database) { Database = "postgres" }.ConnectionString,
-                "DROP DATABASE IF EXISTS dorrino_auditlog_tests WITH (FORCE)", "CREATE DATABASE dorrino_auditlog_tests");
-            Execute(Database, File.ReadAllText(Path.Combine(folder, "schema", "AuditLog.sql")));
-        }
-
-        private static void Execute(string connectionString, params string[] statements)
-        {
-            using (var connection = new NpgsqlConnection(connectionString))
-            {
-                connection.Open();
-                foreach (var statement in statements)
-                    using (var command = new NpgsqlCommand(statement, connection))
-                        command.ExecuteNonQuery();
             }
         }
 

@@ -115,24 +115,9 @@ namespace CaseReportBlob.Tests
         /// <summary>A new database with the given shipped schema files; its connection string.</summary>
         private static string Database(string name, params string[] schemas)
         {
-            var folder = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(folder, "schema")))
-                folder = Path.GetDirectoryName(folder.TrimEnd('/', '\\'));
-            Execute(new NpgsqlConnectionStringBuilder(Server) { Database = "postgres" }.ConnectionString, $"DROP DATABASE IF EXISTS {name} WITH (FORCE)", $"CREATE DATABASE {name}");
             var database = new NpgsqlConnectionStringBuilder(Server) { Database = name }.ConnectionString;
-            Execute(database, schemas.Select(s => File.ReadAllText(Path.Combine(folder, "schema", s + ".sql"))).ToArray());
+            Data.Tests.SchemaDatabase.Create(database, schemas);
             return database;
-        }
-
-        private static void Execute(string connectionString, params string[] statements)
-        {
-            using (var connection = new NpgsqlConnection(connectionString))
-            {
-                connection.Open();
-                foreach (var statement in statements)
-                    using (var command = new NpgsqlCommand(statement, connection))
-                        command.ExecuteNonQuery();
-            }
         }
 
         public void Dispose()

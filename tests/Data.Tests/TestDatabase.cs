@@ -39,39 +39,9 @@ namespace Data.Tests
             ["CaseReport"] = () => new CaseReportDbContext(ConnectionString, false),
         };
 
-        public static string SchemaFolder
-        {
-            get
-            {
-                var folder = AppDomain.CurrentDomain.BaseDirectory;
-                while (!Directory.Exists(Path.Combine(folder, "schema")))
-                    folder = Path.GetDirectoryName(folder.TrimEnd('/', '\\'));
-                return Path.Combine(folder, "schema");
-            }
-        }
-
         public TestDatabase()
         {
-            var name = new NpgsqlConnectionStringBuilder(ConnectionString).Database;
-            Admin("DROP DATABASE IF EXISTS \"" + name + "\" WITH (FORCE)");
-            Admin("CREATE DATABASE \"" + name + "\"");
-            using (var connection = new NpgsqlConnection(ConnectionString))
-            {
-                connection.Open();
-                foreach (var schema in Schemas.Keys.Where(s => File.Exists(Path.Combine(SchemaFolder, s + ".sql"))))
-                    using (var command = new NpgsqlCommand(File.ReadAllText(Path.Combine(SchemaFolder, schema + ".sql")), connection))
-                        command.ExecuteNonQuery();
-            }
-        }
-
-        private static void Admin(string sql)
-        {
-            using (var connection = new NpgsqlConnection(new NpgsqlConnectionStringBuilder(ConnectionString) { Database = "postgres" }.ConnectionString))
-            using (var command = new NpgsqlCommand(sql, connection))
-            {
-                connection.Open();
-                command.ExecuteNonQuery();
-            }
+            SchemaDatabase.Create(ConnectionString, Schemas.Keys.Where(s => File.Exists(Path.Combine(SchemaDatabase.Folder, s + ".sql"))).ToArray());
         }
     }
 
@@ -94,7 +64,7 @@ namespace Data.Tests
                 string script;
                 using (var context = schema.Value())
                     script = ((IObjectContextAdapter)context).ObjectContext.CreateDatabaseScript();
-                var path = Path.Combine(TestDatabase.SchemaFolder, schema.Key + ".sql");
+                var path = Path.Combine(SchemaDatabase.Folder, schema.Key + ".sql");
                 if (Environment.GetEnvironmentVariable("DORRINO_WRITE_SCHEMA") == "1")
                     File.WriteAllText(path, script);
                 Assert.Equal(script, File.ReadAllText(path));

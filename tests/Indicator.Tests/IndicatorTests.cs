@@ -45,8 +45,8 @@ namespace Indicator.Tests
 
         public IndicatorHost()
         {
-            CreateDatabase(Database, "Indicator.sql", "AuditLog.sql");
-            CreateDatabase(MasterDatabase, "IndicatorMaster.sql");
+            Data.Tests.SchemaDatabase.Create(Database, "Indicator", "AuditLog");
+            Data.Tests.SchemaDatabase.Create(MasterDatabase, "IndicatorMaster");
             string authorizationUrl = $"http://localhost:{LocalServer.FreePort()}/", tenantUrl = $"http://localhost:{LocalServer.FreePort()}/";
             parts.Add(AuthorizationService.Program.Start(authorizationUrl));
             parts.Add(TenantService.Program.Start(tenantUrl));
@@ -128,28 +128,6 @@ namespace Indicator.Tests
                 else
                     ctx.Response.StatusCode = 404;
                 ctx.Response.Close();
-            }
-        }
-
-        private static void CreateDatabase(string connectionString, params string[] schemaFiles)
-        {
-            var folder = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(folder, "schema")))
-                folder = Path.GetDirectoryName(folder.TrimEnd('/', '\\'));
-            var name = new NpgsqlConnectionStringBuilder(connectionString).Database;
-            Execute(new NpgsqlConnectionStringBuilder(connectionString) { Database = "postgres" }.ConnectionString,
-                $"DROP DATABASE IF EXISTS {name} WITH (FORCE)", $"CREATE DATABASE {name}");
-            Execute(connectionString, schemaFiles.Select(f => File.ReadAllText(Path.Combine(folder, "schema", f))).ToArray());
-        }
-
-        private static void Execute(string connectionString, params string[] statements)
-        {
-            using (var connection = new NpgsqlConnection(connectionString))
-            {
-                connection.Open();
-                foreach (var statement in statements)
-                    using (var command = new NpgsqlCommand(statement, connection))
-                        command.ExecuteNonQuery();
             }
         }
 

@@ -48,8 +48,8 @@ namespace Measurement.Tests
 
         public MeasurementHost()
         {
-            CreateDatabase(Database, "Measurement.sql", "AuditLog.sql");
-            CreateDatabase(SpecStore, "Measurement.sql");
+            Data.Tests.SchemaDatabase.Create(Database, "Measurement", "AuditLog");
+            Data.Tests.SchemaDatabase.Create(SpecStore, "Measurement");
             authorization = AuthorizationService.Program.Start(authorizationUrl);
             tenant = TenantService.Program.Start(tenantUrl);
             lock (TenantService.Program.Tenants)
@@ -200,28 +200,6 @@ namespace Measurement.Tests
 
         private static string Connection(string database) => new NpgsqlConnectionStringBuilder(
             Environment.GetEnvironmentVariable("DORRINO_POSTGRES") ?? "Host=localhost;Username=postgres;Password=postgres") { Database = database }.ConnectionString;
-
-        private static void CreateDatabase(string connectionString, params string[] schemas)
-        {
-            var folder = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(folder, "schema")))
-                folder = Path.GetDirectoryName(folder.TrimEnd('/', '\\'));
-            var name = new NpgsqlConnectionStringBuilder(connectionString).Database;
-            Execute(new NpgsqlConnectionStringBuilder(connectionString) { Database = "postgres" }.ConnectionString,
-                $"DROP DATABASE IF EXISTS {name} WITH (FORCE)", $"CREATE DATABASE {name}");
-            Execute(connectionString, schemas.Select(s => File.ReadAllText(Path.Combine(folder, "schema", s))).ToArray());
-        }
-
-        private static void Execute(string connectionString, params string[] statements)
-        {
-            using (var connection = new NpgsqlConnection(connectionString))
-            {
-                connection.Open();
-                foreach (var statement in statements)
-                    using (var command = new NpgsqlCommand(statement, connection))
-                        command.ExecuteNonQuery();
-            }
-        }
 
         public void Dispose()
         {

@@ -39,12 +39,7 @@ namespace Services.Tests
 
         public ServersFixture()
         {
-            var connectionString = ConfigurationManager.ConnectionStrings["DatabaseConnectionString"].ConnectionString;
-            var admin = new NpgsqlConnectionStringBuilder(connectionString) { Database = "postgres" }.ConnectionString;
-            var name = new NpgsqlConnectionStringBuilder(connectionString).Database;
-            Execute(admin, "DROP DATABASE IF EXISTS \"" + name + "\" WITH (FORCE)");
-            Execute(admin, "CREATE DATABASE \"" + name + "\"");
-            Execute(connectionString, File.ReadAllText(Path.Combine(SchemaFolder(), "Configuration.sql")));
+            Data.Tests.SchemaDatabase.Create(ConfigurationManager.ConnectionStrings["DatabaseConnectionString"].ConnectionString, "Configuration");
 
             var redisConnection = Environment.GetEnvironmentVariable("DORRINO_REDIS");
             if (redisConnection == null)
@@ -69,24 +64,6 @@ namespace Services.Tests
 
         public string ConfigurationUrl { get; }
         public string EventUrl { get; }
-
-        private static string SchemaFolder()
-        {
-            var folder = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(folder, "schema")))
-                folder = Path.GetDirectoryName(folder.TrimEnd('/', '\\'));
-            return Path.Combine(folder, "schema");
-        }
-
-        private static void Execute(string connectionString, string sql)
-        {
-            using (var connection = new NpgsqlConnection(connectionString))
-            using (var command = new NpgsqlCommand(sql, connection))
-            {
-                connection.Open();
-                command.ExecuteNonQuery();
-            }
-        }
 
         private static void WaitForPort(int port)
         {

@@ -33,26 +33,7 @@ namespace WinServices.Tests
     {
         public TestDatabase()
         {
-            var connectionString = ConfigurationManager.ConnectionStrings["DatabaseConnectionString"].ConnectionString;
-            var admin = new NpgsqlConnectionStringBuilder(connectionString) { Database = "postgres" }.ConnectionString;
-            var name = new NpgsqlConnectionStringBuilder(connectionString).Database;
-            Execute(admin, "DROP DATABASE IF EXISTS \"" + name + "\" WITH (FORCE)");
-            Execute(admin, "CREATE DATABASE \"" + name + "\"");
-            var folder = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(folder, "schema")))
-                folder = Path.GetDirectoryName(folder.TrimEnd('/', '\\'));
-            foreach (var schema in new[] { "WindowsLog", "Users", "Configuration" })
-                Execute(connectionString, File.ReadAllText(Path.Combine(folder, "schema", schema + ".sql")));
-        }
-
-        private static void Execute(string connectionString, string sql)
-        {
-            using (var connection = new NpgsqlConnection(connectionString))
-            using (var command = new NpgsqlCommand(sql, connection))
-            {
-                connection.Open();
-                command.ExecuteNonQuery();
-            }
+            Data.Tests.SchemaDatabase.Create(ConfigurationManager.ConnectionStrings["DatabaseConnectionString"].ConnectionString, "WindowsLog", "Users", "Configuration");
         }
     }
 
