@@ -212,7 +212,7 @@ namespace IndicatorGateway.Tests
             var entry = Assert.Single(log["Log"]);
             Assert.Equal(("anna", "started;ok"), ((string)entry["UserId"], (string)entry["Message"]));
             Assert.True(debug.IsSuccessStatusCode);
-            Assert.Contains("AAkI", Encoding.UTF8.GetString(host.Body("POST", Ralvo + "logs/debug/IND-1/d1")));
+            Assert.Equal(new byte[] { 0, 9, 8 }, host.Body("POST", Ralvo + "logs/debug/IND-1/d1"));
         }
 
         [Fact]
