@@ -38,7 +38,6 @@ namespace CaseReportBlob.Tests
         private static readonly string Tenant = Database("dorrino_casereportblob_tests", "CaseReport", "AuditLog", "Blob");
         private static readonly string Master = Database("dorrino_casereportblob_master_tests", "Blob");
 
-        private readonly HttpListener configuration = new HttpListener();
         private readonly List<IDisposable> hosts = new List<IDisposable>();
         private readonly ILifetimeScope caller;
 
@@ -56,9 +55,7 @@ namespace CaseReportBlob.Tests
                 ["Services/TenantServiceUrl.Internal"] = tenantUrl.TrimEnd('/'),
                 ["BlobRepositoryService/DefaultConnectionString"] = Master,
             };
-            configuration.Prefixes.Add(ConfigurationUrl);
-            configuration.Start();
-            Task.Run(() => Answer(properties));
+            hosts.Add(new LocalServer(ConfigurationUrl, LocalServer.Properties(properties)));
 
             CaseReportService.MapperConfig.Configure();
             var caseReports = Start(b => CaseReportService.AutofacConfig.Register(b, new CaseReportService.AppProperties()), CaseReportService.WebApiConfig.Register, CaseReportService.AutofacConfig.Use);
@@ -96,22 +93,6 @@ namespace CaseReportBlob.Tests
             return url;
         }
 
-        private async Task Answer(Dictionary<string, string> properties)
-        {
-            while (configuration.IsListening)
-            {
-                HttpListenerContext ctx;
-                try { ctx = await configuration.GetContextAsync(); }
-                catch (Exception) { return; }
-                var key = ctx.Request.Url.AbsolutePath.Replace("/properties/", "");
-                if (properties.TryGetValue(key, out var value))
-                    LocalServer.WriteJson(ctx.Response, 200, JsonConvert.SerializeObject(new { Realm = key.Split('/')[0], Name = key.Split('/')[1], Value = value }));
-                else
-                    ctx.Response.StatusCode = 404;
-                ctx.Response.Close();
-            }
-        }
-
         /// <summary>A new database with the given shipped schema files; its connection string.</summary>
         private static string Database(string name, params string[] schemas)
         {
@@ -120,11 +101,7 @@ namespace CaseReportBlob.Tests
             return database;
         }
 
-        public void Dispose()
-        {
-            hosts.ForEach(h => h.Dispose());
-            configuration.Close();
-        }
+        public void Dispose() => hosts.ForEach(h => h.Dispose());
     }
 
     public class CaseReportBlobTests : IClassFixture<Services>

@@ -15,10 +15,14 @@ namespace Common.Tests
         private readonly HttpListener listener = new HttpListener();
         private readonly Action<HttpListenerRequest, HttpListenerResponse> handler;
 
-        public LocalServer(Action<HttpListenerRequest, HttpListenerResponse> handler)
+        public LocalServer(Action<HttpListenerRequest, HttpListenerResponse> handler) : this($"http://localhost:{FreePort()}/", handler)
+        {
+        }
+
+        public LocalServer(string url, Action<HttpListenerRequest, HttpListenerResponse> handler)
         {
             this.handler = handler;
-            Url = $"http://localhost:{FreePort()}/";
+            Url = url;
             listener.Prefixes.Add(Url);
             listener.Start();
             Task.Run(Loop);
@@ -58,6 +62,18 @@ namespace Common.Tests
                 ctx.Response.Close();
             }
         }
+
+        /// <summary>A stand-in ConfigurationService: answers properties/{realm}/{name} from the dictionary (else 404), a realm's list with [].</summary>
+        public static Action<HttpListenerRequest, HttpListenerResponse> Properties(System.Collections.Generic.IDictionary<string, string> properties) => (request, response) =>
+        {
+            var key = Uri.UnescapeDataString(request.Url.AbsolutePath).Substring("/properties/".Length);
+            if (properties.TryGetValue(key, out var value))
+                WriteJson(response, 200, Newtonsoft.Json.JsonConvert.SerializeObject(new { Realm = key.Split('/')[0], Name = key.Split('/')[1], Value = value }));
+            else if (!key.Contains("/"))
+                WriteJson(response, 200, "[]");
+            else
+                response.StatusCode = 404;
+        };
 
         public static byte[] ReadBody(HttpListenerRequest request)
         {

@@ -66,11 +66,7 @@ namespace Indicator.Tests
                 ["RalvoRix/ReadDatabaseConnectionString"] = MasterDatabase,
                 ["RalvoRix/WriteDatabaseConnectionString"] = MasterDatabase,
             };
-            var configuration = new HttpListener();
-            configuration.Prefixes.Add(ConfigUrl);
-            configuration.Start();
-            Task.Run(() => AnswerProperties(configuration, properties));
-            parts.AddRange(new IDisposable[] { blobs, events, configuration });
+            parts.AddRange(new IDisposable[] { blobs, events, new LocalServer(ConfigUrl, LocalServer.Properties(properties)) });
 
             var builder = new ContainerBuilder();
             AppProperties.Instance = new AppProperties();
@@ -113,22 +109,6 @@ namespace Indicator.Tests
                 LocalServer.Write(response, 200, "application/octet-stream", blob);
             else
                 response.StatusCode = 404;
-        }
-
-        private static async Task AnswerProperties(HttpListener listener, Dictionary<string, string> properties)
-        {
-            while (listener.IsListening)
-            {
-                HttpListenerContext ctx;
-                try { ctx = await listener.GetContextAsync(); }
-                catch (Exception) { return; }
-                var key = ctx.Request.Url.AbsolutePath.Substring("/properties/".Length);
-                if (properties.TryGetValue(key, out var value))
-                    LocalServer.WriteJson(ctx.Response, 200, JsonConvert.SerializeObject(new { Realm = key.Split('/')[0], Name = key.Split('/')[1], Value = value }));
-                else
-                    ctx.Response.StatusCode = 404;
-                ctx.Response.Close();
-            }
         }
 
         public void Dispose() => parts.ForEach(p => p.Dispose());

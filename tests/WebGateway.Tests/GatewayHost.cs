@@ -35,7 +35,6 @@ namespace WebGateway.Tests
         public readonly BlockingCollection<string> Mails = new BlockingCollection<string>();
         public readonly string Url = $"http://localhost:{LocalServer.FreePort()}/";
         private readonly ConcurrentDictionary<string, byte[]> blobs = new ConcurrentDictionary<string, byte[]>();
-        private readonly HttpListener config = new HttpListener();
         private readonly TcpListener smtp = new TcpListener(IPAddress.IPv6Any, SmtpPort);
         private readonly LocalServer backEnds;
         private readonly List<IDisposable> hosts = new List<IDisposable>();
@@ -58,9 +57,7 @@ namespace WebGateway.Tests
                 ["Services/EventServiceUrl"] = b + "EventService", ["Services/DefaultMediaType"] = "application/json",
                 ["Mail/Host"] = "localhost", ["Web/Url"] = "http://web.example", ["WebAppGateway/Url"] = Url.TrimEnd('/'),
             };
-            config.Prefixes.Add(ConfigUrl);
-            config.Start();
-            Task.Run(() => ServeConfig(properties));
+            hosts.Add(new LocalServer(ConfigUrl, LocalServer.Properties(properties)));
             smtp.Server.DualMode = true;
             smtp.Start();
             Task.Run(ServeSmtp);
@@ -129,25 +126,6 @@ namespace WebGateway.Tests
                 LocalServer.WriteJson(response, 200, "null");
         }
 
-        private async Task ServeConfig(Dictionary<string, string> properties)
-        {
-            while (config.IsListening)
-            {
-                HttpListenerContext ctx;
-                try { ctx = await config.GetContextAsync(); }
-                catch (Exception) { return; }
-                var key = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath).Substring("/properties/".Length);
-                string value;
-                if (properties.TryGetValue(key, out value))
-                    LocalServer.WriteJson(ctx.Response, 200, JsonConvert.SerializeObject(new { Realm = key.Split('/')[0], Name = key.Split('/')[1], Value = value }));
-                else if (!key.Contains("/"))
-                    LocalServer.WriteJson(ctx.Response, 200, "[]");
-                else
-                    ctx.Response.StatusCode = 404;
-                ctx.Response.Close();
-            }
-        }
-
         /// <summary>Enough SMTP for one message per connection; each message's data is kept.</summary>
         private async Task ServeSmtp()
         {
@@ -188,7 +166,6 @@ namespace WebGateway.Tests
         {
             hosts.ForEach(h => h.Dispose());
             backEnds.Dispose();
-            config.Close();
             smtp.Stop();
         }
     }
