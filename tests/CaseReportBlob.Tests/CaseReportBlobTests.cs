@@ -185,10 +185,11 @@ namespace CaseReportBlob.Tests
         }
 
         [Fact]
-        public async Task A_missing_blob_or_repository_answers_404()
+        public async Task A_missing_blob_or_repository_answers_404_and_the_tenant_repository_without_a_token_403()
         {
             using (var client = new HttpClient())
             {
+                Assert.Equal(HttpStatusCode.Forbidden, (await client.GetAsync(services.BlobUrl + "api/blobs/data/DefaultTenant/no/such/blob")).StatusCode);
                 client.DefaultRequestHeaders.TryAddWithoutValidation("Authorization", "Bearer " + services.Token);
                 Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync(services.BlobUrl + "api/blobs/data/DefaultTenant/no/such/blob")).StatusCode);
                 Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync(services.BlobUrl + "api/blobs/data/Nowhere/a")).StatusCode);

@@ -2,11 +2,12 @@ using System.Net.Http;
 using ConfigurationService.Client;
 using DorriNo.Common.Autofac;
 using DorriNo.Common.Token;
+using DorriNo.Common.Web;
 using TenantService.Client;
 
 namespace BlobRepositoryService.Data.Private {
   /// <summary>
-  /// The repositories the client (025 Repository) names: DefaultTenant, the caller's tenant database; SpecStore, the
+  /// The repositories the client (025 Repository) names: DefaultTenant, the caller's tenant database (403 without one); SpecStore, the
   /// database of the spec store tenant (MeasurementService/SpecStoreTenant, as MeasurementService.Db reads it);
   /// Default, the system's own store (firmware and files of the IndicatorService), at the connection string of
   /// BlobRepositoryService/DefaultConnectionString. Other names have no repository.
@@ -26,6 +27,8 @@ namespace BlobRepositoryService.Data.Private {
     public IBlobRepository Resolve(string repository, HttpRequestMessage request) {
       switch(repository) {
         case "DefaultTenant":
+          if(userContext.Tenant == null)
+            throw request.ForbiddenException("You need to be logged in to perform this operation.");
           return new BlobRepository(userContext.Tenant.SqlConnectionRead, userContext.Tenant.SqlConnectionWrite);
         case "SpecStore":
           var tenant = tenantApi.GetTenant(appProperties.GetProperty(AppProperties.SpecStoreTenant).StringValue()).Result;
