@@ -15,6 +15,7 @@ namespace MeasurementService
         public static void Register(HttpConfiguration config)
         {
             config.Formatters.Insert(0, new StreamMediaTypeFormatter(true));
+            config.Formatters.Add(new ByteArrayMediaTypeFormatter());
 
             config.Services.Add(typeof(IExceptionLogger), new Log4NetApiExceptionLogger());
 

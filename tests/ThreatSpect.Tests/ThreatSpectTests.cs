@@ -102,8 +102,8 @@ namespace ThreatSpect.Tests
             Assert.Equal(("bag12.png", "bag 12", 0.25, "imageCapture/" + capture["Id"]),
                 ((string)capture["Filename"], (string)capture["Notes"], (double)capture["CaptureHeight"]["Value"], (string)capture["Path"]));
             Assert.Equal(("POST", $"/MeasurementService/api/imageCapture/{capture["Id"]}/file"), (calls[1].Method, calls[1].Path));
-            // The client (035) sends the image as JSON, which 017's byte[] parameter binds.
-            Assert.Equal(new byte[] { 1, 2, 3 }, (byte[])JToken.Parse(Encoding.UTF8.GetString(calls[1].Body)));
+            // The client (035) sends the image as raw bytes.
+            Assert.Equal(new byte[] { 1, 2, 3 }, calls[1].Body);
             // The login made the user's first tenant the token's active one.
             Assert.Equal("local", (string)JObject.Parse(await client.GetStringAsync($"{host.AuthorizationUrl}api/authentication/tokens/{token}/tenant"))["TenantId"]);
         }
