@@ -48,6 +48,14 @@ namespace Measurement.Tests
             }
         };
 
+        /// <summary>The caller's audit entry, sent in the request's header as the gateway sends it.</summary>
+        private AuditLogService.Dto.EntryDto AuditEntry(string operation) => new AuditLogService.Dto.EntryDto
+        {
+            Id = new AuditLogService.Dto.EntryIdDto(Convert.ToInt32(host.Scalar(
+                $"INSERT INTO \"AuditLog\".\"Entries\" (\"Version\", \"InitiatorType\", \"InitiatorId\", \"Operation\", \"StartTime\", \"VersionTime\") VALUES (0, 'User', 'admin', '{operation}', now(), now()) RETURNING \"Id\""))),
+            StartTime = "2020-01-02 03:04:05", Initiator = new AuditLogService.Dto.ActorDto(AuditLogService.Dto.ActorTypes.User, new AuditLogService.Dto.ActorIdDto("admin"))
+        };
+
         private Task<MeasurementInfoListDto> List(string filter) =>
             host.Send<MeasurementInfoListDto>(HttpMethod.Get, "measurements/list?orderBy=sessionNo&orderByDesc=true&filter=" + Uri.EscapeDataString(filter));
 
@@ -55,11 +63,7 @@ namespace Measurement.Tests
         public async Task Measurements_added_in_a_batch_are_listed_read_edited_exported_and_asked_for()
         {
             var blobs = host.Blobs.Count;
-            // The caller's audit entry comes in the request's header, as the gateway sends it.
-            var entry = new AuditLogService.Dto.EntryDto { Id = new AuditLogService.Dto.EntryIdDto(Convert.ToInt32(host.Scalar(
-                "INSERT INTO \"AuditLog\".\"Entries\" (\"Version\", \"InitiatorType\", \"InitiatorId\", \"Operation\", \"StartTime\", \"VersionTime\") VALUES (0, 'User', 'admin', 'AddMeasurements', now(), now()) RETURNING \"Id\""))), StartTime = "2020-01-02 03:04:05",
-                Initiator = new AuditLogService.Dto.ActorDto(AuditLogService.Dto.ActorTypes.User, new AuditLogService.Dto.ActorIdDto("admin")) };
-            await host.Send(HttpMethod.Post, "measurements", new AddMeasurementsDto { Measurements = new List<AddMeasurementDto> { Measurement("m1", "anna", 7, "fi1"), Measurement("m2", "bob", 8) } }, entry);
+            await host.Send(HttpMethod.Post, "measurements", new AddMeasurementsDto { Measurements = new List<AddMeasurementDto> { Measurement("m1", "anna", 7, "fi1"), Measurement("m2", "bob", 8) } }, AuditEntry("AddMeasurements"));
 
             Assert.Equal((long)LibraryState.Mirror, Convert.ToInt64(host.Scalar("SELECT \"State\" FROM \"Measurement\".\"Libraries\" WHERE \"Id\" = 'fl'")));
             Assert.Equal((long)LibraryItemState.PartialMirror, Convert.ToInt64(host.Scalar("SELECT \"State\" FROM \"Measurement\".\"LibraryItems\" WHERE \"Id\" = 'fi1'")));
@@ -135,7 +139,8 @@ namespace Measurement.Tests
 
             await host.Send(HttpMethod.Post, "measurements", new AddMeasurementsDto { Measurements = new List<AddMeasurementDto> { Measurement("lm1", "carl", 1) } });
             var created = await host.Send<AddLibraryResultDto>(HttpMethod.Post, "libraries", new LibraryBaseDto { DefaultLanguage = "en", Language = "en", Title = "Mine", DataTypes = new List<MeasurementService.Dto.SubstanceDataType>() });
-            var fromMeasurements = await host.Send<AddLibraryItemsResultDto>(HttpMethod.Post, $"libraries/{created.Id}/items", new AddLibraryItemsDto { LibraryItemSource = LibraryItemSource.Measurements, ObjectIds = new[] { "lm1" } });
+            // Audited, as through the gateway: lm1 matches no library item, so its substance data is made new.
+            var fromMeasurements = Newtonsoft.Json.JsonConvert.DeserializeObject<AddLibraryItemsResultDto>(await host.Send(HttpMethod.Post, $"libraries/{created.Id}/items", new AddLibraryItemsDto { LibraryItemSource = LibraryItemSource.Measurements, ObjectIds = new[] { "lm1" } }, AuditEntry("AddLibraryItems")));
             var fromSpecStore = await host.Send<AddLibraryItemsResultDto>(HttpMethod.Post, $"libraries/{created.Id}/items", new AddLibraryItemsDto { LibraryItemSource = LibraryItemSource.SpecStore, FromCategoryId = "solvents", ObjectIds = new[] { "ss1" } });
             Assert.Equal(new[] { "lm1" }, fromMeasurements.ItemIds);
             Assert.Equal(new[] { "ss1" }, fromSpecStore.LicensedItemIds);

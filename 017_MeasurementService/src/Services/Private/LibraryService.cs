@@ -684,6 +684,7 @@ namespace MeasurementService.Services.Private
             LibraryItem libraryItem = new LibraryItem
             {
                 Id = measurementId,
+                Library = library,
                 LibraryId = library.Id,
                 LibraryVersion = library.Version,
                 Tag = measurement.Tag,
