@@ -36,15 +36,13 @@ namespace AuditLog.Tests
         public static readonly string Database = new NpgsqlConnectionStringBuilder(
             Environment.GetEnvironmentVariable("DORRINO_POSTGRES") ?? "Host=localhost;Username=postgres;Password=postgres") { Database = "dorrino_auditlog_tests" }.ConnectionString;
 
-        private readonly HttpListener services = new HttpListener();
+        private readonly LocalServer services;
         private readonly IDisposable host;
 
         public AuditLogHost()
         {
             Data.Tests.SchemaDatabase.Create(Database, "AuditLog");
-            services.Prefixes.Add(ServicesUrl);
-            services.Start();
-            Task.Run(Answer);
+            services = new LocalServer(ServicesUrl, Answer);
 
             var builder = new ContainerBuilder();
             AutofacConfig.Register(builder, new AppProperties());
@@ -80,30 +78,23 @@ namespace AuditLog.Tests
             return RestHttpClient.GetClient<IAuditLogApi>(scope, BaseUrl, "application/json");
         }
 
-        private async Task Answer()
+        private void Answer(HttpListenerRequest request, HttpListenerResponse response)
         {
-            while (services.IsListening)
-            {
-                HttpListenerContext ctx;
-                try { ctx = await services.GetContextAsync(); }
-                catch (Exception) { return; }
-                var path = ctx.Request.Url.AbsolutePath;
-                if (path.EndsWith("ServiceUrl.Internal"))
-                    LocalServer.WriteJson(ctx.Response, 200, $"{{\"Realm\":\"Services\",\"Name\":\"{path.Split('/').Last()}\",\"Value\":\"{ServicesUrl.TrimEnd('/')}\"}}");
-                else if (path == "/api/authentication/verify/admin-token")
-                    LocalServer.WriteJson(ctx.Response, 200, "{\"UserName\":\"admin\",\"CurrentTenant\":\"local\",\"Roles\":[]}");
-                else if (path == "/api/tenants/local")
-                    LocalServer.WriteJson(ctx.Response, 200, Newtonsoft.Json.JsonConvert.SerializeObject(new TenantDto { Id = "local", SqlConnectionRead = Database, SqlConnectionWrite = Database }));
-                else
-                    ctx.Response.StatusCode = 404;
-                ctx.Response.Close();
-            }
+            var path = request.Url.AbsolutePath;
+            if (path.EndsWith("ServiceUrl.Internal"))
+                LocalServer.WriteJson(response, 200, $"{{\"Realm\":\"Services\",\"Name\":\"{path.Split('/').Last()}\",\"Value\":\"{ServicesUrl.TrimEnd('/')}\"}}");
+            else if (path == "/api/authentication/verify/admin-token")
+                LocalServer.WriteJson(response, 200, "{\"UserName\":\"admin\",\"CurrentTenant\":\"local\",\"Roles\":[]}");
+            else if (path == "/api/tenants/local")
+                LocalServer.WriteJson(response, 200, Newtonsoft.Json.JsonConvert.SerializeObject(new TenantDto { Id = "local", SqlConnectionRead = Database, SqlConnectionWrite = Database }));
+            else
+                response.StatusCode = 404;
         }
 
         public void Dispose()
         {
             host.Dispose();
-            services.Close();
+            services.Dispose();
         }
     }
 

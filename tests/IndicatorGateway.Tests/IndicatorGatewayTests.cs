@@ -26,7 +26,7 @@ namespace IndicatorGateway.Tests
         public const string BackendUrl = "http://localhost:28193/";
         private readonly string authorizationUrl = $"http://localhost:{LocalServer.FreePort()}/";
         private readonly string tenantUrl = $"http://localhost:{LocalServer.FreePort()}/";
-        private readonly HttpListener backend = new HttpListener();
+        private readonly LocalServer backend;
         private readonly IDisposable authorization, tenant, gateway;
 
         public readonly ConcurrentQueue<(string Method, string Path, byte[] Body)> Calls = new ConcurrentQueue<(string, string, byte[])>();
@@ -38,9 +38,7 @@ namespace IndicatorGateway.Tests
         {
             authorization = AuthorizationService.Program.Start(authorizationUrl);
             tenant = TenantService.Program.Start(tenantUrl);
-            backend.Prefixes.Add(BackendUrl);
-            backend.Start();
-            Task.Run(Answer);
+            backend = new LocalServer(BackendUrl, Answer);
             gateway = WebApp.Start(new StartOptions(Url), app =>
             {
                 var config = new HttpConfiguration();
@@ -61,38 +59,30 @@ namespace IndicatorGateway.Tests
 
         public byte[] Body(string method, string path) => Calls.Last(c => c.Method == method && c.Path.StartsWith(path)).Body;
 
-        private async Task Answer()
+        private void Answer(HttpListenerRequest request, HttpListenerResponse response)
         {
-            while (backend.IsListening)
+            var path = request.Url.AbsolutePath;
+            var body = LocalServer.ReadBody(request);
+            Calls.Enqueue((request.HttpMethod, path + request.Url.Query, body));
+            var name = path.Split('/').Last();
+            if (path.StartsWith("/properties/Services/") && name.EndsWith("Url"))
             {
-                HttpListenerContext ctx;
-                try { ctx = await backend.GetContextAsync(); }
-                catch (Exception) { return; }
-                var request = ctx.Request;
-                var path = request.Url.AbsolutePath;
-                var body = LocalServer.ReadBody(request);
-                Calls.Enqueue((request.HttpMethod, path + request.Url.Query, body));
-                var name = path.Split('/').Last();
-                if (path.StartsWith("/properties/Services/") && name.EndsWith("Url"))
-                {
-                    var url = name.StartsWith("Authorization") ? authorizationUrl : name.StartsWith("Tenant") ? tenantUrl
-                        : BackendUrl + name.Replace("RalvoRixUrl", "IndicatorService").Replace("Url", "");
-                    LocalServer.WriteJson(ctx.Response, 200, new JObject { ["Realm"] = "Services", ["Name"] = name, ["Value"] = url.TrimEnd('/') }.ToString());
-                }
-                else if (path.StartsWith("/AuditLogService/api/auditLog/entry"))
-                    LocalServer.WriteJson(ctx.Response, 200, "{\"Entry\":" + Encoding.UTF8.GetString(body) + "}");
-                else if (Answers.TryGetValue(request.HttpMethod + " " + path, out var answer))
-                    LocalServer.Write(ctx.Response, 200, answer.Type, answer.Body);
-                else
-                    ctx.Response.StatusCode = request.HttpMethod == "GET" ? 404 : 204;
-                ctx.Response.Close();
+                var url = name.StartsWith("Authorization") ? authorizationUrl : name.StartsWith("Tenant") ? tenantUrl
+                    : BackendUrl + name.Replace("RalvoRixUrl", "IndicatorService").Replace("Url", "");
+                LocalServer.WriteJson(response, 200, new JObject { ["Realm"] = "Services", ["Name"] = name, ["Value"] = url.TrimEnd('/') }.ToString());
             }
+            else if (path.StartsWith("/AuditLogService/api/auditLog/entry"))
+                LocalServer.WriteJson(response, 200, "{\"Entry\":" + Encoding.UTF8.GetString(body) + "}");
+            else if (Answers.TryGetValue(request.HttpMethod + " " + path, out var answer))
+                LocalServer.Write(response, 200, answer.Type, answer.Body);
+            else
+                response.StatusCode = request.HttpMethod == "GET" ? 404 : 204;
         }
 
         public void Dispose()
         {
             gateway.Dispose();
-            backend.Close();
+            backend.Dispose();
             tenant.Dispose();
             authorization.Dispose();
         }

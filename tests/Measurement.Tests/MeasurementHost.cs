@@ -43,7 +43,7 @@ namespace Measurement.Tests
         public readonly ConcurrentQueue<string> Calls = new ConcurrentQueue<string>();
         private readonly string authorizationUrl = $"http://localhost:{LocalServer.FreePort()}/";
         private readonly string tenantUrl = $"http://localhost:{LocalServer.FreePort()}/";
-        private readonly HttpListener services = new HttpListener();
+        private readonly LocalServer services;
         private readonly IDisposable authorization, tenant, host;
 
         public MeasurementHost()
@@ -57,9 +57,7 @@ namespace Measurement.Tests
                 foreach (var t in TenantService.Program.Tenants)
                     t.SqlConnectionRead = t.SqlConnectionWrite = t.Id == "local" ? Database : SpecStore;
             }
-            services.Prefixes.Add(ServicesUrl);
-            services.Start();
-            Task.Run(Answer);
+            services = new LocalServer(ServicesUrl, Answer);
 
             AppProperties.Instance = new AppProperties();
             var builder = new ContainerBuilder();
@@ -128,19 +126,6 @@ namespace Measurement.Tests
             }
         }
 
-        private async Task Answer()
-        {
-            while (services.IsListening)
-            {
-                HttpListenerContext ctx;
-                try { ctx = await services.GetContextAsync(); }
-                catch (Exception) { return; }
-                try { Answer(ctx.Request, ctx.Response); }
-                catch (Exception) { ctx.Response.StatusCode = 500; }
-                ctx.Response.Close();
-            }
-        }
-
         private void Answer(HttpListenerRequest request, HttpListenerResponse response)
         {
             var path = request.Url.AbsolutePath;
@@ -204,7 +189,7 @@ namespace Measurement.Tests
         public void Dispose()
         {
             host.Dispose();
-            services.Close();
+            services.Dispose();
             tenant.Dispose();
             authorization.Dispose();
         }

@@ -25,43 +25,34 @@ namespace ThreatSpect.Tests
         public readonly string AuthorizationUrl = $"http://localhost:{LocalServer.FreePort()}/";
         public readonly string BaseUrl = $"http://localhost:{LocalServer.FreePort()}/";
         public readonly ConcurrentQueue<(string Method, string Path, string Authorization, byte[] Body)> Measurement = new ConcurrentQueue<(string, string, string, byte[])>();
-        private readonly HttpListener services = new HttpListener();
+        private readonly LocalServer services;
         private readonly IDisposable authorization, gateway;
 
         public ThreatSpectHost()
         {
-            services.Prefixes.Add(ServicesUrl);
-            services.Start();
-            Task.Run(Answer);
+            services = new LocalServer(ServicesUrl, Answer);
             authorization = AuthorizationService.Program.Start(AuthorizationUrl);
             gateway = WebApp.Start<Startup>(BaseUrl);
         }
 
-        private async Task Answer()
+        private void Answer(HttpListenerRequest request, HttpListenerResponse response)
         {
-            while (services.IsListening)
-            {
-                HttpListenerContext ctx;
-                try { ctx = await services.GetContextAsync(); }
-                catch (Exception) { return; }
-                var path = ctx.Request.Url.AbsolutePath;
-                if (path == "/properties/Services/AuthorizationServiceUrl.Internal")
-                    LocalServer.WriteJson(ctx.Response, 200, $"{{\"Realm\":\"Services\",\"Name\":\"AuthorizationServiceUrl.Internal\",\"Value\":\"{AuthorizationUrl}\"}}");
-                else if (path == "/properties/Services/MeasurementServiceUrl")
-                    LocalServer.WriteJson(ctx.Response, 200, $"{{\"Realm\":\"Services\",\"Name\":\"MeasurementServiceUrl\",\"Value\":\"{ServicesUrl}MeasurementService\"}}");
-                else if (path.StartsWith("/MeasurementService/api/imageCapture"))
-                    Measurement.Enqueue((ctx.Request.HttpMethod, path, ctx.Request.Headers["Authorization"], LocalServer.ReadBody(ctx.Request)));
-                else
-                    ctx.Response.StatusCode = 404;
-                ctx.Response.Close();
-            }
+            var path = request.Url.AbsolutePath;
+            if (path == "/properties/Services/AuthorizationServiceUrl.Internal")
+                LocalServer.WriteJson(response, 200, $"{{\"Realm\":\"Services\",\"Name\":\"AuthorizationServiceUrl.Internal\",\"Value\":\"{AuthorizationUrl}\"}}");
+            else if (path == "/properties/Services/MeasurementServiceUrl")
+                LocalServer.WriteJson(response, 200, $"{{\"Realm\":\"Services\",\"Name\":\"MeasurementServiceUrl\",\"Value\":\"{ServicesUrl}MeasurementService\"}}");
+            else if (path.StartsWith("/MeasurementService/api/imageCapture"))
+                Measurement.Enqueue((request.HttpMethod, path, request.Headers["Authorization"], LocalServer.ReadBody(request)));
+            else
+                response.StatusCode = 404;
         }
 
         public void Dispose()
         {
             gateway.Dispose();
             authorization.Dispose();
-            services.Close();
+            services.Dispose();
         }
     }
 
