@@ -18,7 +18,6 @@ using DorriNo.Common.Token;
 using DorriNo.Common.Utils;
 using DorriNo.Common.Web.Owin.Middleware.Private;
 using Microsoft.Owin.Hosting;
-using Npgsql;
 using TenantService.Dto;
 using Xunit;
 
@@ -33,8 +32,7 @@ namespace AuditLog.Tests
     {
         public const string ServicesUrl = "http://localhost:28089/";
 
-        public static readonly string Database = new NpgsqlConnectionStringBuilder(
-            Environment.GetEnvironmentVariable("DORRINO_POSTGRES") ?? "Host=localhost;Username=postgres;Password=postgres") { Database = "dorrino_auditlog_tests" }.ConnectionString;
+        public static readonly string Database = Data.Tests.SchemaDatabase.ConnectionString("dorrino_auditlog_tests");
 
         private readonly LocalServer services;
         private readonly IDisposable host;

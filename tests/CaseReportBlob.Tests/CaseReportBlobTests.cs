@@ -19,7 +19,6 @@ using DorriNo.Common.Token;
 using DorriNo.Common.Web.Owin.Middleware.Private;
 using Microsoft.Owin.Hosting;
 using Newtonsoft.Json;
-using Npgsql;
 using Owin;
 using Xunit;
 
@@ -34,7 +33,6 @@ namespace CaseReportBlob.Tests
     public sealed class Services : IDisposable
     {
         public const string ConfigurationUrl = "http://localhost:28087/";
-        private static readonly string Server = Environment.GetEnvironmentVariable("DORRINO_POSTGRES") ?? "Host=localhost;Username=postgres;Password=postgres";
         private static readonly string Tenant = Database("dorrino_casereportblob_tests", "CaseReport", "AuditLog", "Blob");
         private static readonly string Master = Database("dorrino_casereportblob_master_tests", "Blob");
 
@@ -96,7 +94,7 @@ namespace CaseReportBlob.Tests
         /// <summary>A new database with the given shipped schema files; its connection string.</summary>
         private static string Database(string name, params string[] schemas)
         {
-            var database = new NpgsqlConnectionStringBuilder(Server) { Database = name }.ConnectionString;
+            var database = Data.Tests.SchemaDatabase.ConnectionString(name);
             Data.Tests.SchemaDatabase.Create(database, schemas);
             return database;
         }

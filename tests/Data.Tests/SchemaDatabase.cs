@@ -20,6 +20,10 @@ namespace Data.Tests
             }
         }
 
+        /// <summary>The named database on the tests' PostgreSQL server (DORRINO_POSTGRES, else the local one).</summary>
+        public static string ConnectionString(string database) => new NpgsqlConnectionStringBuilder(
+            Environment.GetEnvironmentVariable("DORRINO_POSTGRES") ?? "Host=localhost;Username=postgres;Password=postgres") { Database = database }.ConnectionString;
+
         public static void Create(string connectionString, params string[] schemas)
         {
             var name = new NpgsqlConnectionStringBuilder(connectionString).Database;

@@ -16,7 +16,6 @@ using DorriNo.Common.Web.Owin.Middleware.Private;
 using Microsoft.Owin.Hosting;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Npgsql;
 using RalvoRix;
 using RalvoRix.Client;
 using RalvoRix.Dto;
@@ -33,10 +32,8 @@ namespace Indicator.Tests
     public sealed class IndicatorHost : IDisposable
     {
         public const string ConfigUrl = "http://localhost:28084/";
-        private static readonly NpgsqlConnectionStringBuilder Server = new NpgsqlConnectionStringBuilder(
-            Environment.GetEnvironmentVariable("DORRINO_POSTGRES") ?? "Host=localhost;Username=postgres;Password=postgres");
-        public static readonly string Database = new NpgsqlConnectionStringBuilder(Server.ConnectionString) { Database = "dorrino_indicator_tests" }.ConnectionString;
-        public static readonly string MasterDatabase = new NpgsqlConnectionStringBuilder(Server.ConnectionString) { Database = "dorrino_indicator_master_tests" }.ConnectionString;
+        public static readonly string Database = Data.Tests.SchemaDatabase.ConnectionString("dorrino_indicator_tests");
+        public static readonly string MasterDatabase = Data.Tests.SchemaDatabase.ConnectionString("dorrino_indicator_master_tests");
 
         public readonly ConcurrentDictionary<string, byte[]> Blobs = new ConcurrentDictionary<string, byte[]>();
         public readonly ConcurrentQueue<JObject> Events = new ConcurrentQueue<JObject>();

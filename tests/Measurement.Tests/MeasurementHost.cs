@@ -35,8 +35,8 @@ namespace Measurement.Tests
     public sealed class MeasurementHost : IDisposable
     {
         public const string ServicesUrl = "http://localhost:28085/";
-        public static readonly string Database = Connection("dorrino_measurement_tests");
-        public static readonly string SpecStore = Connection("dorrino_measurement_specstore_tests");
+        public static readonly string Database = Data.Tests.SchemaDatabase.ConnectionString("dorrino_measurement_tests");
+        public static readonly string SpecStore = Data.Tests.SchemaDatabase.ConnectionString("dorrino_measurement_specstore_tests");
         public const string Jcamp = "##TITLE=t|##XUNITS=1/CM|##YUNITS=COUNTS|##FIRSTX=500|##LASTX=520|##DELTAX=10|##XYDATA=(X++(Y..Y))|500 1 2 3|##END=";
 
         public readonly ConcurrentDictionary<string, byte[]> Blobs = new ConcurrentDictionary<string, byte[]>();
@@ -182,9 +182,6 @@ namespace Measurement.Tests
                 return ms.ToArray();
             }
         }
-
-        private static string Connection(string database) => new NpgsqlConnectionStringBuilder(
-            Environment.GetEnvironmentVariable("DORRINO_POSTGRES") ?? "Host=localhost;Username=postgres;Password=postgres") { Database = database }.ConnectionString;
 
         public void Dispose()
         {
