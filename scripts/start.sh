@@ -38,7 +38,8 @@ create_database() {
   done
 }
 create_database dorrino $(ls schema/*.sql | grep -v '/IndicatorMaster\.sql$')
-create_database dorrino_master schema/IndicatorMaster.sql
+# The blob repository Default (BlobRepositoryService/DefaultConnectionString) is the master database.
+create_database dorrino_master schema/IndicatorMaster.sql schema/Blob.sql
 create_database dorrino_specstore schema/Measurement.sql schema/Blob.sql
 
 # Builds when a service program is missing or older than a source file.
@@ -98,20 +99,17 @@ start_service WindowsAuthorizationService 024_WindowsAuthorizationService/bin/De
 start_service DatabaseBackupService 012_DatabaseBackupService/bin/Debug/net48/DatabaseBackupService.exe http://localhost:9000/DatabaseBackupService/api/databasebackup/getBackupConfiguration
 start_service ThreatSpectGateway 018_ThreatSpectGateway/bin/Debug/net48/ThreatSpectGateway.exe http://localhost:8092/api/v1/version
 
-# The blob repository Default (BlobRepositoryService/DefaultConnectionString) is the master database.
-create_database dorrino_master schema/Blob.sql
 start_service BlobRepositoryService 037_BlobRepositoryService/bin/Debug/net48/BlobRepositoryService.exe http://localhost:8086/BlobRepositoryService/swagger/docs/v1
 start_service CaseReportService 027_CaseReportService/bin/Debug/net48/CaseReportService.exe http://localhost:8087/CaseReportService/swagger/docs/v1
 start_service IndicatorService 034_RalvoRix/bin/Debug/net48/RalvoRix.exe http://localhost:8084/IndicatorService/swagger/docs/v1
 
-# IndicatorGateway (039) is an IIS site: its folder gets the build output in bin/ and Web.config, AppSettings.config
-# and Global.asax; the IIS stand-in hosts it.
-site=$RUN/sites/IndicatorGateway
-if [ -f 039_IndicatorGatewayApi/bin/Debug/net48/IndicatorGatewayApi.dll ]; then
-  mkdir -p "$site/bin" && cp 039_IndicatorGatewayApi/bin/Debug/net48/*.dll 039_IndicatorGatewayApi/bin/Debug/net48/*.XML 039_IndicatorGatewayApi/bin/Debug/net48/*.exe "$site/bin/" &&
-  cp 039_IndicatorGatewayApi/Web.config 039_IndicatorGatewayApi/AppSettings.config 039_IndicatorGatewayApi/Global.asax "$site/"
-fi
-start_service IndicatorGateway stubs/IISHost/bin/Debug/net48/IISHost.exe http://localhost:9093/api/system/ping "$site" http://localhost:9093/
+# site NAME FOLDER: an IIS site's folder run/sites/NAME, with FOLDER's build output in bin/ and its Web.config,
+# AppSettings.config and Global.asax; the IIS stand-in hosts it.
+site() {
+  mkdir -p "$RUN/sites/$1/bin" && cp -r "$2/bin/Debug/net48/." "$RUN/sites/$1/bin/" && cp "$2"/{Web.config,AppSettings.config,Global.asax} "$RUN/sites/$1/"
+}
+site IndicatorGateway 039_IndicatorGatewayApi
+start_service IndicatorGateway stubs/IISHost/bin/Debug/net48/IISHost.exe http://localhost:9093/api/system/ping "$RUN/sites/IndicatorGateway" http://localhost:9093/
 start_service MeasurementService 017_MeasurementService/bin/Debug/net48/MeasurementService.exe http://localhost:8085/MeasurementService/swagger/docs/v1
 # Mail from the web gateway (new users, password changes) goes to a local sink on port 25 (Mail/Host localhost):
 # each message is written to run/logs/mail.log.
@@ -119,9 +117,7 @@ if ! { [ -f "$RUN/pids/MailSink.pid" ] && kill -0 "$(cat "$RUN/pids/MailSink.pid
   setsid python3 -u -W ignore -m smtpd -n -c DebuggingServer localhost:25 >"$RUN/logs/mail.log" 2>&1 &
   echo $! >"$RUN/pids/MailSink.pid"
 fi
-# WebAppGateway (007) is an IIS site: its folder gets Web.config, AppSettings.config, Global.asax and bin/ (the build output).
-site=$RUN/sites/WebAppGateway
-mkdir -p "$site/bin" && cp -r 007_WebAppGatewayApi/bin/Debug/net48/. "$site/bin/" && cp 007_WebAppGatewayApi/{Web.config,AppSettings.config,Global.asax} "$site/" &&
-start_service WebAppGateway stubs/IISHost/bin/Debug/net48/IISHost.exe http://localhost:9092/swagger/docs/v1 "$site" http://*:9092/
+site WebAppGateway 007_WebAppGatewayApi
+start_service WebAppGateway stubs/IISHost/bin/Debug/net48/IISHost.exe http://localhost:9092/swagger/docs/v1 "$RUN/sites/WebAppGateway" http://*:9092/
 
 [ ${#failed[@]} -eq 0 ] || { echo "Not answering: ${failed[*]}"; exit 1; }
