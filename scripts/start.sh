@@ -21,7 +21,7 @@ fi
 if ! pg_lsclusters -h 15 main | grep -q online; then
   pg_ctlcluster 15 main start && touch "$RUN/postgres.started" || exit 1
 fi
-su postgres -c "psql -qc \"ALTER USER postgres PASSWORD 'postgres'\"" || exit 1
+env -u PGHOST su postgres -c "psql -qc \"ALTER USER postgres PASSWORD 'postgres'\"" || exit 1
 if ! redis-cli ping >/dev/null 2>&1; then
   redis-server --daemonize yes --dir "$RUN" --pidfile "$RUN/redis.pid" --logfile "$RUN/logs/redis.log" || exit 1
 fi
