@@ -89,13 +89,20 @@ namespace TenantService
         }
     }
 
-    /// <summary>One credit per item; with no credits (unpaid) nothing is licensed and buying is refused.</summary>
+    /// <summary>Keeps the licensed items of each library, one credit each; with no credits (unpaid) buying is refused.</summary>
     [RoutePrefix("api/license")]
     public class LicenseController : ApiController
     {
+        /// <summary>The licensed item ids of each library; every use is under lock (Licensed).</summary>
+        private static readonly Dictionary<string, HashSet<string>> Licensed = new Dictionary<string, HashSet<string>>();
+
+        private static HashSet<string> Items(string libraryId) =>
+            Licensed.TryGetValue(libraryId ?? "", out var items) ? items : Licensed[libraryId ?? ""] = new HashSet<string>();
+
         [HttpPost, Route("")]
         public void AddLicensedItems([FromBody] LicensedItemsDto dto)
         {
+            lock (Licensed) Items(dto?.LibraryId).UnionWith(dto?.LicensedItemIds ?? new string[0]);
         }
 
         [HttpPut, Route("buy")]
@@ -117,9 +124,15 @@ namespace TenantService
             new CostDto { ObjectId = dto?.LibraryId, CostToUse = dto?.LicensedItemIds?.Count ?? 0 };
 
         [HttpGet, Route("costPerItem")]
-        public IEnumerable<CostDto> GetCostPerItem(string libraryId) => new CostDto[0];
+        public IEnumerable<CostDto> GetCostPerItem(string libraryId)
+        {
+            lock (Licensed) return Items(libraryId).Select(id => new CostDto { ObjectId = id, CostToUse = 1 }).ToArray();
+        }
 
         [HttpGet, Route("isLicensed")]
-        public bool IsLicensed(string libraryId, string licensedItemId) => false;
+        public bool IsLicensed(string libraryId, string licensedItemId)
+        {
+            lock (Licensed) return Items(libraryId).Contains(licensedItemId);
+        }
     }
 }

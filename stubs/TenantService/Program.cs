@@ -48,7 +48,7 @@ namespace TenantService
     }
 
     /// <summary>
-    /// Unpaid: no credits, nothing licensed or bought. Only a test's own call may set a balance;
+    /// Unpaid: no credits, nothing bought. Only a test's own call may set a balance;
     /// no route or setting does.
     /// </summary>
     public static class Billing

@@ -98,7 +98,7 @@ namespace WebGateway.Tests
             return Called(call);
         }
 
-        /// <summary>Back ends: blobs are kept; audit entries added; a library lib1 with two licensed items; everything else answers null.</summary>
+        /// <summary>Back ends: blobs are kept; audit entries added; a library lib1 with two licensed items, adding to it adds licensed item a; everything else answers null.</summary>
         private void Answer(HttpListenerRequest request, HttpListenerResponse response)
         {
             var path = request.Url.AbsolutePath;
@@ -122,6 +122,8 @@ namespace WebGateway.Tests
                 LocalServer.WriteJson(response, 200, "{\"Id\":\"lib1\",\"Version\":1,\"Title\":\"Library one\"}");
             else if (path == "/MeasurementService/api/libraries/lib1/1/licensedItems")
                 LocalServer.WriteJson(response, 200, "{\"LicencedItemIdList\":[\"a\",\"b\"]}");
+            else if (path == "/MeasurementService/api/libraries/lib1/items")
+                LocalServer.WriteJson(response, 200, "{\"ItemIds\":[\"a\"],\"LicensedItemIds\":[\"a\"]}");
             else
                 LocalServer.WriteJson(response, 200, "null");
         }

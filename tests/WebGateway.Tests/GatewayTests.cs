@@ -139,6 +139,16 @@ namespace WebGateway.Tests
             Assert.False(host.Called("PUT /IndicatorService/api/indicatorLibraries/sendToIndicator"));
         }
 
+        [Fact]
+        public async Task LicensedItemsSpectrumIsNotExported()
+        {
+            var admin = await host.Client("admin");
+            (await admin.PostAsync("api/libraries/lib1/items", Json(new { LibraryItemSource = "SpecStore", ObjectIds = new[] { "a" } }))).EnsureSuccessStatusCode();
+
+            Assert.Equal(HttpStatusCode.Forbidden, (await admin.GetAsync("api/libraries/lib1/1/items/a/processedSpectrum/Csv")).StatusCode);
+            (await admin.GetAsync("api/libraries/lib1/1/items/m1/processedSpectrum/Csv")).EnsureSuccessStatusCode();
+        }
+
         /// <summary>The HTML part of a MIME mail (base64, as Mono writes it).</summary>
         private static string DecodeHtmlPart(string mail)
         {
