@@ -38,6 +38,7 @@ namespace WebGateway.Tests
         private readonly TcpListener smtp = new TcpListener(IPAddress.IPv6Any, SmtpPort);
         private readonly LocalServer backEnds;
         private readonly List<IDisposable> hosts = new List<IDisposable>();
+        private string imageCapture = "{\"Id\":\"ic1\",\"CaptureHeight\":{\"Value\":0.33},\"Current\":{\"Value\":0.002}}";
 
         public GatewayHost()
         {
@@ -98,7 +99,7 @@ namespace WebGateway.Tests
             return Called(call);
         }
 
-        /// <summary>Back ends: blobs are kept; audit entries added; a library lib1 with two licensed items, adding to it adds licensed item a; everything else answers null.</summary>
+        /// <summary>Back ends: blobs and image capture ic1 are kept; audit entries added; a library lib1 with two licensed items, adding to it adds licensed item a; everything else answers null.</summary>
         private void Answer(HttpListenerRequest request, HttpListenerResponse response)
         {
             var path = request.Url.AbsolutePath;
@@ -124,6 +125,13 @@ namespace WebGateway.Tests
                 LocalServer.WriteJson(response, 200, "{\"LicencedItemIdList\":[\"a\",\"b\"]}");
             else if (path == "/MeasurementService/api/libraries/lib1/items")
                 LocalServer.WriteJson(response, 200, "{\"ItemIds\":[\"a\"],\"LicensedItemIds\":[\"a\"]}");
+            else if (path == "/MeasurementService/api/imageCapture" && request.HttpMethod == "PUT")
+            {
+                imageCapture = Encoding.UTF8.GetString(LocalServer.ReadBody(request));
+                response.StatusCode = 204;
+            }
+            else if (path == "/MeasurementService/api/imageCapture/ic1")
+                LocalServer.WriteJson(response, 200, imageCapture);
             else
                 LocalServer.WriteJson(response, 200, "null");
         }

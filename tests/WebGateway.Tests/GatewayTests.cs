@@ -149,6 +149,20 @@ namespace WebGateway.Tests
             (await admin.GetAsync("api/libraries/lib1/1/items/m1/processedSpectrum/Csv")).EnsureSuccessStatusCode();
         }
 
+        [Fact]
+        public async Task ImageCaptureKeepsItsQuantitiesWhenWrittenBack()
+        {
+            var admin = await host.Client("admin");
+            var capture = JObject.Parse(await admin.GetStringAsync("api/imageCapture/ic1"));
+            capture["notes"] = "edited";
+            (await admin.PutAsync("api/imageCapture", Json(capture))).EnsureSuccessStatusCode();
+
+            capture = JObject.Parse(await admin.GetStringAsync("api/imageCapture/ic1"));
+            Assert.Equal(330, (double)capture["captureHeightMillimetres"]);
+            Assert.Equal(2, (double)capture["currentMilliamps"]);
+            Assert.Equal("edited", (string)capture["notes"]);
+        }
+
         /// <summary>The HTML part of a MIME mail (base64, as Mono writes it).</summary>
         private static string DecodeHtmlPart(string mail)
         {
