@@ -2,12 +2,8 @@
 using System;
 using System.Configuration;
 using System.IO;
-using System.Web.Http;
-using System.Web.Http.Controllers;
-using System.Web.Http.Dispatcher;
-using Microsoft.Owin.Hosting;
 using Newtonsoft.Json;
-using Owin;
+using StandIns;
 
 namespace AuthorizationService
 {
@@ -28,16 +24,7 @@ namespace AuthorizationService
         public static IDisposable Start(string url)
         {
             Store.Current = JsonConvert.DeserializeObject<Store>(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AuthorizationService.json")));
-            return WebApp.Start(new StartOptions(url), app =>
-            {
-                var config = new HttpConfiguration();
-                // Only this assembly's controllers, so it can share a process with other services.
-                config.Services.Replace(typeof(IHttpControllerTypeResolver), new DefaultHttpControllerTypeResolver(t =>
-                    t.Assembly == typeof(Program).Assembly && t.IsPublic && !t.IsAbstract && typeof(IHttpController).IsAssignableFrom(t)));
-                config.MapHttpAttributeRoutes();
-                config.Formatters.Remove(config.Formatters.XmlFormatter);
-                app.UseWebApi(config);
-            });
+            return StandInHost.Start<Program>(url);
         }
     }
 }

@@ -3,12 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
-using System.Web.Http;
-using System.Web.Http.Controllers;
-using System.Web.Http.Dispatcher;
-using Microsoft.Owin.Hosting;
 using Newtonsoft.Json;
-using Owin;
+using StandIns;
 using TenantService.Dto;
 
 namespace TenantService
@@ -34,16 +30,7 @@ namespace TenantService
         {
             Tenants = JsonConvert.DeserializeObject<List<TenantDto>>(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TenantService.json")));
             Tenants.ForEach(t => t.Credits = 0);
-            return WebApp.Start(new StartOptions(url), app =>
-            {
-                var config = new HttpConfiguration();
-                // Only this assembly's controllers, so it can share a process with other services.
-                config.Services.Replace(typeof(IHttpControllerTypeResolver), new DefaultHttpControllerTypeResolver(t =>
-                    t.Assembly == typeof(Program).Assembly && t.IsPublic && !t.IsAbstract && typeof(IHttpController).IsAssignableFrom(t)));
-                config.MapHttpAttributeRoutes();
-                config.Formatters.Remove(config.Formatters.XmlFormatter);
-                app.UseWebApi(config);
-            });
+            return StandInHost.Start<Program>(url);
         }
     }
 
