@@ -92,6 +92,7 @@ start_service() {
 start_service ConfigurationService 050_ConfigurationService/bin/Debug/net48/ConfigurationService.exe http://localhost:8081/properties/Services
 start_service AuthorizationService stubs/AuthorizationService/bin/Debug/net48/AuthorizationService.exe http://localhost:8082/
 start_service TenantService stubs/TenantService/bin/Debug/net48/TenantService.exe http://localhost:8083/
+start_service ContentServer stubs/ContentServer/bin/Debug/net48/ContentServer.exe http://localhost:8093/
 start_service EventService 051_EventService/bin/Debug/net48/EventService.exe http://localhost:8088/swagger/docs/v1
 start_service AuditLogService 026_AuditLogService/bin/Debug/net48/AuditLogService.exe http://localhost:8089/AuditLogService/swagger/docs/v1
 start_service WindowsLogService 010_WindowsLogService/bin/Debug/net48/WindowsLogService.exe http://localhost:8090/api/winlogs/list
