@@ -22,7 +22,7 @@ namespace WebGateway.Tests
 {
     /// <summary>
     /// The gateway as its Startup joins it (WebApiConfig, AutofacConfig, MapperConfig, EventConfig; not SwaggerConfig, whose
-    /// HostingEnvironment call turns Mono's configuration to a Web.config this test has not) on a free port; the sign-in and billing stand-ins in-process; one listener recording the calls that reach the other
+    /// HostingEnvironment call turns Mono's configuration to a Web.config this test has not) on a free port; the sign-in, billing and content stand-ins in-process; one listener recording the calls that reach the other
     /// back ends (each under its own base path) and keeping blobs; an SMTP listener keeping the mails; and a listener at
     /// the ConfigurationService address of App.config serving the service URLs.
     /// </summary>
@@ -45,6 +45,8 @@ namespace WebGateway.Tests
             var tenantUrl = $"http://localhost:{LocalServer.FreePort()}/";
             hosts.Add(AuthorizationService.Program.Start(authorizationUrl));
             hosts.Add(TenantService.Program.Start(tenantUrl));
+            var contentUrl = $"http://localhost:{LocalServer.FreePort()}/";
+            hosts.Add(ContentServer.Program.Start(contentUrl));
             backEnds = new LocalServer(Answer);
             var b = backEnds.Url;
             var properties = new Dictionary<string, string>
@@ -54,7 +56,7 @@ namespace WebGateway.Tests
                 ["Services/BlobRepositoryServiceUrl"] = b + "BlobRepositoryService", ["Services/CaseReportServiceUrl"] = b + "CaseReportService",
                 ["Services/AuditLogServiceUrl"] = b + "AuditLogService", ["Services/WindowsLogServiceURL"] = b + "WindowsLog",
                 ["Services/WindowsAuthorizationServiceUrl"] = b + "WindowsUsers", ["Services/DatabaseBackupServiceUrl"] = b + "DatabaseBackupService",
-                ["Services/EventServiceUrl"] = b + "EventService", ["Services/DefaultMediaType"] = "application/json",
+                ["Services/EventServiceUrl"] = b + "EventService", ["Services/DefaultMediaType"] = "application/json", ["Content/WpServerUrl"] = contentUrl,
                 ["Mail/Host"] = "localhost", ["Web/Url"] = "http://web.example", ["WebAppGateway/Url"] = Url.TrimEnd('/'),
             };
             hosts.Add(new LocalServer(ConfigUrl, LocalServer.Properties(properties)));

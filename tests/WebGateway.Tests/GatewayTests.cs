@@ -139,6 +139,16 @@ namespace WebGateway.Tests
             Assert.False(host.Called("PUT /IndicatorService/api/indicatorLibraries/sendToIndicator"));
         }
 
+        [Fact]
+        public async Task NewsComeFromTheContentServerWithTheFirstPostTwice()
+        {
+            var news = JArray.Parse(await (await host.Client()).GetStringAsync("api/content/news"));
+            Assert.Equal(new[] { "101", "101", "102", "103" }, news.Select(n => (string)n["id"]));
+            Assert.Equal("Substance libraries updated", (string)news[0]["title"]);
+            Assert.NotNull((string)news[0]["content"]);
+            Assert.Null((string)news[1]["content"]);
+        }
+
         /// <summary>The HTML part of a MIME mail (base64, as Mono writes it).</summary>
         private static string DecodeHtmlPart(string mail)
         {
