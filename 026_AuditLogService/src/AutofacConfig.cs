@@ -62,8 +62,9 @@ namespace AuditLogService
 
             var logDbQueries = appProperties.GetProperty(AppProperties.LogDbQueries).BoolValue();
             // Per-request lifetime gives each request its own factory. This needs the request
-            // scope opened by UseAutofacMiddleware.
-            builder.RegisterType<TenantDatabaseFactory<AuditLogDbContext>>().WithParameter("logDbQueries", logDbQueries).AsSelf().AsImplementedInterfaces().InstancePerRequest();
+            // scope opened by UseAutofacMiddleware. An entry without a tenant (an anonymous audited
+            // call) goes to the default connection, DatabaseConnectionString of App.config.
+            builder.RegisterType<TenantDatabaseFactory<AuditLogDbContext>>().WithParameter("logDbQueries", logDbQueries).WithParameter("defaultConnection", "DatabaseConnectionString").AsSelf().AsImplementedInterfaces().InstancePerRequest();
 
             builder.RegisterGeneric(typeof(UnitOfWork<>)).AsImplementedInterfaces().InstancePerRequest();
             builder.RegisterGeneric(typeof(TenantUnitOfWork<>)).AsSelf().InstancePerRequest();

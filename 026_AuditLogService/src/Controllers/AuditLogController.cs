@@ -9,10 +9,11 @@ using DorriNo.Common.Web.Authorization;
 namespace AuditLogService.Controllers
 {
     /// <summary>
-    /// The audit log of the caller's tenant: the routes of IAuditLogApi (043).
+    /// The audit log of the caller's tenant: the routes of IAuditLogApi (043). Entries come also
+    /// without a token (AuditAttribute's client sends none for an anonymous call); only a
+    /// tenant's user reads them.
     /// </summary>
     [RoutePrefix("api/auditLog")]
-    [AuthorizationTenantRequired]
     public class AuditLogController : DorriNoApiController
     {
         private readonly IAuditLogService auditLogService;
@@ -38,13 +39,13 @@ namespace AuditLogService.Controllers
             return new UpdateEntryResultDto { Entry = entry };
         }
 
-        [HttpGet, Route("entries")]
+        [AuthorizationTenantRequired, HttpGet, Route("entries")]
         public AuditLogDto GetEntries()
         {
             return new AuditLogDto { Entries = auditLogService.GetEntries() };
         }
 
-        [HttpGet, Route("entry/{entryId:int}")]
+        [AuthorizationTenantRequired, HttpGet, Route("entry/{entryId:int}")]
         public EntryDto GetEntry(int entryId)
         {
             return auditLogService.GetEntry(entryId) ?? throw NotFoundException("No such audit log entry.");
