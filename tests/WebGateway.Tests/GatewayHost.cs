@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -10,8 +11,11 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using System.Web.Http;
+using AuditLogService.Dto;
+using AuditLogService.Services;
 using Autofac;
 using Common.Tests;
+using DorriNo.Common.Web.Owin.Middleware.Private;
 using EventService.Client;
 using Microsoft.Owin.Hosting;
 using Newtonsoft.Json;
@@ -86,6 +90,47 @@ namespace WebGateway.Tests
             }
             return client;
         }
+
+        /// <summary>
+        /// The audit log service (026) as its AutofacConfig joins it, at the back ends' audit address in place of their
+        /// stand-in until disposed; its default connection (App.config) is a new database from schema/AuditLog.sql.
+        /// </summary>
+        public sealed class AuditLog : IDisposable
+        {
+            private readonly IContainer container;
+            private readonly IDisposable web;
+
+            public AuditLog(string url)
+            {
+                Data.Tests.SchemaDatabase.Create(ConfigurationManager.ConnectionStrings["DatabaseConnectionString"].ConnectionString, "AuditLog");
+                var builder = new ContainerBuilder();
+                global::AuditLogService.AutofacConfig.Register(builder, new global::AuditLogService.AppProperties());
+                // No Redis here: cipher tokens are remembered in the registered dictionary cache, as in the standalone.
+                builder.RegisterType<CipherTokenVerifier>().AsImplementedInterfaces();
+                container = builder.Build();
+                web = WebApp.Start(new StartOptions(url), app =>
+                {
+                    var config = new HttpConfiguration();
+                    global::AuditLogService.WebApiConfig.Register(config);
+                    global::AuditLogService.AutofacConfig.Use(app, config, container);
+                });
+            }
+
+            /// <summary>The stored entries, read as a request without a tenant reads them.</summary>
+            public IList<EntryDto> Entries()
+            {
+                using (var request = container.BeginLifetimeScope("AutofacWebRequest"))
+                    return request.Resolve<IAuditLogService>().GetEntries();
+            }
+
+            public void Dispose()
+            {
+                web.Dispose();
+                container.Dispose();
+            }
+        }
+
+        public AuditLog RealAuditLog() => new AuditLog(backEnds.Url + "AuditLogService");
 
         public static StringContent Json(object value) => new StringContent(JsonConvert.SerializeObject(value), Encoding.UTF8, "application/json");
 

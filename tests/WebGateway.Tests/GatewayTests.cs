@@ -63,6 +63,28 @@ namespace WebGateway.Tests
         }
 
         [Fact]
+        public async Task PasswordIsResetWithTheMailedTokenNotSignedInAndTheResetIsAudited()
+        {
+            var admin = await host.Client("admin");
+            (await admin.PostAsync("api/user", Json(new { UserName = "forgetful", Email = "forgetful@localhost" }))).EnsureSuccessStatusCode();
+            string mail;
+            Assert.True(host.Mails.TryTake(out mail, 10000));
+
+            using (var auditLog = host.RealAuditLog())
+            {
+                var anonymous = await host.Client();
+                (await anonymous.PostAsync("api/user/forgetful/passwordchange", null)).EnsureSuccessStatusCode();
+                Assert.True(host.Mails.TryTake(out mail, 10000));
+                var token = Regex.Match(DecodeHtmlPart(mail), "changePassword/([^\"<]+)").Groups[1].Value;
+                var reset = await anonymous.PostAsync("api/user/setPasswordWithToken", Json(new { Token = token, NewPassword = "forgetful" }));
+
+                Assert.True(HttpStatusCode.NoContent == reset.StatusCode, await reset.Content.ReadAsStringAsync());
+                await host.Client("forgetful");
+                Assert.Contains(auditLog.Entries(), e => e.Operation == "SetPasswordWithConfirmationToken" && e.Initiator.Type == AuditLogService.Dto.ActorTypes.None);
+            }
+        }
+
+        [Fact]
         public async Task AdminRoleIsGivenOnAddAndTakenOnUpdate()
         {
             var admin = await host.Client("admin");
