@@ -1,0 +1,6 @@
+using System.Reflection;
+
+// Version information
+[assembly: AssemblyVersion(VersionInfo.AssemblyVersion)]
+[assembly: AssemblyFileVersion(VersionInfo.AssemblyFileVersion)]
+[assembly: AssemblyInformationalVersion(VersionInfo.AssemblyInformationalVersion)]
