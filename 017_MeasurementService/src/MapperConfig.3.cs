@@ -66,7 +66,7 @@ namespace MeasurementService
 
 			cfg.CreateMap<SubstanceGhsPrecautionaryV1Dto, MeasurementService.Dto.SubstanceGhsPrecautionaryDto>();
 			
-			// A factory library item always exports as version 1, struct version 1 and absorbance
+			// A factory library item always exports as version 1, struct version 1 and Raman
 			// spectrum type. Context, Sensor and Spectra are all built from the same
 			// MeasurementData through the maps below.
 			cfg.CreateMap<MeasurementService.Dto.FactoryLibraryItemDto, MeasurementV1Dto>()
@@ -96,8 +96,7 @@ namespace MeasurementService
 				.ForMember(m => m.EntrySynonymList, expression => expression.MapFrom(f => GetSubstanceData(f).SynonymList))
 				;
 
-			// Both resolution fields take the same Resolution value with no unit conversion, so a
-			// resolution of 4 is written as 4 cm-1 and also as 4 nm. The exposure mode is cast by
+			// Each resolution field takes its own value (Cm1Resolution, NmResolution). The exposure mode is cast by
 			// number, so both enums must keep matching numeric values.
 			cfg.CreateMap<MeasurementService.Dto.MeasurementDataDto, MeasurementContextV1Dto>()
 				.ForMember(m => m.EntryCTemp, expression => expression.MapFrom(f => (object)f.CTemp))
@@ -149,7 +148,7 @@ namespace MeasurementService
 
 			cfg.CreateMap<MeasurementService.Dto.SpectrumDto, SpectrumQualityV1Dto>();
 
-			// Unlike factory items, the record version comes from VersionId. The struct version
+			// The record id and version are set by the caller from the library item. The struct version
 			// and data type are fixed at 1, and the config id list is always empty.
 			cfg.CreateMap<MeasurementService.Dto.SubstanceDataDto, SubstanceInformationRecordV1Dto>()
 				.ForMember(m => m.EntryId, expression => expression.Ignore())

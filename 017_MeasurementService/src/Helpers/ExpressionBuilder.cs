@@ -11,9 +11,8 @@ namespace MeasurementService.Helpers
     public static class ExpressionBuilder
     {
         /// <summary>
-        /// Found by name alone, which works only while string has a single Contains overload.
+        /// Found by name and parameter type: Mono's string has more Contains overloads than .NET Framework's.
         /// </summary>
-        // Mono's string has more Contains overloads than .NET Framework's: name the one meant.
         private static readonly MethodInfo ContainsMethod = typeof(string).GetMethod("Contains", new[] { typeof(string) });
 
         private static readonly MethodInfo StartsWithMethod =

@@ -49,7 +49,6 @@ namespace WebAppGatewayApi.Services.Private
             if (blobRepositoryClient == null)
                 return null;
 
-            // Reads bypass the cache, matching the uncached write in SetCustomLogo.
             return await blobRepositoryClient.GetBlob(Repository.DefaultTenant, Path);
         }
 

@@ -60,7 +60,7 @@ namespace MeasurementService.Services.Private
         public async Task AddImageCaptureFile(ImageCapture imageCapture, byte[] imageData, string userName)
         {
             log.Info($"Adding image capture file {imageCapture.Id} by {userName}");
-            // Only the blob is stored, under the capture's Path in the internal repository; no
+            // Only the blob is stored, under the capture's Path in the tenant's repository; no
             // database record is written here.
             await this.blobRepositoryClient.PutBlob(imageData,Repository.DefaultTenant, imageCapture.Path);
         }

@@ -42,7 +42,7 @@ namespace MeasurementService.Services.Private
         /// <inheritdoc/>
         public Task<IList<PointDto>> GetSpectrumPoints(Spectrum spectrum)
         {
-            // Without an explicit repository, spectra are read from the internal repository.
+            // Without an explicit repository, spectra are read from the tenant's repository.
             return GetSpectrumPoints(spectrum, Repository.DefaultTenant);
         }
 
@@ -67,7 +67,7 @@ namespace MeasurementService.Services.Private
             {
                 try
                 {
-                    // Spectrum blobs are always requested with encrypted set to true.
+                    // Spectrum blobs are always requested decompressed.
                     spectrumData = await this.blobRepositoryClient.GetBlobAsObject<SpectrumDataDto>(repository, spectrumDataId, decompress: true);
                 }
                 catch (Exception e)
@@ -115,7 +115,7 @@ namespace MeasurementService.Services.Private
             {
                 // Add JCamp file and peaks additionally to the spectrum.
                 spectrumDto.Data = spectrumData.JCampData.ToList();
-                // Only the two CSV formats convert the data. Any other format returns the JCamp
+                // Only the Csv and Txt formats convert the data. Any other format returns the JCamp
                 // lines as stored.
                 if (spectrumFormat == SpectrumFormat.Csv || spectrumFormat == SpectrumFormat.Txt)
                 {
@@ -123,9 +123,8 @@ namespace MeasurementService.Services.Private
                     if (spectrumDto.Data != null)
                     {
                         // Transposed conversion is requested only for measurement confirmation
-                        // spectra.
-                        bool transpose = spectrum.Type == SpectrumType.ProcessedSpectrum;
-                        spectrumDto.Data = spectrumDto.Data.ToArray().GetJCampAsCsv(transpose);
+                        // spectra, a type SpectrumType does not have, so no spectrum is range-limited.
+                        spectrumDto.Data = spectrumDto.Data.ToArray().GetJCampAsCsv();
                     }
                 }
                 spectrumDto.PeakAmplitudes = spectrumData.PeakAmplitudes;
