@@ -159,7 +159,7 @@ namespace MeasurementService.Controllers
         public void UpdateMeasurement(string measurementId, [FromBody] UpdateMeasurementDto dto)
         {
             _log.Info($"PUT UpdateMeasurement {measurementId}");
-            _log.Debug($"UpdateMeasurementDto: {_jsonHelper.Serialize(dto)}");
+            _log.Debug($"UpdateMeasurementDto: {_jsonHelper.Serialize(dto, DebugLevel.High)}");
 
             try
             {

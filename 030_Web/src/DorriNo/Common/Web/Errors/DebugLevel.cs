@@ -1,11 +1,11 @@
 namespace DorriNo.Common.Web.Errors
 {
     /// <summary>
-    /// How much detail a diagnostic output carries (017's measurement controller logged its DTOs
-    /// at High).
+    /// How much detail a diagnostic output carries, as the indentation IJsonHelper.Serialize takes
+    /// (017's measurement controller logs its DTOs at High).
     /// </summary>
-    public enum DebugLevel
+    public static class DebugLevel
     {
-        High
+        public const int High = 2;
     }
 }
