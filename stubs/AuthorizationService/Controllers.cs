@@ -1,4 +1,4 @@
-// Stand-in for the AuthorizationService: the routes of 029's IAuthenticationApi, IUserApi, IRoleApi and IConfirmationTokenApi.
+// Stand-in for the AuthorizationService: the routes of 029's IAuthenticationApi, IUserApi, IRoleApi and IConfirmationTokenApi that the project calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -87,16 +87,6 @@ namespace AuthorizationService
             lock (Store)
             {
                 Store.Sessions.Remove(token);
-            }
-        }
-
-        [HttpGet, Route("verify/{token}/{role}")]
-        public bool VerifyRole(string token, string role, string context = null, string @object = null)
-        {
-            lock (Store)
-            {
-                return Store.Sessions.TryGetValue(token, out var session)
-                    && Store.ToDto(session.User).Roles.Any(r => r.Name == role && (context == null || r.Context == context || r.Context == "*"));
             }
         }
 
@@ -259,15 +249,6 @@ namespace AuthorizationService
     [RoutePrefix("api/roles"), SignedIn]
     public class RolesController : StoreController
     {
-        [HttpGet, Route("{id:int}")]
-        public RoleDto GetRole(int id)
-        {
-            lock (Store)
-            {
-                return Store.Roles.FirstOrDefault(r => r.Id == id) ?? throw Fail(HttpStatusCode.NotFound, $"No role {id}.");
-            }
-        }
-
         /// <summary>Anonymous: indicator sign-up reads the role ids without a token.</summary>
         [HttpGet, Route(""), AllowAnonymous]
         public IEnumerable<RoleDto> GetRoles(string context = null)
@@ -285,17 +266,6 @@ namespace AuthorizationService
             {
                 role.Id = Store.Roles.Select(r => r.Id).DefaultIfEmpty().Max() + 1;
                 Store.Roles.Add(role);
-            }
-        }
-
-        /// <summary>029 declares DeleteRole as a POST.</summary>
-        [HttpPost, Route("{id:int}")]
-        public void DeleteRole(int id)
-        {
-            lock (Store)
-            {
-                Store.Roles.RemoveAll(r => r.Id == id);
-                Store.Users.ForEach(u => u.RoleIds.Remove(id));
             }
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the TenantService: the routes of 047's ITenantApi and ILicenseApi.
+// Stand-in for the TenantService: the routes of 047's ITenantApi and ILicenseApi that the project calls.
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -17,18 +17,6 @@ namespace TenantService
             ?? throw new HttpResponseException(Request.CreateErrorResponse(HttpStatusCode.NotFound, $"No tenant {tenant}."));
 
         private static TenantInfoDto Info(TenantDto t) => new TenantInfoDto { Id = t.Id, Name = t.Name, Level = t.Level };
-
-        [HttpGet, Route("")]
-        public IEnumerable<TenantDto> GetTenants()
-        {
-            lock (Tenants) return Tenants.ToArray();
-        }
-
-        [HttpGet, Route("ids")]
-        public IEnumerable<string> GetTenantIds()
-        {
-            lock (Tenants) return Tenants.Select(t => t.Id).ToArray();
-        }
 
         [HttpGet, Route("info")]
         public IEnumerable<TenantInfoDto> GetTenantInfos()
@@ -59,33 +47,6 @@ namespace TenantService
         {
             lock (Tenants) Find(tenantId);
             return new BalanceDto { Balance = Billing.Balance };
-        }
-
-        [HttpPost, Route("")]
-        public void AddTenant([FromBody] TenantDto tenant)
-        {
-            lock (Tenants)
-            {
-                if (Tenants.Any(t => t.Id == tenant.Id))
-                {
-                    throw new HttpResponseException(Request.CreateErrorResponse(HttpStatusCode.Conflict, $"The tenant {tenant.Id} exists."));
-                }
-                tenant.Credits = 0;
-                Tenants.Add(tenant);
-            }
-        }
-
-        [HttpPut, Route("{tenant}")]
-        public void UpdateTenant(string tenant, [FromBody] TenantDto tenantData)
-        {
-            lock (Tenants)
-            {
-                var t = Find(tenant);
-                t.Name = tenantData.Name;
-                t.SqlConnectionRead = tenantData.SqlConnectionRead;
-                t.SqlConnectionWrite = tenantData.SqlConnectionWrite;
-                t.Level = tenantData.Level;
-            }
         }
     }
 
