@@ -161,7 +161,8 @@ namespace Swashbuckle.Application
             return operation;
         }
 
-        private static JObject Schema(Type type)
+        /// <summary>described: the types whose schema encloses this one; a type met again (JToken, a self-referencing type) stops as an object.</summary>
+        private static JObject Schema(Type type, HashSet<Type> described = null)
         {
             type = Nullable.GetUnderlyingType(type) ?? type;
             var name = type == typeof(bool) ? "boolean"
@@ -175,7 +176,8 @@ namespace Swashbuckle.Application
             }
             var element = type.IsArray ? type.GetElementType()
                 : new[] { type }.Concat(type.GetInterfaces()).FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>))?.GetGenericArguments()[0];
-            return element == null ? new JObject { ["type"] = "object" } : new JObject { ["type"] = "array", ["items"] = Schema(element) };
+            described = described ?? new HashSet<Type>();
+            return element == null || !described.Add(type) ? new JObject { ["type"] = "object" } : new JObject { ["type"] = "array", ["items"] = Schema(element, described) };
         }
 
         /// <summary>A type as the C# compiler names it in XML documentation member ids.</summary>
