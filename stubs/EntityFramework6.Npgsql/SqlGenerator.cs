@@ -281,8 +281,9 @@ namespace Npgsql
 
         static readonly Dictionary<string, string> Functions = new Dictionary<string, string>
         {
-            { "Contains", "(position({1} in {0}) > 0)" }, { "StartsWith", "starts_with({0}, {1})" }, { "EndsWith", "(right({0}, length({1})) = {1})" },
-            { "IndexOf", "position({0} in {1})" }, { "Length", "char_length({0})" }, { "ToLower", "lower({0})" }, { "ToUpper", "upper({0})" },
+            // Compared without regard to case, as SQL Server's default collation does (LINQ's Contains and StartsWith of a variable come as IndexOf).
+            { "Contains", "(position(lower({1}) in lower({0})) > 0)" }, { "StartsWith", "starts_with(lower({0}), lower({1}))" }, { "EndsWith", "(right(lower({0}), length({1})) = lower({1}))" },
+            { "IndexOf", "position(lower({0}) in lower({1}))" }, { "Length", "char_length({0})" }, { "ToLower", "lower({0})" }, { "ToUpper", "upper({0})" },
             { "Trim", "btrim({0})" }, { "LTrim", "ltrim({0})" }, { "RTrim", "rtrim({0})" }, { "Substring", "substr({0}, {1}, {2})" },
             { "Left", "left({0}, {1})" }, { "Right", "right({0}, {1})" }, { "Replace", "replace({0}, {1}, {2})" }, { "Concat", "({0} || {1})" },
             { "BitwiseAnd", "({0} & {1})" }, { "BitwiseOr", "({0} | {1})" }, { "BitwiseXor", "({0} # {1})" }, { "BitwiseNot", "(~{0})" },

@@ -112,6 +112,7 @@ namespace Data.Tests
                 Assert.Equal("Bibliothek", found.Library);
                 Assert.Equal(2, found.LibraryVersion);
                 Assert.Equal("ethanol", items.GetLibraryItemsMatching("64-", "en").Single().Id);
+                Assert.Equal("ethanol", items.GetLibraryItemsMatching("eTH", "de").Single().Id);
                 Assert.Empty(items.GetLibraryItemsMatching("-17", "en"));
                 Assert.Null(items.GetLibraryItem("lib", 2, "acetone"));
                 Assert.Equal(LibraryItemState.Deleted, items.GetLibraryItem("lib", 2, "acetone", true).State);
