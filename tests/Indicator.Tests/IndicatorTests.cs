@@ -252,7 +252,7 @@ namespace Indicator.Tests
         }
 
         [Fact]
-        public async Task A_factory_calibration_is_stored_and_read()
+        public async Task A_factory_calibration_is_stored_and_read_and_a_later_one_without_data_is_refused()
         {
             var calibrations = host.Api<IFactoryCalibrationApi>();
             var time = new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc);
@@ -262,6 +262,9 @@ namespace Indicator.Tests
 
             Assert.Equal(("calibration data", time.Ticks), (read.Data, read.CalibrationTime.Ticks));
             Assert.True(host.Blobs.ContainsKey($"Default/factorycalibration/ind-cal/{time.Ticks}"));
+            var refused = await Assert.ThrowsAsync<HttpResponseException>(() => calibrations.Post("ind-cal", new IndicatorFactoryCalibrationDto { CalibrationTime = time.AddDays(1) }));
+            Assert.Equal(HttpStatusCode.BadRequest, refused.Response.StatusCode);
+            Assert.Equal("calibration data", (await calibrations.Get("ind-cal")).Data);
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using DorriNo.Common.Audit;
 using DorriNo.Common.Db;
 using DorriNo.Common.Web;
 using DorriNo.Common.Web.Authorization;
+using DorriNo.Common.Web.Validation;
 using RalvoRix.Db;
 using RalvoRix.Db.Data;
 using RalvoRix.Dto;
@@ -111,6 +112,7 @@ namespace RalvoRix.Controllers
         /// </summary>
         [HttpPut]
         [Route("{commandId}")]
+        [CheckModelForNull]
         public void UpdateCommandStatus(string commandId, UpdateIndicatorCommandDto dto)
         {
             IndicatorCommand command = commandService.GetCommand(commandId, AccessMode.ReadWrite);

@@ -5,6 +5,7 @@ using DorriNo.Common.Audit;
 using DorriNo.Common.Db;
 using DorriNo.Common.Web;
 using DorriNo.Common.Web.Authorization;
+using DorriNo.Common.Web.Validation;
 using RalvoRix.Db;
 using RalvoRix.Db.Data;
 using RalvoRix.Dto;
@@ -91,6 +92,7 @@ namespace RalvoRix.Controllers
         /// </summary>
         [HttpPost]
         [Route("")]
+        [CheckModelForNull]
         public void Post(IndicatorConfigurationDto indicatorConfigurationDto)
         {
             if (!ModelState.IsValid)

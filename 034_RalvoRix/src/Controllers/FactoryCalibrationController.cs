@@ -48,7 +48,8 @@ namespace RalvoRix.Controllers
         }
 
         /// <summary>
-        /// Stores the calibration unless one of the same time is stored already.
+        /// Stores the calibration unless one of the same time is stored already. The data goes first: the service
+        /// refuses missing data there, and Add saves the row at once.
         /// </summary>
         [HttpPost]
         [Route("indicator/{indicatorId}")]
@@ -58,8 +59,15 @@ namespace RalvoRix.Controllers
             {
                 return;
             }
-            FactoryCalibration calibration = factoryCalibrationService.Add(indicatorId, file.CalibrationTime);
-            await factoryCalibrationService.StoreCalibrationData(calibration, file.Data);
+            try
+            {
+                await factoryCalibrationService.StoreCalibrationData(new FactoryCalibration { IndicatorId = indicatorId, Created = file.CalibrationTime.Ticks }, file.Data);
+            }
+            catch (ArgumentException e)
+            {
+                throw BadRequestException(e.Message);
+            }
+            factoryCalibrationService.Add(indicatorId, file.CalibrationTime);
             unitOfWork.SaveChanges();
         }
     }
