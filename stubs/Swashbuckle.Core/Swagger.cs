@@ -175,7 +175,8 @@ namespace Swashbuckle.Application
             }
             var element = type.IsArray ? type.GetElementType()
                 : new[] { type }.Concat(type.GetInterfaces()).FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>))?.GetGenericArguments()[0];
-            return element == null ? new JObject { ["type"] = "object" } : new JObject { ["type"] = "array", ["items"] = Schema(element) };
+            // A JToken is an IEnumerable<JToken>: a type enumerating itself is an object, not an array of it.
+            return element == null || element == type ? new JObject { ["type"] = "object" } : new JObject { ["type"] = "array", ["items"] = Schema(element) };
         }
 
         /// <summary>A type as the C# compiler names it in XML documentation member ids.</summary>

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -111,6 +113,46 @@ namespace IndicatorGateway.Tests
             var text = await response.Content.ReadAsStringAsync();
             Assert.True(response.IsSuccessStatusCode, $"{path}: {(int)response.StatusCode} {text}");
             return text;
+        }
+
+        [Fact]
+        public async Task Site_runs_as_IIS_runs_it_with_its_Startup_and_API_description()
+        {
+            // The site folder the start script assembles: 039's build output in bin/, its Global.asax and config files.
+            var tests = AppDomain.CurrentDomain.BaseDirectory;
+            var source = Path.Combine(tests, "../../../../../039_IndicatorGatewayApi/");
+            var site = Path.Combine(Path.GetTempPath(), "indicatorgateway-" + Guid.NewGuid().ToString("N"));
+            var bin = Directory.CreateDirectory(Path.Combine(site, "bin")).FullName;
+            foreach (var file in Directory.GetFiles(source + "bin/Debug/net48"))
+                File.Copy(file, Path.Combine(bin, Path.GetFileName(file)));
+            File.Copy(source + "Global.asax", Path.Combine(site, "Global.asax"));
+            File.Copy(source + "AppSettings.config", Path.Combine(site, "AppSettings.config"));
+            File.WriteAllText(Path.Combine(site, "Web.config"), File.ReadAllText(source + "Web.config").Replace("http://localhost:8081/", GatewayHost.BackendUrl));
+            var url = $"http://localhost:{LocalServer.FreePort()}/";
+
+            var start = new ProcessStartInfo("mono", $"\"{Path.Combine(tests, "IISHost.exe")}\" \"{site}\" {url}") { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
+            JObject api;
+            using (var iis = Process.Start(start))
+            {
+                try
+                {
+                    // Its log lines come first on the same output.
+                    string line;
+                    while ((line = iis.StandardOutput.ReadLine()) != null && line != "Listening on " + url) { }
+                    Assert.NotNull(line);
+                    api = JObject.Parse(await host.Device.GetStringAsync(url + "swagger/docs/v1"));
+                }
+                finally
+                {
+                    iis.StandardInput.Close();
+                }
+                Assert.True(iis.WaitForExit(20000));
+                Assert.Equal("Jalmetix Indicator Gateway API", (string)api["info"]["title"]);
+                Assert.NotNull(api["paths"]["/api/heartbeat/v1"]["post"]);
+                // Preload writes the log token into ~/AppSettings.config, which only a hosted site can map.
+                Assert.Contains("YOUR_LOGENTRIES_TOKEN", File.ReadAllText(Path.Combine(site, "AppSettings.config")));
+            }
+            Directory.Delete(site, true);
         }
 
         [Fact]
