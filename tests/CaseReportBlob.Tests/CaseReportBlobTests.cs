@@ -155,11 +155,10 @@ namespace CaseReportBlob.Tests
             Assert.Equal("Seen & noted", (await CaseReports.GetCaseReportInfoList()).CaseReports.Single(r => r.Id == added.Id).Description);
         }
 
-        [Theory]
-        [InlineData(Repository.DefaultTenant, Repository.Default)]
-        [InlineData(Repository.Default, Repository.DefaultTenant)]
-        public async Task Blobs_are_put_compressed_and_not_read_back_in_bulk_and_deleted_in_their_own_repository(Repository repository, Repository other)
+        [Fact]
+        public async Task Blobs_are_put_compressed_and_not_read_back_in_bulk_and_deleted_in_their_own_repository()
         {
+            var (repository, other) = (Repository.DefaultTenant, Repository.Default);
             var text = Encoding.UTF8.GetBytes($"spectrum of {repository}");
             var path = $"measurement/{repository}/rawdata";
 

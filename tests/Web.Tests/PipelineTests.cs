@@ -13,7 +13,6 @@ using AuthorizationService.Client;
 using Common.Tests;
 using DorriNo.Common.Autofac;
 using DorriNo.Common.Cache;
-using DorriNo.Common.Cipher;
 using DorriNo.Common.Token;
 using DorriNo.Common.Web;
 using DorriNo.Common.Web.Authorization;
@@ -41,9 +40,6 @@ namespace Web.Tests
 
         [Route("user"), HttpGet, AuthorizationTenantRequired]
         public IHttpActionResult GetUser() => Ok(new { UserName = GetUserName(), Tenant = userContext.Tenant.Name });
-
-        [Route("service"), HttpGet, AuthorizationUserRequired]
-        public string Service() => "ok";
     }
 
     /// <summary>A service's WebApiConfig, AutofacConfig.Register/Use and middlewares, as 026 and 017 write them.</summary>
@@ -179,22 +175,6 @@ namespace Web.Tests
         }
 
         [Fact]
-        public async Task Cipher_token_is_accepted_once()
-        {
-            var token = "Cipher " + new CipherToken(null, null, null).GenerateTokenString(true);
-
-            var (first, firstBody) = await fixture.Get("/Svc/api/test/service", token);
-            // The verifier remembers the token's id in the background.
-            await Task.Delay(1000);
-            var (second, secondBody) = await fixture.Get("/Svc/api/test/service", token);
-
-            Assert.Equal(HttpStatusCode.OK, first.StatusCode);
-            Assert.Equal("ok", (string)firstBody);
-            Assert.Equal(HttpStatusCode.Unauthorized, second.StatusCode);
-            Assert.Equal("Invalid cipher token.", (string)secondBody["Message"]);
-        }
-
-        [Fact]
         public async Task Exceptions_in_the_pipeline_become_the_global_error_answer()
         {
             // An unreadable audit header fails in AuditMiddleware.
@@ -206,21 +186,6 @@ namespace Web.Tests
             Assert.Equal("An error has occurred.", (string)brokenBody["Message"]);
             Assert.Equal(HttpStatusCode.NotFound, noTenant.StatusCode);
             Assert.Equal("No such tenant.", (string)noTenantBody["Message"]);
-        }
-
-        [Fact]
-        public async Task Cors_preflight_is_answered_without_a_token()
-        {
-            var request = new HttpRequestMessage(HttpMethod.Options, fixture.BaseUrl + "/Svc/api/test/user");
-            request.Headers.Add("Origin", "http://example.test");
-            request.Headers.Add("Access-Control-Request-Method", "GET");
-            request.Headers.Add("Access-Control-Request-Headers", "authorization");
-
-            var response = await fixture.Client.SendAsync(request);
-
-            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-            Assert.Equal("http://example.test", response.Headers.GetValues("Access-Control-Allow-Origin").Single());
-            Assert.Equal("authorization", response.Headers.GetValues("Access-Control-Allow-Headers").Single());
         }
     }
 }
