@@ -116,11 +116,13 @@ namespace Measurement.Tests
 
         public MeasurementDbContext Context(string connection) => new MeasurementDbContext(connection, false);
 
-        public object Scalar(string sql)
+        public object Scalar(string sql, params object[] values)
         {
             using (var connection = new NpgsqlConnection(Database))
             using (var command = new NpgsqlCommand(sql, connection))
             {
+                for (var i = 0; i < values.Length; i++)
+                    command.Parameters.AddWithValue("p" + i, values[i]);
                 connection.Open();
                 return command.ExecuteScalar();
             }

@@ -52,7 +52,7 @@ namespace Measurement.Tests
         private AuditLogService.Dto.EntryDto AuditEntry(string operation) => new AuditLogService.Dto.EntryDto
         {
             Id = new AuditLogService.Dto.EntryIdDto(Convert.ToInt32(host.Scalar(
-                $"INSERT INTO \"AuditLog\".\"Entries\" (\"Version\", \"InitiatorType\", \"InitiatorId\", \"Operation\", \"StartTime\", \"VersionTime\") VALUES (0, 'User', 'admin', '{operation}', now(), now()) RETURNING \"Id\""))),
+                "INSERT INTO \"AuditLog\".\"Entries\" (\"Version\", \"InitiatorType\", \"InitiatorId\", \"Operation\", \"StartTime\", \"VersionTime\") VALUES (0, @p0, @p1, @p2, now(), now()) RETURNING \"Id\"", "User", "admin", operation))),
             StartTime = "2020-01-02 03:04:05", Initiator = new AuditLogService.Dto.ActorDto(AuditLogService.Dto.ActorTypes.User, new AuditLogService.Dto.ActorIdDto("admin"))
         };
 
@@ -65,9 +65,9 @@ namespace Measurement.Tests
             var blobs = host.Blobs.Count;
             await host.Send(HttpMethod.Post, "measurements", new AddMeasurementsDto { Measurements = new List<AddMeasurementDto> { Measurement("m1", "anna", 7, "fi1"), Measurement("m2", "bob", 8) } }, AuditEntry("AddMeasurements"));
 
-            Assert.Equal((long)LibraryState.Mirror, Convert.ToInt64(host.Scalar("SELECT \"State\" FROM \"Measurement\".\"Libraries\" WHERE \"Id\" = 'fl'")));
-            Assert.Equal((long)LibraryItemState.PartialMirror, Convert.ToInt64(host.Scalar("SELECT \"State\" FROM \"Measurement\".\"LibraryItems\" WHERE \"Id\" = 'fi1'")));
-            Assert.NotEqual(0L, Convert.ToInt64(host.Scalar("SELECT count(*) FROM \"AuditLog\".\"EntryScope\" WHERE \"EntityId\" = 'm1'")));
+            Assert.Equal((long)LibraryState.Mirror, Convert.ToInt64(host.Scalar("SELECT \"State\" FROM \"Measurement\".\"Libraries\" WHERE \"Id\" = @p0", "fl")));
+            Assert.Equal((long)LibraryItemState.PartialMirror, Convert.ToInt64(host.Scalar("SELECT \"State\" FROM \"Measurement\".\"LibraryItems\" WHERE \"Id\" = @p0", "fi1")));
+            Assert.NotEqual(0L, Convert.ToInt64(host.Scalar("SELECT count(*) FROM \"AuditLog\".\"EntryScope\" WHERE \"EntityId\" = @p0", "m1")));
             Assert.Equal(blobs + 3, host.Blobs.Count);
             Assert.NotNull(await host.Call(c => c.StartsWith("POST /api/events") && c.Contains("m1,m2")));
 
