@@ -23,11 +23,6 @@ using Xunit;
 
 namespace Services.Tests
 {
-    internal class TestProperties : AppPropertiesBase
-    {
-        public TestProperties(string url) : base(url, url) { }
-    }
-
     /// <summary>
     /// A database of its own made from schema/Configuration.sql, Redis (DORRINO_REDIS, else a redis-server
     /// of its own), and both servers started in-process by their Startup, as their Programs do.
@@ -54,10 +49,10 @@ namespace Services.Tests
             repository.AddConfiguration(new Properties { Realm = "Cache", Name = "RedisCacheConnectionString", Value = redisConnection });
             repository.AddConfiguration(new Properties { Realm = "Tests", Name = "Greeting", Value = "hello" });
 
-            ConfigurationUrl = $"http://localhost:{LocalServer.FreePort()}/";
+            ConfigurationUrl = "http://localhost:28081/";
             hosts.Add(WebApp.Start<ConfigurationService.Startup>(ConfigurationUrl));
 
-            EventService.AppProperties.Instance = new TestProperties(ConfigurationUrl);
+            EventService.AppProperties.Instance = new EventService.AppProperties();
             EventUrl = $"http://localhost:{LocalServer.FreePort()}/";
             hosts.Add(WebApp.Start<EventService.Startup>(EventUrl));
         }
