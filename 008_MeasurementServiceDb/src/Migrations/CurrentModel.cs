@@ -93,7 +93,6 @@ namespace MeasurementService.Db.Migrations
             AddColumn("Measurement.LibraryItems", "UpdateCount", c => c.Int());
             AddColumn("Measurement.MeasurementDatas", "SessionNo", c => c.Int());
             AddColumn("Measurement.MeasurementDatas", "MeasurementType", c => c.Int(nullable: false));
-            AddColumn("Measurement.MeasurementDatas", "DeviceId", c => c.String());
             AddColumn("Measurement.MeasurementDatas", "CTemp", c => c.Double());
             AddColumn("Measurement.MeasurementDatas", "Cm1Resolution", c => c.Double());
             AddColumn("Measurement.MeasurementDatas", "Geolocation", c => c.String());
@@ -568,7 +567,6 @@ namespace MeasurementService.Db.Migrations
             DropColumn("Measurement.MeasurementDatas", "Geolocation");
             DropColumn("Measurement.MeasurementDatas", "Cm1Resolution");
             DropColumn("Measurement.MeasurementDatas", "CTemp");
-            DropColumn("Measurement.MeasurementDatas", "DeviceId");
             DropColumn("Measurement.MeasurementDatas", "MeasurementType");
             DropColumn("Measurement.MeasurementDatas", "SessionNo");
             DropColumn("Measurement.LibraryItems", "UpdateCount");

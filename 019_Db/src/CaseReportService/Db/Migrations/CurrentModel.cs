@@ -12,7 +12,6 @@ namespace CaseReportService.Db.Migrations
             AddColumn("CaseReport.CaseReportItems", "ItemValue", c => c.String());
             AddColumn("CaseReport.CaseReports", "State", c => c.Int(nullable: false));
             AddColumn("CaseReport.CaseReports", "Tag", c => c.String());
-            AddColumn("CaseReport.CaseReports", "Time", c => c.String());
             AddColumn("CaseReport.CaseReports", "CreatedDate", c => c.DateTime(nullable: false));
             AddColumn("CaseReport.CaseReports", "CreatedBy", c => c.String());
             AddColumn("CaseReport.CaseReports", "UpdatedDate", c => c.DateTime());
@@ -47,7 +46,6 @@ namespace CaseReportService.Db.Migrations
             DropColumn("CaseReport.CaseReports", "UpdatedDate");
             DropColumn("CaseReport.CaseReports", "CreatedBy");
             DropColumn("CaseReport.CaseReports", "CreatedDate");
-            DropColumn("CaseReport.CaseReports", "Time");
             DropColumn("CaseReport.CaseReports", "Tag");
             DropColumn("CaseReport.CaseReports", "State");
             DropColumn("CaseReport.CaseReportItems", "ItemValue");
