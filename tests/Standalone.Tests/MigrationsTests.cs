@@ -95,16 +95,17 @@ namespace Standalone.Tests
 
         private static void Replay(Dictionary<string, HashSet<string>> tables, MigrationOperation operation, Action<string> fault)
         {
-            HashSet<string> Columns(string table, string verb, string column)
+            // The table's columns once the column's presence is checked; a missing table is reported once.
+            HashSet<string> Columns(string table, string verb, string column, bool present)
             {
-                if (tables.TryGetValue(table, out var columns)) return columns;
-                fault($"{verb} {table}.{column}, but there is no table {table}");
-                return new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-            }
+                if (!tables.TryGetValue(table, out var columns))
+                {
+                    fault($"{verb} {table}.{column}, but there is no table {table}");
+                    return new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                }
 
-            void Has(string table, string verb, string column, bool expected)
-            {
-                if (Columns(table, verb, column).Contains(column) != expected) fault($"{verb} {table}.{column}, which is {(expected ? "not " : "")}there");
+                if (columns.Contains(column) != present) fault($"{verb} {table}.{column}, which is {(present ? "not " : "")}there");
+                return columns;
             }
 
             switch (operation)
@@ -117,27 +118,29 @@ namespace Standalone.Tests
                     if (!tables.Remove(drop.Name)) fault($"drops table {drop.Name}, which is not there");
                     break;
                 case AddColumnOperation add:
-                    Has(add.Table, "adds", add.Column.Name, false);
-                    Columns(add.Table, "adds", add.Column.Name).Add(add.Column.Name);
+                    Columns(add.Table, "adds", add.Column.Name, false).Add(add.Column.Name);
                     break;
                 case AlterColumnOperation alter:
-                    Has(alter.Table, "alters", alter.Column.Name, true);
+                    Columns(alter.Table, "alters", alter.Column.Name, true);
                     break;
                 case DropColumnOperation drop:
-                    Has(drop.Table, "drops", drop.Name, true);
-                    Columns(drop.Table, "drops", drop.Name).Remove(drop.Name);
+                    Columns(drop.Table, "drops", drop.Name, true).Remove(drop.Name);
                     break;
                 case RenameColumnOperation rename:
-                    Has(rename.Table, "renames", rename.Name, true);
-                    Has(rename.Table, "renames to", rename.NewName, false);
-                    Columns(rename.Table, "renames", rename.Name).Remove(rename.Name);
-                    Columns(rename.Table, "renames", rename.Name).Add(rename.NewName);
+                    var columns = Columns(rename.Table, "renames", rename.Name, true);
+                    if (columns.Contains(rename.NewName)) fault($"renames to {rename.Table}.{rename.NewName}, which is there");
+                    columns.Remove(rename.Name);
+                    columns.Add(rename.NewName);
                     break;
                 case RenameTableOperation rename:
                     var newName = rename.Name.Substring(0, rename.Name.LastIndexOf('.') + 1) + rename.NewName;
                     if (tables.ContainsKey(newName)) fault($"renames table {rename.Name} to {newName}, which is there");
-                    if (tables.TryGetValue(rename.Name, out var renamed) && tables.Remove(rename.Name)) tables[newName] = renamed;
-                    else fault($"renames table {rename.Name}, which is not there");
+                    if (!tables.TryGetValue(rename.Name, out var renamed)) fault($"renames table {rename.Name}, which is not there");
+                    else
+                    {
+                        tables.Remove(rename.Name);
+                        tables[newName] = renamed;
+                    }
                     break;
             }
         }
