@@ -12,7 +12,8 @@ namespace RalvoRix.Db.MasterMigrations
             AddColumn("Indicator.Firmwares", "CreatedBy", c => c.String());
             AddColumn("Indicator.Firmwares", "UpdatedDate", c => c.DateTime());
             AddColumn("Indicator.Firmwares", "UpdatedBy", c => c.String());
-            // Date is dropped without copying its values into CreatedDate.
+            // Date values are copied into CreatedDate before Date is dropped.
+            Sql("UPDATE [Indicator].[Firmwares] SET [CreatedDate] = [Date]");
             DropColumn("Indicator.Firmwares", "Date");
         }
         
