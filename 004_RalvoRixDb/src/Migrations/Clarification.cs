@@ -40,6 +40,11 @@ namespace RalvoRix.Db.Migrations
         {
             AlterColumn("Indicator.Heartbeats", "Status", c => c.String());
             AlterColumn("Indicator.DeviceInfoes", "status", c => c.String());
+            RenameColumn("Indicator.Heartbeats", "IpAddress", "InternalIpAddress");
+            RenameColumn("Indicator.Heartbeats", "SoftwareVersion", "OsVersion");
+            RenameColumn("Indicator.Heartbeats", "heartbeatInterval", "pollTimeSeconds");
+            RenameColumn("Indicator.DeviceInfoes", "softwareVersion", "osVersion");
+            RenameColumn("Indicator.DeviceInfoes", "heartbeatInterval", "pollTimeSeconds");
         }
     }
 }
