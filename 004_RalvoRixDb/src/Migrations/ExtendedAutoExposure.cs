@@ -35,7 +35,7 @@ namespace RalvoRix.Db.Migrations
         public override void Down()
         {
             AddColumn("Indicator.SettingsInstrumentScanAutoExposures", "enable", c => c.Boolean(nullable: false));
-            Sql("UPDATE Indicator.SettingsInstrumentScanAutoExposures SET enable=1 WHERE type<>1");
+            Sql("UPDATE Indicator.SettingsInstrumentScanAutoExposures SET enable=1 WHERE type<>0");
             DropColumn("Indicator.SettingsInstrumentScanAutoExposures", "type");
         }
     }
