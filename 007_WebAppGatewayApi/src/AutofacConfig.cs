@@ -128,7 +128,7 @@ namespace WebAppGatewayApi
             builder.RegisterModule(new DatabaseBackupServiceModule { ServiceUrl = databaseBackupServiceUrl,  MediaType = mediaType});
 
             builder.RegisterType<DictionaryCache>().AsSelf().SingleInstance();
-            builder.RegisterType<CipherTokenVerifier>().AsImplementedInterfaces();
+            builder.RegisterType<CipherTokenVerifier>().AsImplementedInterfaces().PreserveExistingDefaults();
 
             // The event client identifies itself to the event service as "WebApp Gateway".
             builder.RegisterType<EventClient>()

@@ -74,7 +74,9 @@ namespace WebGateway.Tests
             WebApiConfig.Register(httpConfiguration);
             hosts.Add(WebApp.Start(new StartOptions(Url), app =>
             {
-                var container = AutofacConfig.Register(app, AppProperties.Instance, httpConfiguration);
+                // No Redis here: cipher tokens are remembered in the registered dictionary cache, as in the standalone.
+                var container = AutofacConfig.Register(app, AppProperties.Instance, httpConfiguration,
+                    builder => builder.RegisterType<CipherTokenVerifier>().AsImplementedInterfaces());
                 MapperConfig.Configure();
                 EventConfig.Configure(app, AppProperties.Instance, container.Resolve<IEventClient>());
             }));
