@@ -266,7 +266,7 @@ namespace WebAppGatewayApi.Controllers
             }
             else if (!admin && user.IsAdmin(context.TenantId))
             {
-                var ids = user.Roles.Where(r => r.Name == "Admin").Select(r => r.UserRoleId);
+                var ids = user.Roles.Where(r => r.Name == "Admin" && r.Context == context.TenantId).Select(r => r.UserRoleId);
                 await _userApi(false).RemoveRoles(userId, ids);
             }
 
