@@ -13,6 +13,9 @@ namespace WebAppGatewayApi.Services.Private
    internal class ContentService : IContentService
    {
       private readonly AppPropertiesBase appProperties;
+      private readonly object contentApiLock = new object();
+      private string contentApiUrl;
+      private IContentApi contentApi;
 
       public ContentService(AppPropertiesBase appProperties)
       {
@@ -84,8 +87,17 @@ namespace WebAppGatewayApi.Services.Private
 
       private IContentApi GetContentApi()
       {
-         // A new client is built on every call, so the server URL property is read each time.
-         return RestClient.For<IContentApi>(appProperties.GetProperty(AppProperties.WpServerUrlProperty).StringValue());
+         // The server URL property is read each time; a new client is built only when it changes.
+         var url = appProperties.GetProperty(AppProperties.WpServerUrlProperty).StringValue();
+         lock (contentApiLock)
+         {
+            if (contentApi == null || contentApiUrl != url)
+            {
+               contentApi = RestClient.For<IContentApi>(url);
+               contentApiUrl = url;
+            }
+            return contentApi;
+         }
       }
 
       /// <summary>
