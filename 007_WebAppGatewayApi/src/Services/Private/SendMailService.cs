@@ -79,7 +79,7 @@ namespace WebAppGatewayApi.Services.Private
             log.Info($"Sending mail to {message.To} using {client.Host}");
             // This call blocks until the server accepts the message or the timeout elapses, and
             // throws SmtpException on failure.
-            client.Send(message);
+            lock (client) { client.Send(message); }
         }
 
         public Email.Attachment CreateAttachment(string name, string contentId)
