@@ -189,6 +189,10 @@ namespace Measurement.Tests
 
             var zip = await host.Http.GetByteArrayAsync("libraries/export?libraryIds=fac/1");
             Assert.Equal("PK", System.Text.Encoding.ASCII.GetString(zip, 0, 2));
+
+            // Checked out to another user, the library's items are still read, in its default language.
+            host.Scalar("UPDATE \"Measurement\".\"Libraries\" SET \"CheckedOutTo\" = @p0 WHERE \"Id\" = @p1", "bob", "fac");
+            Assert.Equal("en_gb", (await host.Send<LibraryItemDetailsDto>(HttpMethod.Get, "libraries/fac/1/items/f1?language=en_gb")).LibraryLanguage);
         }
 
         [Fact]

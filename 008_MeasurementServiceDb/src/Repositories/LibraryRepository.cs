@@ -131,7 +131,7 @@ namespace MeasurementService.Db.Repositories
         public IList<string> GetLanguages(string libraryId, int libraryVersion, string userName)
         {
             return Query(l => l.Id == libraryId && l.Version == libraryVersion && (l.CheckedOutTo == userName || l.CheckedOutTo == null))
-                .Select(l => l.LanguageSpecificData.Select(lsd => lsd.Language)).FirstOrDefault().ToList();
+                .SelectMany(l => l.LanguageSpecificData.Select(lsd => lsd.Language)).ToList();
         }
 
         public new void Update(Library existingLibrary, Library library, string userName)
