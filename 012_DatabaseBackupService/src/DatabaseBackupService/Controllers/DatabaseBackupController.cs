@@ -52,7 +52,7 @@ namespace DatabaseBackupService.Controllers
                     fullBackupTask = _databaseBackupService.CreateIncrementaBackupTask();
                 }
                 // Will trigger on first-time configuration
-                fullBackupTask = _databaseBackupService.TriggerFullBackup(forceStart: true);
+                fullBackupTask = fullBackupTask && _databaseBackupService.TriggerFullBackup(forceStart: true);
                 if (!fullBackupTask)
                 {
                     _databaseBackupService.DeleteFullBackupCmd();
