@@ -101,21 +101,23 @@ namespace DatabaseBackupService.Services
         /// <summary>
         /// Accepts only full .bak files created in the 7 days before the incremental. Example: an
         /// incremental from Wednesday 10:00 accepts fulls from the previous Wednesday 10:00 up to
-        /// just before it. When several qualify, the last one enumerated is kept. Returns an empty
+        /// just before it. When several qualify, the newest one is kept. Returns an empty
         /// string when none qualify.
         /// </summary>
         private string GetLastFullBackup(string incrementalBackupPath)
         {
             var backups = Directory.GetFiles(Path.GetDirectoryName(incrementalBackupPath), BackupExtension, SearchOption.TopDirectoryOnly);
             var lastFullBackup = string.Empty;
+            var lastFullBackupTime = DateTime.MinValue;
             var incrementalBackupTime = System.IO.File.GetCreationTime(incrementalBackupPath);
             foreach (var backup in backups)
             {
                 var full = backup.Contains(FullBackupName);
                 var backupTime = System.IO.File.GetCreationTime(backup);
-                if (full && backupTime < incrementalBackupTime && backupTime > incrementalBackupTime.AddDays(-7))
+                if (full && backupTime < incrementalBackupTime && backupTime > incrementalBackupTime.AddDays(-7) && backupTime > lastFullBackupTime)
                 {
                     lastFullBackup = backup;
+                    lastFullBackupTime = backupTime;
                 }
             }
             return lastFullBackup;
