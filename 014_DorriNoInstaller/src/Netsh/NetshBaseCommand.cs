@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Threading.Tasks;
 
 using log4net;
 
@@ -38,11 +39,14 @@ namespace DorriNoInstaller.Netsh
             };
 
             log.Info($"Running: \"{FileName}\" with arguments: {arguments}");
+            Task<string_t> outputTask = null, errorTask = null;
             try
             {
                 var givenProcess = process.Start();
                 if (givenProcess)
                 {
+                    outputTask = process.StandardOutput.ReadToEndAsync();
+                    errorTask = process.StandardError.ReadToEndAsync();
                     process.WaitForExit();
                     ExitCode = process.ExitCode;
                     // Started is set only after the process has exited, so ExitCode holds the real
@@ -66,7 +70,7 @@ namespace DorriNoInstaller.Netsh
             {
                 try
                 {
-                    Output = process.StandardOutput.ReadToEnd().Trim();
+                    Output = outputTask.Result.Trim();
                 }
                 catch (Exception e)
                 {
@@ -76,7 +80,7 @@ namespace DorriNoInstaller.Netsh
 
                 try
                 {
-                    Error = process.StandardError.ReadToEnd().Trim();
+                    Error = errorTask.Result.Trim();
                 }
                 catch (Exception e)
                 {
