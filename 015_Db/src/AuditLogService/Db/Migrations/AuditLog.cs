@@ -76,7 +76,7 @@ namespace AuditLogService.Db.Migrations
                      Id = c.Int(nullable: false),
                      Version = c.Int(nullable: false),
                      Datasource = c.String(nullable: false, maxLength: 95, unicode: false),
-                     UserName = c.String(nullable: false, maxLength: 95, unicode: false),
+                     UserName = c.String(maxLength: 95, unicode: false),
                      Action = c.String(nullable: false, maxLength: 255, unicode: false),
                      Time = c.DateTime(nullable: false),
                      BeginTime = c.DateTime(nullable: false),
