@@ -216,7 +216,7 @@ namespace MeasurementService.Controllers
             library.State = LibraryState.Draft;
             library.CheckedOutTo = GetUserName();
             _libraryService.AddLibrary(library, GetUserName());
-            _unitOfWork.SaveChanges();
+            SaveChanges();
             
             return Task.CompletedTask;
         }
@@ -944,6 +944,7 @@ namespace MeasurementService.Controllers
             {
                 var result = await GetLibraryItemsAndBlobs(library.Library.Id, library.Library.Version,
                     new PaginationParameters {FromIndex = items.Count, Length = 100}, blobDictionary);
+                if (result.Count == 0) break;
                 items.AddRange(result);
             } while (items.Count < library.ItemCount);
 
