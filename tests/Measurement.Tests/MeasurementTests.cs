@@ -75,6 +75,8 @@ namespace Measurement.Tests
             var anna = await List("[\"spectroscopist\",\"=\",\"anna\"]");
             Assert.Equal(new[] { "m2", "m1" }, all.Measurements.Select(m => m.Id));
             Assert.Equal("m1", Assert.Single(anna.Measurements).Id);
+            // Session numbers are nullable: 7 & 4 is not 0, 8 & 4 is.
+            Assert.Equal("m1", Assert.Single((await List("[\"sessionNo\",\"&\",4]")).Measurements).Id);
 
             var details = await host.Send<MeasurementDetailsDto>(HttpMethod.Get, "measurements/m1");
             Assert.Equal(new[] { 500f, 510f, 520f }, details.Points.Select(p => p.X));

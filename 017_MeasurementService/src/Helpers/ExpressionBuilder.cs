@@ -145,7 +145,7 @@ namespace MeasurementService.Helpers
                 case Op.BitwiseContains:
 	                body = Expression.NotEqual(
 		                Expression.And(propValue, value),
-		                Expression.Constant(0, type));
+		                Expression.Constant(0, propValue.Type));
 	                break;
                 case Op.Contains:
                     // String methods get a non-null guard, so a null property gives false,
