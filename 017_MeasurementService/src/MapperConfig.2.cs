@@ -198,13 +198,13 @@ namespace MeasurementService
                 .ForMember(m => m.DataTypes, o => o.MapFrom(s => s.SubstanceData.DataTypes))
                 .ForMember(m => m.RegulatoryType, o => o.MapFrom(s => s.SubstanceData.RegulatoryType))
                 .ForMember(m => m.CasList, o => o.MapFrom(s => s.SubstanceData.CasList))
-                .ForMember(m => m.CustomData, o => o.MapFrom(s => s.SubstanceLanguageSpecificData.First().CustomData))
-                .ForMember(m => m.GhsData, o => o.MapFrom(s => s.SubstanceLanguageSpecificData.First().GhsData))
-                .ForMember(m => m.Language, o => o.MapFrom(s => s.SubstanceLanguageSpecificData.First().Language))
-                .ForMember(m => m.Name, o => o.MapFrom(s => s.SubstanceLanguageSpecificData.First().Name))
-                .ForMember(m => m.Notes, o => o.MapFrom(s => s.SubstanceLanguageSpecificData.First().Notes))
-                .ForMember(m => m.ReferenceUriList, o => o.MapFrom(s => s.SubstanceLanguageSpecificData.First().ReferenceUriList))
-                .ForMember(m => m.SynonymList, o => o.MapFrom(s => s.SubstanceLanguageSpecificData.First().SynonymList));
+                .ForMember(m => m.CustomData, o => o.MapFrom(s => s.SubstanceLanguageSpecificData.FirstOrDefault().CustomData))
+                .ForMember(m => m.GhsData, o => o.MapFrom(s => s.SubstanceLanguageSpecificData.FirstOrDefault().GhsData))
+                .ForMember(m => m.Language, o => o.MapFrom(s => s.SubstanceLanguageSpecificData.FirstOrDefault().Language))
+                .ForMember(m => m.Name, o => o.MapFrom(s => s.SubstanceLanguageSpecificData.FirstOrDefault().Name))
+                .ForMember(m => m.Notes, o => o.MapFrom(s => s.SubstanceLanguageSpecificData.FirstOrDefault().Notes))
+                .ForMember(m => m.ReferenceUriList, o => o.MapFrom(s => s.SubstanceLanguageSpecificData.FirstOrDefault().ReferenceUriList))
+                .ForMember(m => m.SynonymList, o => o.MapFrom(s => s.SubstanceLanguageSpecificData.FirstOrDefault().SynonymList));
 
             cfg.CreateMap<SubstanceGhsClassification, SubstanceGhsClassificationDto>();
             cfg.CreateMap<SubstanceGhsPrecautionary, SubstanceGhsPrecautionaryDto>();
