@@ -27,7 +27,7 @@ namespace MeasurementService.Services.Private
       {
         var reat = jCampData[i].ToString().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
          
-        var floats = Array.ConvertAll(reat, float.Parse).ToList();
+        var floats = Array.ConvertAll(reat, s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture)).ToList();
         // The first value on each data line is its X value, so only the Y values after it are
         // kept.
         floats.RemoveAt(0);
