@@ -212,7 +212,7 @@ namespace MeasurementService.Services.Private
                     DbEncoding = "UTF-8",
                     DbRecords = items.Select(item => CreateSubstanceRecord(item,
                         blobDictionary,
-                        library.LanguageSpecificData.Language,
+                        libraryLanguages.LanguageSpecificData.Language,
                         library.LibraryData.DefaultLanguage)).ToList()
                 }
             };
