@@ -171,7 +171,7 @@ namespace MeasurementService.Services.Private
       var timeOffset = measurement.MeasurementData.Time.Offset;
       // Unspecified kind lets the constructor accept any offset; a Local kind throws unless the
       // offset matches the machine's own.
-      var utcTime = DateTime.SpecifyKind(measurementData.Time.LocalDateTime, DateTimeKind.Unspecified);
+      var utcTime = DateTime.SpecifyKind(measurementData.Time.ToOffset(timeOffset).DateTime, DateTimeKind.Unspecified);
       measurementData.Time = new DateTimeOffset(utcTime, timeOffset);
 
       //restore these from the stored measurement
