@@ -52,7 +52,7 @@ namespace NorviVia.Dto.Indicator
         /// <summary>
         /// Unknown type.
         /// </summary>
-        Unknown = 0,
+        Unknown = -1,
 
         /// <summary>
         /// No Auto Exposure.
