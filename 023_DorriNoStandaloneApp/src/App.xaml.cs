@@ -269,7 +269,7 @@ namespace DorriNo.StandaloneApp
                 }
             }
 
-            return true;
+            return false;
         }
 
         private static void StartBackend(Configuration backendStartup, StartOptions startOptions)
