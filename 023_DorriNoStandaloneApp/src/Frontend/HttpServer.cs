@@ -122,6 +122,9 @@ namespace DorriNo.StandaloneApp.Frontend
                 path = path.Substring(1);
                 path = path.Replace("/", "\\");
                 var filePath = Path.Combine(settings.WebRoot, path);
+                var rootPath = Path.GetFullPath(settings.WebRoot).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                if (!Path.GetFullPath(filePath).StartsWith(rootPath, StringComparison.OrdinalIgnoreCase))
+                    filePath = Path.Combine(settings.WebRoot, indexFile);
 
                 if (!fileSystem.File.Exists(filePath))
                 {
@@ -144,6 +147,7 @@ namespace DorriNo.StandaloneApp.Frontend
                 catch (Exception e)
                 {
                     log.Error("Error sending file " + filePath + ":", e);
+                    context.Response.Abort();
                     return;
                 }
 
