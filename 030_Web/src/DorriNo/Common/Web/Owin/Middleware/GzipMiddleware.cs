@@ -49,6 +49,7 @@ namespace DorriNo.Common.Web.Owin.Middleware {
             }
             catch (Exception)
             {
+                throw;
             }
             finally
             {
@@ -78,7 +79,10 @@ namespace DorriNo.Common.Web.Owin.Middleware {
                 if (stream is GZipStream == false)
                 {
                     Seek(0, System.IO.SeekOrigin.Begin);
-                    await CopyToAsync(this.stream, 8192, cancellationToken);
+                    using (var gzip = new GZipStream(this.stream, CompressionLevel.Optimal, leaveOpen: true))
+                    {
+                        await CopyToAsync(gzip, 8192, cancellationToken);
+                    }
                     SetLength(0);
                 }
                 else
@@ -107,7 +111,7 @@ namespace DorriNo.Common.Web.Owin.Middleware {
 
 					// leaveOpen: true, so disposing the GZipStream in FlushAsync does not close
 					// the stream it writes to.
-					stream = new GZipStream(context.Response.Body, CompressionLevel.Optimal, leaveOpen: true);
+					stream = new GZipStream(this.stream, CompressionLevel.Optimal, leaveOpen: true);
 
                     Seek(0, SeekOrigin.Begin);
 
