@@ -17,6 +17,7 @@ namespace DorriNo.Common.Web.Owin.Middleware.Private {
         private readonly byte[] salt;
         private readonly int? iterations;
         private readonly TimeSpan maxAge = TimeSpan.FromMinutes(1);
+        private static readonly object cacheLock = new object();
 
         public CipherTokenVerifier(ICache cache, ILog log) {
             this.cache = cache;
@@ -30,13 +31,13 @@ namespace DorriNo.Common.Web.Owin.Middleware.Private {
                 token = c.FromTokenString(tokenString);
                 
                 if (useGuid) {
-                    if (cache.ContainsKey(token.Id)) {
-                        return false;
-                    }
+                    lock (cacheLock) {
+                        if (cache.ContainsKey(token.Id)) {
+                            return false;
+                        }
 
-                    Task.Factory.StartNew(() => {
                         cache.Add(token.Id, "x", maxAge);
-                    });
+                    }
                 }
 
                 // Freshness is checked against the same one-minute maxAge.
