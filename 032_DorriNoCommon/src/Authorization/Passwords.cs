@@ -200,10 +200,10 @@ namespace DorriNo.Common.Authorization
             // array, but doing so will weaken the password strength.
             var charGroups = new[]
             {
-                PasswordCharsLcase,
-                PasswordCharsUcase,
-                PasswordCharsNumeric,
-                PasswordCharsSpecial
+                PasswordCharsLcase.ToArray(),
+                PasswordCharsUcase.ToArray(),
+                PasswordCharsNumeric.ToArray(),
+                PasswordCharsSpecial.ToArray()
             };
 
             // Use this array to track the number of unused characters in each
