@@ -82,7 +82,7 @@ namespace DorriNo.Common.Cache
             return result;
         }
 
-        public override T Get<T>(string key) => (T)Get(key);
+        public override T Get<T>(string key) => (T)(Get(key) ?? default(T));
 
         public override IDictionary<string, object> Get(IEnumerable<string> keys)
         {
