@@ -46,7 +46,16 @@ namespace DorriNo.Common.Cache
         public override object Get(string key)
         {
             string jsonString = Cache.StringGet(key);
-            return jsonString == null ? null : JsonConvert.DeserializeObject(jsonString);
+            if (jsonString == null)
+                return null;
+            try
+            {
+                return JsonConvert.DeserializeObject(jsonString);
+            }
+            catch (JsonReaderException)
+            {
+                return jsonString;
+            }
         }
 
         public override T Get<T>(string key)
