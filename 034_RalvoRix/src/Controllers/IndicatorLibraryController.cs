@@ -96,7 +96,7 @@ namespace RalvoRix.Controllers
                     indicatorLibraryService.AddLibrary(indicatorLibrary, GetUserName());
                 }
             }
-            unitOfWork.SaveChanges();
+            SaveChanges();
         }
 
         private static IList<LibraryKey> GetLibraryKeys(IEnumerable<string> libraries)
@@ -118,7 +118,7 @@ namespace RalvoRix.Controllers
         {
             IList<IndicatorLibrary> indicatorLibraries = Mapper.Map<IList<IndicatorLibrary>>(libraryOnIndicator);
             indicatorLibraryService.UpdateState(indicatorId, indicatorLibraries, GetUserName());
-            unitOfWork.SaveChanges();
+            SaveChanges();
         }
 
         public class LibraryKey
