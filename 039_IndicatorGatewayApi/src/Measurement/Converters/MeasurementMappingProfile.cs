@@ -209,9 +209,9 @@ namespace IndicatorGatewayApi.Measurement.Converters
             
             var firstX = data[0];
             var deltaX = data[1];
-            // lastX is firstX plus count times deltaX. For example, "100 2 5 6 7" gives
-            // FIRSTX=100, DELTAX=2, LASTX=106 and the data line "100 5 6 7".
-            var lastX = firstX + dataValues.Count() * deltaX;
+            // lastX is firstX plus (count minus one) times deltaX. For example, "100 2 5 6 7" gives
+            // FIRSTX=100, DELTAX=2, LASTX=104 and the data line "100 5 6 7".
+            var lastX = firstX + (dataValues.Count() - 1) * deltaX;
 
             // XYDATA=(X++(Y..Y)) means that we have one X value and multiple Ys 
             var jcampData = new[] { $"##DELTAX={deltaX}", $"##FIRSTX={firstX}", $"##LASTX={lastX}", "##XYDATA=(X++(Y..Y))", $"{firstX} " + string.Join(" ",dataValues), "##END="};
