@@ -60,7 +60,7 @@ namespace WebGateway.Tests
                 ["Services/RalvoRixUrl"] = b + "IndicatorService", ["Services/MeasurementServiceUrl"] = b + "MeasurementService",
                 ["Services/BlobRepositoryServiceUrl"] = b + "BlobRepositoryService", ["Services/CaseReportServiceUrl"] = b + "CaseReportService",
                 ["Services/AuditLogServiceUrl"] = b + "AuditLogService", ["Services/WindowsLogServiceURL"] = b + "WindowsLog",
-                ["Services/ WindowsAuthorizationServiceUrl"] = b + "WindowsUsers", ["Services/DatabaseBackupServiceUrl"] = b + "DatabaseBackupService",
+                ["Services/WindowsAuthorizationServiceUrl"] = b + "WindowsUsers", ["Services/DatabaseBackupServiceUrl"] = b + "DatabaseBackupService",
                 ["Services/EventServiceUrl"] = b + "EventService", ["Services/DefaultMediaType"] = "application/json", ["Content/WpServerUrl"] = contentUrl,
                 ["Mail/Host"] = "localhost", ["Web/Url"] = "http://web.example", ["WebAppGateway/Url"] = Url.TrimEnd('/'),
             };

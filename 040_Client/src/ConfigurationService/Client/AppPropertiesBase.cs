@@ -47,7 +47,7 @@ namespace ConfigurationService.Client {
 
         public static readonly PropertyDescriptor WindowsAuthorizationServiceUrl = new PropertyDescriptor(
             "Services",
-            " WindowsAuthorizationServiceUrl", "https://localhost:8091");
+            "WindowsAuthorizationServiceUrl", "https://localhost:8091");
 
         public static readonly PropertyDescriptor TenantServiceUrl = new PropertyDescriptor(
             "Services",
