@@ -1,3 +1,7 @@
+using System;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
 using ConfigurationService.Client;
 using Xunit;
 
@@ -31,6 +35,21 @@ namespace Common.Tests
 
                 Assert.Equal("False", properties.GetProperty(AppPropertiesBase.UseTimer).StringValue());
                 Assert.Equal("DorriNo Standalone", properties.GetProperty(AppPropertiesBase.ServerName).StringValue());
+
+                // A primary that takes the connection and never answers is given up on quickly.
+                var silentPrimary = new TcpListener(IPAddress.Loopback, 0);
+                silentPrimary.Start();
+                try
+                {
+                    var watch = Stopwatch.StartNew();
+                    var slow = new TestProperties(server.Url, $"http://127.0.0.1:{((IPEndPoint)silentPrimary.LocalEndpoint).Port}/");
+                    Assert.Equal("False", slow.GetProperty(AppPropertiesBase.UseTimer).StringValue());
+                    Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), $"took {watch.Elapsed}");
+                }
+                finally
+                {
+                    silentPrimary.Stop();
+                }
             }
         }
 

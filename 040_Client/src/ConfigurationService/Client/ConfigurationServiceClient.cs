@@ -101,9 +101,12 @@ namespace ConfigurationService.Client {
 
 
             var cacheKey = PropertyExtensions.ToCacheKey(realm, name);
-            if (cache && propertyCache.ContainsKey(cacheKey)) {
-                 p = propertyCache[cacheKey];
-            } else {
+            lock (propertyCache) {
+                if (cache && propertyCache.ContainsKey(cacheKey)) {
+                     p = propertyCache[cacheKey];
+                }
+            }
+            if (p == null) {
                 var restClient = GetPrimaryClient();
                 try {
                     IRestResponse<Property> response = null;
@@ -128,7 +131,9 @@ namespace ConfigurationService.Client {
                         if (cache) {
                             // Stored under the key built from the returned property, not from the
                             // requested realm and name.
-                            propertyCache[p.ToCacheKey()] = p;
+                            lock (propertyCache) {
+                                propertyCache[p.ToCacheKey()] = p;
+                            }
                         }
                     }
                 } catch (Exception) {
@@ -183,13 +188,15 @@ namespace ConfigurationService.Client {
             IEnumerable<Property> p = null;
 
 
-            if (cache && realmCache.Contains(realm)) {
+            lock (propertyCache) {
+                if (cache && realmCache.Contains(realm)) {
 
-                return p;
-            }
+                    return p;
+                }
 
-            if (cache) { 
-                realmCache.Add(realm);
+                if (cache) { 
+                    realmCache.Add(realm);
+                }
             }
 
 
@@ -208,8 +215,10 @@ namespace ConfigurationService.Client {
                     // The per-property entries are filled on a background task, so they may not be
                     // present yet when this method returns.
                     Task.Factory.StartNew(() => {
-                        foreach (var property in p) {
-                            propertyCache[property.ToCacheKey()] = property;
+                        lock (propertyCache) {
+                            foreach (var property in p) {
+                                propertyCache[property.ToCacheKey()] = property;
+                            }
                         }
                     });
                 } 
@@ -239,15 +248,19 @@ namespace ConfigurationService.Client {
         void InternalInvalidateCache(DateTime? since = null) {
             if (since == null) {
 
-                propertyCache.Clear();
-                realmCache.Clear();
+                lock (propertyCache) {
+                    propertyCache.Clear();
+                    realmCache.Clear();
+                }
                 return;
             }
 
             // ToList copies the matches first, because removing from a Dictionary while
             // enumerating it throws.
-            foreach (var pair in propertyCache.Where(kvp => kvp.Value.Updated < since).ToList()) {
-                propertyCache.Remove(pair.Key); 
+            lock (propertyCache) {
+                foreach (var pair in propertyCache.Where(kvp => kvp.Value.Updated < since).ToList()) {
+                    propertyCache.Remove(pair.Key); 
+                }
             }
         }
 
@@ -263,7 +276,7 @@ namespace ConfigurationService.Client {
         }
         RestClient GetPrimaryClient() {
 
-            return new RestClient(PrimaryServiceUrl);
+            return new RestClient(PrimaryServiceUrl) { Timeout = DefaultPrimaryTimeOut };
         }
     }
 }
