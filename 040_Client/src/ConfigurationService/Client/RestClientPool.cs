@@ -35,10 +35,14 @@ namespace ConfigurationService.Client {
                         // until one is returned.
                         if (currentSize < maxSize) {
                             client = new RestClient(serviceUrl);
+                            client.Timeout = timeout;
                             currentSize++;
                         }
                     } else {
                         client = pool.Dequeue();
+                        if (pool.Count > 0) {
+                            poolReleasedEvent.Set();
+                        }
                     }
                 }
                 if (client == null) {
