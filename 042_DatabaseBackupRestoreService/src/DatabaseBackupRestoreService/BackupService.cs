@@ -61,6 +61,7 @@ namespace DatabaseBackupRestoreService
             }
             catch (Exception)
             {
+                throw;
             }
         }
     }
