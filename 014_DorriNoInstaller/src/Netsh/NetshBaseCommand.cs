@@ -6,8 +6,6 @@ using log4net;
 
 namespace DorriNoInstaller.Netsh
 {
-    using string_t = String;
-
     /// <summary>
     /// Runs netsh once, synchronously, in the constructor. Derived commands pass their argument
     /// string and then read the results from the properties.
@@ -16,7 +14,7 @@ namespace DorriNoInstaller.Netsh
     {
         private static readonly ILog log = LogManager.GetLogger(typeof(NetshBaseCommand));
         private readonly Process process;
-        private const string_t FileName = "netsh.exe";
+        private const string FileName = "netsh.exe";
 
         /// <summary>
         /// Start and read failures never throw here. They are logged, and Started stays false or
@@ -39,7 +37,7 @@ namespace DorriNoInstaller.Netsh
             };
 
             log.Info($"Running: \"{FileName}\" with arguments: {arguments}");
-            Task<string_t> outputTask = null, errorTask = null;
+            Task<string> outputTask = null, errorTask = null;
             try
             {
                 var givenProcess = process.Start();
@@ -90,7 +88,7 @@ namespace DorriNoInstaller.Netsh
             }
         }
 
-        public string_t Diagnostics
+        public string Diagnostics
         {
             get
             {
@@ -142,9 +140,9 @@ namespace DorriNoInstaller.Netsh
             return false;
         }
 
-        public string_t Output { get; }
+        public string Output { get; }
 
-        public string_t Error { get; }
+        public string Error { get; }
 
         public int ExitCode { get; private set; }
 
