@@ -25,9 +25,9 @@ namespace MeasurementService.Services.Private
       var yValsTemp = new List<float>();
       for (var i = dataStart + 1; i <= end; i++)
       {
-        var reat = jCampData[i].ToString().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        var tokens = jCampData[i].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
          
-        var floats = Array.ConvertAll(reat, s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture)).ToList();
+        var floats = Array.ConvertAll(tokens, s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture)).ToList();
         // The first value on each data line is its X value, so only the Y values after it are
         // kept.
         floats.RemoveAt(0);
@@ -85,15 +85,14 @@ namespace MeasurementService.Services.Private
       // the index -1, and arr[-1] throws.
       name += "=";
       var j = GetJCampIndex(arr, name);
-      var line = arr[j].ToString();
+      var line = arr[j];
       var value = line.Substring(line.IndexOf(name, StringComparison.Ordinal) + name.Length);
-      var returnValue = (T)Convert.ChangeType(value, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
-      return returnValue;
+      return (T)Convert.ChangeType(value, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
     }
 
     private static int GetJCampIndex(string[] arr, string name)
     {
-      return Array.FindIndex(arr, item => item.ToString().Contains(name));
+      return Array.FindIndex(arr, item => item.Contains(name));
     }
   }
 
