@@ -171,8 +171,8 @@ namespace MeasurementService.Services.Private
       var timeOffset = measurement.MeasurementData.Time.Offset;
       // Unspecified kind lets the constructor accept any offset; a Local kind throws unless the
       // offset matches the machine's own.
-      var utcTime = DateTime.SpecifyKind(measurementData.Time.ToOffset(timeOffset).DateTime, DateTimeKind.Unspecified);
-      measurementData.Time = new DateTimeOffset(utcTime, timeOffset);
+      var clockTime = DateTime.SpecifyKind(measurementData.Time.ToOffset(timeOffset).DateTime, DateTimeKind.Unspecified);
+      measurementData.Time = new DateTimeOffset(clockTime, timeOffset);
 
       //restore these from the stored measurement
       measurementData.Background = measurement.MeasurementData.Background;
