@@ -1,7 +1,7 @@
 namespace MeasurementService
 {
     /// <summary>
-    /// The regulatory types the library export names (MapperConfig.3); SubstanceData.RegulatoryType
+    /// The regulatory types the library export names (MapperConfig.LibraryExport); SubstanceData.RegulatoryType
     /// holds the number.
     /// </summary>
     public enum RegulatoryType
