@@ -43,7 +43,7 @@ create_database dorrino_master schema/IndicatorMaster.sql schema/Blob.sql
 create_database dorrino_specstore schema/Measurement.sql schema/Blob.sql
 
 # Builds when a service program is missing or older than a source file.
-newest=$(ls -t 050_ConfigurationService/bin/Debug/net48/ConfigurationService.exe 051_EventService/bin/Debug/net48/EventService.exe 2>/dev/null | tail -1)
+newest=$(ls -t ConfigurationService/bin/Debug/net48/ConfigurationService.exe EventService/bin/Debug/net48/EventService.exe 2>/dev/null | tail -1)
 if [ -z "$newest" ] || [ -n "$(find . \( -path ./run -o -path ./.git -o -name bin -o -name obj \) -prune -o \( -name '*.cs' -o -name '*.csproj' -o -name App.config \) -newer "$newest" -print -quit)" ]; then
   dotnet build DorriNo.sln || exit 1
 fi
@@ -89,36 +89,36 @@ start_service() {
   failed+=("$name")
 }
 
-start_service ConfigurationService 050_ConfigurationService/bin/Debug/net48/ConfigurationService.exe http://localhost:8081/properties/Services
+start_service ConfigurationService ConfigurationService/bin/Debug/net48/ConfigurationService.exe http://localhost:8081/properties/Services
 start_service AuthorizationService stubs/AuthorizationService/bin/Debug/net48/AuthorizationService.exe http://localhost:8082/
 start_service TenantService stubs/TenantService/bin/Debug/net48/TenantService.exe http://localhost:8083/
 start_service ContentServer stubs/ContentServer/bin/Debug/net48/ContentServer.exe http://localhost:8093/
-start_service EventService 051_EventService/bin/Debug/net48/EventService.exe http://localhost:8088/swagger/docs/v1
-start_service AuditLogService 026_AuditLogService/bin/Debug/net48/AuditLogService.exe http://localhost:8089/AuditLogService/swagger/docs/v1
-start_service WindowsLogService 010_WindowsLogService/bin/Debug/net48/WindowsLogService.exe http://localhost:8090/api/winlogs/list
-start_service WindowsAuthorizationService 024_WindowsAuthorizationService/bin/Debug/net48/WindowsAuthorizationService.exe https://localhost:8091/api/Users/GetDorriNoUserTypes
-start_service DatabaseBackupService 012_DatabaseBackupService/bin/Debug/net48/DatabaseBackupService.exe http://localhost:9000/DatabaseBackupService/api/databasebackup/getBackupConfiguration
-start_service ThreatSpectGateway 018_ThreatSpectGateway/bin/Debug/net48/ThreatSpectGateway.exe http://localhost:8092/api/v1/version
+start_service EventService EventService/bin/Debug/net48/EventService.exe http://localhost:8088/swagger/docs/v1
+start_service AuditLogService AuditLogService/bin/Debug/net48/AuditLogService.exe http://localhost:8089/AuditLogService/swagger/docs/v1
+start_service WindowsLogService WindowsLogService/bin/Debug/net48/WindowsLogService.exe http://localhost:8090/api/winlogs/list
+start_service WindowsAuthorizationService WindowsAuthorizationService/bin/Debug/net48/WindowsAuthorizationService.exe https://localhost:8091/api/Users/GetDorriNoUserTypes
+start_service DatabaseBackupService DatabaseBackupService/bin/Debug/net48/DatabaseBackupService.exe http://localhost:9000/DatabaseBackupService/api/databasebackup/getBackupConfiguration
+start_service ThreatSpectGateway ThreatSpectGateway/bin/Debug/net48/ThreatSpectGateway.exe http://localhost:8092/api/v1/version
 
-start_service BlobRepositoryService 037_BlobRepositoryService/bin/Debug/net48/BlobRepositoryService.exe http://localhost:8086/BlobRepositoryService/swagger/docs/v1
-start_service CaseReportService 027_CaseReportService/bin/Debug/net48/CaseReportService.exe http://localhost:8087/CaseReportService/swagger/docs/v1
-start_service IndicatorService 034_RalvoRix/bin/Debug/net48/RalvoRix.exe http://localhost:8084/IndicatorService/swagger/docs/v1
+start_service BlobRepositoryService BlobRepositoryService/bin/Debug/net48/BlobRepositoryService.exe http://localhost:8086/BlobRepositoryService/swagger/docs/v1
+start_service CaseReportService CaseReportService/bin/Debug/net48/CaseReportService.exe http://localhost:8087/CaseReportService/swagger/docs/v1
+start_service IndicatorService RalvoRix/bin/Debug/net48/RalvoRix.exe http://localhost:8084/IndicatorService/swagger/docs/v1
 
 # site NAME FOLDER: an IIS site's folder run/sites/NAME, with FOLDER's build output in bin/ and its Web.config,
 # AppSettings.config and Global.asax; the IIS stand-in hosts it.
 site() {
   mkdir -p "$RUN/sites/$1/bin" && cp -r "$2/bin/Debug/net48/." "$RUN/sites/$1/bin/" && cp "$2"/{Web.config,AppSettings.config,Global.asax} "$RUN/sites/$1/"
 }
-site IndicatorGateway 039_IndicatorGatewayApi
+site IndicatorGateway IndicatorGatewayApi
 start_service IndicatorGateway stubs/IISHost/bin/Debug/net48/IISHost.exe http://localhost:9093/api/system/ping "$RUN/sites/IndicatorGateway" http://localhost:9093/
-start_service MeasurementService 017_MeasurementService/bin/Debug/net48/MeasurementService.exe http://localhost:8085/MeasurementService/swagger/docs/v1
+start_service MeasurementService MeasurementService/bin/Debug/net48/MeasurementService.exe http://localhost:8085/MeasurementService/swagger/docs/v1
 # Mail from the web gateway (new users, password changes) goes to a local sink on port 25 (Mail/Host localhost):
 # each message is written to run/logs/mail.log.
 if ! { [ -f "$RUN/pids/MailSink.pid" ] && kill -0 "$(cat "$RUN/pids/MailSink.pid")" 2>/dev/null; }; then
   setsid python3 -u -W ignore -m smtpd -n -c DebuggingServer localhost:25 >"$RUN/logs/mail.log" 2>&1 &
   echo $! >"$RUN/pids/MailSink.pid"
 fi
-site WebAppGateway 007_WebAppGatewayApi
+site WebAppGateway WebAppGatewayApi
 start_service WebAppGateway stubs/IISHost/bin/Debug/net48/IISHost.exe http://localhost:9092/swagger/docs/v1 "$RUN/sites/WebAppGateway" http://*:9092/
 
 [ ${#failed[@]} -eq 0 ] || { echo "Not answering: ${failed[*]}"; exit 1; }

@@ -1,4 +1,4 @@
-// Stand-in for the AuthorizationService: the routes of 029's IAuthenticationApi, IUserApi, IRoleApi and IConfirmationTokenApi that the project calls.
+// Stand-in for the AuthorizationService: the routes of AuthorizationService.Client's IAuthenticationApi, IUserApi, IRoleApi and IConfirmationTokenApi that the project calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;

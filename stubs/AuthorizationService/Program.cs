@@ -1,4 +1,4 @@
-// Stand-in for the AuthorizationService: hosts the in-memory sign-in routes of 029 on the URL of its App.config.
+// Stand-in for the AuthorizationService: hosts the in-memory sign-in routes of AuthorizationService.Client on the URL of its App.config.
 using System;
 using System.Configuration;
 using System.IO;

@@ -51,7 +51,7 @@ namespace AuthorizationService
 
         /// <summary>
         /// The request carries a live sign-in token ("Authorization: Bearer") or a fresh cipher token
-        /// ("Authorization: Cipher", 032's default key, one minute as the services accept them).
+        /// ("Authorization: Cipher", DorriNo.Common's default key, one minute as the services accept them).
         /// </summary>
         public bool IsSignedIn(HttpRequestMessage request)
         {

@@ -1,4 +1,4 @@
-// Stand-in for the content server: the routes of 007's IContentApi.
+// Stand-in for the content server: the routes of WebAppGatewayApi's IContentApi.
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;

@@ -1,4 +1,4 @@
-// Stand-in for the content server (Content/WpServerUrl): hosts the posts and pages 007's IContentApi reads on the URL of its App.config.
+// Stand-in for the content server (Content/WpServerUrl): hosts the posts and pages WebAppGatewayApi's IContentApi reads on the URL of its App.config.
 using System;
 using System.Configuration;
 using System.IO;

@@ -1,4 +1,4 @@
-// Stand-in for the TenantService: the routes of 047's ITenantApi and ILicenseApi that the project calls.
+// Stand-in for the TenantService: the routes of TenantService.Client's ITenantApi and ILicenseApi that the project calls.
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;

@@ -1,4 +1,4 @@
-// Stand-in for the TenantService: hosts the in-memory tenant and licence routes of 047 on the URL of its App.config.
+// Stand-in for the TenantService: hosts the in-memory tenant and licence routes of TenantService.Client on the URL of its App.config.
 using System;
 using System.Collections.Generic;
 using System.Configuration;

@@ -68,7 +68,7 @@ namespace AuditLog.Tests
             return scope;
         }
 
-        /// <summary>The client (043) as a caller holds it, with the admin's bearer token.</summary>
+        /// <summary>The client (AuditLogService.Client) as a caller holds it, with the admin's bearer token.</summary>
         public IAuditLogApi Api()
         {
             var scope = Container.BeginLifetimeScope("AutofacWebRequest");

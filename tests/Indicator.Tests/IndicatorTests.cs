@@ -86,7 +86,7 @@ namespace Indicator.Tests
         public string BaseUrl { get; }
         public string AdminToken { get; }
 
-        /// <summary>The project's client (009) as a caller holds it, with the given bearer token.</summary>
+        /// <summary>The project's client (RalvoRix.Client) as a caller holds it, with the given bearer token.</summary>
         public T Api<T>(string token = null)
         {
             var scope = container.BeginLifetimeScope("AutofacWebRequest");

@@ -118,9 +118,9 @@ namespace IndicatorGateway.Tests
         [Fact]
         public async Task Site_runs_as_IIS_runs_it_with_its_Startup_and_API_description()
         {
-            // The site folder the start script assembles: 039's build output in bin/, its Global.asax and config files.
+            // The site folder the start script assembles: IndicatorGatewayApi's build output in bin/, its Global.asax and config files.
             var tests = AppDomain.CurrentDomain.BaseDirectory;
-            var source = Path.Combine(tests, "../../../../../039_IndicatorGatewayApi/");
+            var source = Path.Combine(tests, "../../../../../IndicatorGatewayApi/");
             var site = Path.Combine(Path.GetTempPath(), "indicatorgateway-" + Guid.NewGuid().ToString("N"));
             var bin = Directory.CreateDirectory(Path.Combine(site, "bin")).FullName;
             foreach (var file in Directory.GetFiles(source + "bin/Debug/net48"))

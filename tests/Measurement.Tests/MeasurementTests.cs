@@ -201,7 +201,7 @@ namespace Measurement.Tests
         public async Task An_image_capture_is_added_with_its_file_updated_and_listed()
         {
             await host.Send(HttpMethod.Post, "imageCapture", new ImageCaptureDto { Id = "ic1", Path = "images/ic1.png", Filename = "ic1.png", Notes = "<b>first</b>" });
-            // The client (035, RestEase) sends the file as raw bytes with no content type.
+            // The client (MeasurementService.Client, RestEase) sends the file as raw bytes with no content type.
             (await host.Http.PostAsync("imageCapture/ic1/file", new ByteArrayContent(new byte[] { 1, 2, 3 }))).EnsureSuccessStatusCode();
             await host.Send(HttpMethod.Put, "imageCapture", new ImageCaptureDto { Id = "ic1", Path = "images/ic1.png", Filename = "ic1.png", Notes = "<b>second</b>" });
 

@@ -17,7 +17,7 @@ namespace ThreatSpect.Tests
     /// <summary>
     /// The gateway as its Program starts it (WebApp.Start of its Startup) on a free port, the authorization stand-in
     /// in-process, and a listener at the ConfigurationService address of App.config that gives both service URLs and
-    /// records what reaches the MeasurementService routes (035's IImageCaptureApi) under /MeasurementService.
+    /// records what reaches the MeasurementService routes (MeasurementService.Client's IImageCaptureApi) under /MeasurementService.
     /// </summary>
     public sealed class ThreatSpectHost : IDisposable
     {
@@ -93,7 +93,7 @@ namespace ThreatSpect.Tests
             Assert.Equal(("bag12.png", "bag 12", 0.25, "imageCapture/" + capture["Id"]),
                 ((string)capture["Filename"], (string)capture["Notes"], (double)capture["CaptureHeight"]["Value"], (string)capture["Path"]));
             Assert.Equal(("POST", $"/MeasurementService/api/imageCapture/{capture["Id"]}/file"), (calls[1].Method, calls[1].Path));
-            // The client (035) sends the image as raw bytes.
+            // The client (MeasurementService.Client) sends the image as raw bytes.
             Assert.Equal(new byte[] { 1, 2, 3 }, calls[1].Body);
             // The login made the user's first tenant the token's active one.
             Assert.Equal("local", (string)JObject.Parse(await client.GetStringAsync($"{host.AuthorizationUrl}api/authentication/tokens/{token}/tenant"))["TenantId"]);

@@ -42,7 +42,7 @@ namespace Web.Tests
         public IHttpActionResult GetUser() => Ok(new { UserName = GetUserName(), Tenant = userContext.Tenant.Name });
     }
 
-    /// <summary>A service's WebApiConfig, AutofacConfig.Register/Use and middlewares, as 026 and 017 write them.</summary>
+    /// <summary>A service's WebApiConfig, AutofacConfig.Register/Use and middlewares, as AuditLogService and MeasurementService write them.</summary>
     public static class ServiceConfig
     {
         public static void Register(HttpConfiguration config)

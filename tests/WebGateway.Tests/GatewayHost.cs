@@ -97,7 +97,7 @@ namespace WebGateway.Tests
         }
 
         /// <summary>
-        /// The audit log service (026) as its AutofacConfig joins it, at the back ends' audit address in place of their
+        /// The audit log service (AuditLogService) as its AutofacConfig joins it, at the back ends' audit address in place of their
         /// stand-in until disposed; its default connection (App.config) is a new database from schema/AuditLog.sql.
         /// </summary>
         public sealed class AuditLog : IDisposable

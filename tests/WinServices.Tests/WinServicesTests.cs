@@ -87,7 +87,7 @@ namespace WinServices.Tests
         [Fact]
         public async Task User_types_are_listed_and_a_type_change_by_the_super_admin_is_recorded_in_the_history()
         {
-            // The static mapper, as 024's Startup sets it (another test sets it as 010's Startup does).
+            // The static mapper, as WindowsAuthorizationService's Startup sets it (another test sets it as WindowsLogService's Startup does).
             AutoMapper.Mapper.Reset();
             MapperConfig.Configure();
             var users = new UsersRepository();
