@@ -75,6 +75,8 @@ namespace Measurement.Tests
             var anna = await List("[\"spectroscopist\",\"=\",\"anna\"]");
             Assert.Equal(new[] { "m2", "m1" }, all.Measurements.Select(m => m.Id));
             Assert.Equal("m1", Assert.Single(anna.Measurements).Id);
+            // Session numbers are nullable: 7 & 4 is not 0, 8 & 4 is.
+            Assert.Equal("m1", Assert.Single((await List("[\"sessionNo\",\"&\",4]")).Measurements).Id);
 
             var details = await host.Send<MeasurementDetailsDto>(HttpMethod.Get, "measurements/m1");
             Assert.Equal(new[] { 500f, 510f, 520f }, details.Points.Select(p => p.X));
@@ -189,13 +191,17 @@ namespace Measurement.Tests
 
             var zip = await host.Http.GetByteArrayAsync("libraries/export?libraryIds=fac/1");
             Assert.Equal("PK", System.Text.Encoding.ASCII.GetString(zip, 0, 2));
+
+            // Checked out to another user, the library's items are still read, in its default language.
+            host.Scalar("UPDATE \"Measurement\".\"Libraries\" SET \"CheckedOutTo\" = @p0 WHERE \"Id\" = @p1", "bob", "fac");
+            Assert.Equal("en_gb", (await host.Send<LibraryItemDetailsDto>(HttpMethod.Get, "libraries/fac/1/items/f1?language=en_gb")).LibraryLanguage);
         }
 
         [Fact]
         public async Task An_image_capture_is_added_with_its_file_updated_and_listed()
         {
             await host.Send(HttpMethod.Post, "imageCapture", new ImageCaptureDto { Id = "ic1", Path = "images/ic1.png", Filename = "ic1.png", Notes = "<b>first</b>" });
-            // The client (035, RestEase) sends the file as raw bytes with no content type.
+            // The client (MeasurementService.Client, RestEase) sends the file as raw bytes with no content type.
             (await host.Http.PostAsync("imageCapture/ic1/file", new ByteArrayContent(new byte[] { 1, 2, 3 }))).EnsureSuccessStatusCode();
             await host.Send(HttpMethod.Put, "imageCapture", new ImageCaptureDto { Id = "ic1", Path = "images/ic1.png", Filename = "ic1.png", Notes = "<b>second</b>" });
 

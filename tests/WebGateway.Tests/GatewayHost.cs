@@ -60,7 +60,7 @@ namespace WebGateway.Tests
                 ["Services/RalvoRixUrl"] = b + "IndicatorService", ["Services/MeasurementServiceUrl"] = b + "MeasurementService",
                 ["Services/BlobRepositoryServiceUrl"] = b + "BlobRepositoryService", ["Services/CaseReportServiceUrl"] = b + "CaseReportService",
                 ["Services/AuditLogServiceUrl"] = b + "AuditLogService", ["Services/WindowsLogServiceURL"] = b + "WindowsLog",
-                ["Services/ WindowsAuthorizationServiceUrl"] = b + "WindowsUsers", ["Services/DatabaseBackupServiceUrl"] = b + "DatabaseBackupService",
+                ["Services/WindowsAuthorizationServiceUrl"] = b + "WindowsUsers", ["Services/DatabaseBackupServiceUrl"] = b + "DatabaseBackupService",
                 ["Services/EventServiceUrl"] = b + "EventService", ["Services/DefaultMediaType"] = "application/json", ["Content/WpServerUrl"] = contentUrl,
                 ["Mail/Host"] = "localhost", ["Web/Url"] = "http://web.example", ["WebAppGateway/Url"] = Url.TrimEnd('/'),
             };
@@ -74,7 +74,9 @@ namespace WebGateway.Tests
             WebApiConfig.Register(httpConfiguration);
             hosts.Add(WebApp.Start(new StartOptions(Url), app =>
             {
-                var container = AutofacConfig.Register(app, AppProperties.Instance, httpConfiguration);
+                // No Redis here: cipher tokens are remembered in the registered dictionary cache, as in the standalone.
+                var container = AutofacConfig.Register(app, AppProperties.Instance, httpConfiguration,
+                    builder => builder.RegisterType<CipherTokenVerifier>().AsImplementedInterfaces());
                 MapperConfig.Configure();
                 EventConfig.Configure(app, AppProperties.Instance, container.Resolve<IEventClient>());
             }));
@@ -95,7 +97,7 @@ namespace WebGateway.Tests
         }
 
         /// <summary>
-        /// The audit log service (026) as its AutofacConfig joins it, at the back ends' audit address in place of their
+        /// The audit log service (AuditLogService) as its AutofacConfig joins it, at the back ends' audit address in place of their
         /// stand-in until disposed; its default connection (App.config) is a new database from schema/AuditLog.sql.
         /// </summary>
         public sealed class AuditLog : IDisposable
