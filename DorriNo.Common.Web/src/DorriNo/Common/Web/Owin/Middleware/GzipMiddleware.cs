@@ -47,10 +47,6 @@ namespace DorriNo.Common.Web.Owin.Middleware {
                     await context.Response.Body.FlushAsync();
                 }
             }
-            catch (Exception)
-            {
-                throw;
-            }
             finally
             {
                 // Restores the original body so outer middleware see the stream they installed.

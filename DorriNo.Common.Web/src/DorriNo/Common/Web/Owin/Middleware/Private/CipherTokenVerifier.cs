@@ -1,6 +1,5 @@
 namespace DorriNo.Common.Web.Owin.Middleware.Private {
     using System;
-    using System.Threading.Tasks;
     using Cache;
     using DorriNo.Common.Cipher;
 
