@@ -25,15 +25,10 @@ namespace DorriNo.Common.Authorization
         public const int HashByteSize = 24;
 
         /// <summary>
-        /// Minimum recommended value is 1000.
+        /// The PBKDF2 iteration count of new hashes. Each hash stores its own count, so hashes made with fewer
+        /// iterations still validate.
         /// </summary>
-        public const int Pbkdf2IterationsMin = 1000;
-
-        /// <summary>
-        /// Maximum recommended value is 2000. Unfortunately, RFC 2898 does not specify a maximum number of iterations.
-        /// It is common for developers to exceed the maximum. This is harmful by several orders of magnitude.
-        /// </summary>
-        public const int Pbkdf2IterationsMax = 2000;
+        public const int Pbkdf2Iterations = 100000;
 
         public const int IterationIndex = 0;
         public const int SaltIndex = 1;
@@ -64,8 +59,8 @@ namespace DorriNo.Common.Authorization
             var salt = new byte[SaltByteSize];
             csprng.GetBytes(salt);
 
-            // Hash the password and encode the salt with the random iteration value
-            var iterations = new Random().Next(Pbkdf2IterationsMin, Pbkdf2IterationsMax);
+            // Hash the password and encode the salt with the iteration count
+            var iterations = Pbkdf2Iterations;
             var hash = PBKDF2(password, salt, iterations, HashByteSize);
 
             // merge all values with the separator into a single string
