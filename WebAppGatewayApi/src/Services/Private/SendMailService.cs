@@ -41,6 +41,8 @@ namespace WebAppGatewayApi.Services.Private
                 Timeout = 10000,
                 UseDefaultCredentials = false,
                 Credentials = new NetworkCredential(mailUser, mailPassword),
+                // Credentials go out only over TLS (STARTTLS); without a user the relay is used as is.
+                EnableSsl = !string.IsNullOrEmpty(mailUser),
             };
             this.fromAddress = fromAddress;
             this.log = log;
