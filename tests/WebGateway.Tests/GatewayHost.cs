@@ -42,6 +42,8 @@ namespace WebGateway.Tests
         private readonly TcpListener smtp = new TcpListener(IPAddress.IPv6Any, SmtpPort);
         private readonly LocalServer backEnds;
         private readonly List<IDisposable> hosts = new List<IDisposable>();
+        /// <summary>The last case report the gateway sent to CaseReportService as an update.</summary>
+        public string CaseReportUpdate;
         private string imageCapture = "{\"Id\":\"ic1\",\"CaptureHeight\":{\"Value\":0.33},\"Current\":{\"Value\":0.002}}";
 
         public GatewayHost()
@@ -181,6 +183,13 @@ namespace WebGateway.Tests
             }
             else if (path == "/MeasurementService/api/imageCapture/ic1")
                 LocalServer.WriteJson(response, 200, imageCapture);
+            else if (path.StartsWith("/CaseReportService/api/caseReport/cr1"))
+                LocalServer.WriteJson(response, 200, "{\"Id\":\"cr1\",\"Version\":2,\"Items\":[{\"ItemType\":0,\"ItemValue\":\"m1\",\"Version\":3}]}");
+            else if (path == "/CaseReportService/api/caseReport" && request.HttpMethod == "PUT")
+            {
+                CaseReportUpdate = Encoding.UTF8.GetString(LocalServer.ReadBody(request));
+                LocalServer.WriteJson(response, 200, "{\"Id\":\"cr1\",\"Version\":3}");
+            }
             else
                 LocalServer.WriteJson(response, 200, "null");
         }

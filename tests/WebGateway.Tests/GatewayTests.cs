@@ -186,6 +186,18 @@ namespace WebGateway.Tests
         }
 
         [Fact]
+        public async Task ACaseReportIsReadWithItsVersionAndUpdatedKeepingItsPinnedItemVersions()
+        {
+            var admin = await host.Client("admin");
+            var report = JObject.Parse(await admin.GetStringAsync("api/caseReport/cr1"));
+            Assert.Equal(2, (int)report["version"]);
+
+            report["tag"] = "edited";
+            (await admin.PutAsync("api/caseReport", Json(report))).EnsureSuccessStatusCode();
+            Assert.Equal(3, (int?)JObject.Parse(host.CaseReportUpdate).SelectToken("Items[0].Version"));
+        }
+
+        [Fact]
         public async Task NewsComeFromTheContentServerWithTheFirstPostTwice()
         {
             var news = JArray.Parse(await (await host.Client()).GetStringAsync("api/content/news"));

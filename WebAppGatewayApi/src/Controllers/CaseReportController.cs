@@ -73,6 +73,7 @@ namespace WebAppGatewayApi.Controllers
             var caseReportDto = await _caseReportApi.GetCaseReport(caseReportId, caseReportVersion);
 
             var caseReportWebDto = AutoMapper.Mapper.Map<CaseReportWebDto>(caseReportDto);
+            caseReportWebDto.Version = caseReportDto.Version;
             caseReportWebDto.Items = new List<CaseReportItemWebDto>();
 
             foreach (var item in caseReportDto.Items)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using AutoMapper;
 using CaseReportService.Dto;
 using MeasurementService.Dto;
@@ -37,8 +38,11 @@ namespace WebAppGatewayApi.CaseReport.Converters
             CreateMap<CaseReportItemDto, Dto.CaseReportImageCaptureItemWebDto>()
                 .ForMember(m => m.Data, o => o.Ignore())
                 ;
+            // The web items carry no version: an update keeps each item's pinned version from the
+            // original report that the caller hands in as "org".
             CreateMap<Dto.CaseReportItemWebDto, CaseReportItemDto>()
-                .ForMember(dest => dest.Version, src => src.Ignore())
+                .ForMember(dest => dest.Version, o => o.MapFrom((src, dest, version, context) => context.Options.Items.TryGetValue("org", out var org)
+                    ? ((CaseReportDto)org).Items?.FirstOrDefault(i => i.ItemType == src.ItemType && i.ItemValue == src.ItemValue)?.Version : null))
                 ;
         }
 
