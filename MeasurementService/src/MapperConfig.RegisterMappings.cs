@@ -118,7 +118,7 @@ namespace MeasurementService
                     cfg.CreateMap<MeasurementDataDto, MeasurementContextV1Dto>()
                         .ForMember(dest => dest.IRSensorTemp, o => o.Ignore())
                         .ForMember(dest => dest.Cm1Resolution, o => o.MapFrom(s => s.Cm1Resolution))
-                        .ForMember(dest => dest.DeviceId, o => o.MapFrom(s => s.Geolocation))
+                        .ForMember(dest => dest.DeviceId, o => o.MapFrom(s => s.DeviceId))
                         .ForMember(dest => dest.WatchDeviceId, o => o.MapFrom(s => s.DeviceId))
                         .ForMember(dest => dest.KpaPressure, o => o.MapFrom(s => s.KpaPressure))
                         .ForMember(dest => dest.LaserWavelength, o => o.MapFrom(s => s.LaserWavelength))
