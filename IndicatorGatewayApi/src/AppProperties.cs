@@ -10,7 +10,7 @@ namespace IndicatorGatewayApi
 
         public override void Preload(bool invalidateCache = false) {
             base.Preload(invalidateCache);
-            Client.NewPropertiesApi().GetPropertiesAsync("IndicatorGatewayApi");
+            Client.NewPropertiesApi().GetProperties("IndicatorGatewayApi");
 
             var webConfigPath = HostingEnvironment.MapPath("~/AppSettings.config");
 

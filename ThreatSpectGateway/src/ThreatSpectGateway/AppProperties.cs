@@ -15,7 +15,7 @@ namespace ThreatSpectGateway
         {
             base.Preload(invalidateCache);
             // Adds this gateway's own named properties on top of the base preload.
-            Client.NewPropertiesApi().GetPropertiesAsync("ThreatSpectGateway", true);
+            Client.NewPropertiesApi().GetProperties("ThreatSpectGateway", true);
         }
 
     }
