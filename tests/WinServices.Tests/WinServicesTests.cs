@@ -93,8 +93,14 @@ namespace WinServices.Tests
             var users = new UsersRepository();
             var current = users.GetCurrentWindowsUser();
             current.SID = "S-1-5-21-1";
-            await users.AddDorriNoUser(current);
             await users.AddDorriNoUser(new WindowsUser { SID = "S-1-5-21-2", Name = "anna", Domain = "vm", IsActive = true });
+            // While the process's own account is not registered it may change no type, and a change made
+            // for it (as the sync with Windows does) is recorded without who made it.
+            Assert.Equal(HttpStatusCode.Unauthorized, await new UsersController().UpdateDorriNoUserType(new UpdateUserTypeRequest { UserDomain = "vm", UserName = "anna", NewType = UserType.Admin }));
+            await users.AddDorriNoUser(new WindowsUser { SID = "S-1-5-21-3", Name = "bert", Domain = "vm", IsActive = true });
+            await new UsersService().ChangeUserType("S-1-5-21-3", UserType.Terminated);
+            Assert.Null(Assert.Single(new UsersHistoryRepository().GetUserHistory("vm", "bert")).UpdatedByUser);
+            await users.AddDorriNoUser(current);
             await new UsersService().ChangeUserType(current.SID, UserType.SuperAdmin);
 
             Assert.Equal(new[] { "Disabled", "Active", "Admin", "SuperAdmin" }, new UsersController().GetDorriNoUserTypes().Select(t => t.Name));

@@ -109,7 +109,7 @@ namespace WindowsAuthorizationService.Controllers
             }
 
             UserVM currentUser = usersRepository.GetCurrentDorriNoUser();
-            if(currentUser.Type != UserType.SuperAdmin)
+            if(currentUser?.Type != UserType.SuperAdmin)
             {
                 //The current user must be a super admin
                 return HttpStatusCode.Unauthorized;

@@ -25,9 +25,8 @@ namespace WindowsAuthorizationService.Repositories
         public async Task AddUserHistory(User user)
         {
             var currentDorriNoUser = Mapper.Map<UserHistory>(user);
-            // Requires this process's Windows account to be registered, because the lookup yields
-            // null otherwise.
-            currentDorriNoUser.UpdatedByUserId = usersRepository.GetCurrentDorriNoUser().SID;
+            // Left empty when this process's Windows account is not registered (the lookup yields null).
+            currentDorriNoUser.UpdatedByUserId = usersRepository.GetCurrentDorriNoUser()?.SID;
             db.UsersHistory.Add(currentDorriNoUser);
             await db.SaveChangesAsync();
         }
