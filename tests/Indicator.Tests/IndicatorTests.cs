@@ -207,6 +207,9 @@ namespace Indicator.Tests
             Assert.Equal(new[] { "7.1.0", "7.2.0" }, (await firmware.GetRequired("7.2.0", "7.0.5")).Select(f => f.Version));
             Assert.Equal(new[] { "7.2.0" }, (await firmware.GetRequired("7.2.0", "7.1.0")).Select(f => f.Version));
             Assert.Equal(new byte[] { 1, 2, 3 }, await (await firmware.GetFirmwareFile("fw:7.1.0")).Content.ReadAsByteArrayAsync());
+            // A version with no stored firmware: nothing is required to reach it, and its file is not found.
+            Assert.Empty(await firmware.GetRequired("7.9.0", "7.1.0"));
+            Assert.Equal(HttpStatusCode.NotFound, (await Assert.ThrowsAsync<HttpResponseException>(() => firmware.GetFirmwareFile("fw:7.9.0"))).Response.StatusCode);
         }
 
         [Fact]

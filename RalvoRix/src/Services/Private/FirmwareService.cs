@@ -139,6 +139,11 @@ namespace RalvoRix.Services.Private
 
             // Traverse the update path backwards (from target to current version) in case we ever need to backtrack
             Firmware updateStep = GetFirmwareByOrder(target);
+            if (updateStep == null)
+            {
+                // No firmware is stored for the target version, so no update leads to it.
+                return result;
+            }
             do
             {
                 // The target is always included, even when it is not newer than currentVersion.
@@ -167,7 +172,7 @@ namespace RalvoRix.Services.Private
         public byte[] GetFirmwareFile(string version)
         {
             Firmware firmware = GetFirmwareByVersion(version);
-            return blobRepositoryClient.GetBlob(Repository.Default, Path + firmware.FileName).Result;
+            return firmware == null ? null : blobRepositoryClient.GetBlob(Repository.Default, Path + firmware.FileName).Result;
         }
 
         /// <summary>
