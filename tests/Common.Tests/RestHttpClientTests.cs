@@ -95,6 +95,14 @@ namespace Common.Tests
                 Assert.Equal(HttpStatusCode.NotFound, e.Response.StatusCode);
                 Assert.Equal("No such item", ((DefaultMessageResponseDto)((ObjectContent)e.Response.Content).Value).Message);
             }
+            // An error page that is not JSON gives its status too, with the page as the message.
+            using (var server = new LocalServer((req, resp) => LocalServer.Write(resp, 502, "text/html", System.Text.Encoding.UTF8.GetBytes("<html>Bad gateway</html>"))))
+            {
+                var e = await Assert.ThrowsAsync<HttpResponseException>(() => RestHttpClient.GetClient<ITestApi>(server.Url, "application/json", false).Echo(new Item()));
+
+                Assert.Equal(HttpStatusCode.BadGateway, e.Response.StatusCode);
+                Assert.Equal("<html>Bad gateway</html>", ((DefaultMessageResponseDto)((ObjectContent)e.Response.Content).Value).Message);
+            }
         }
 
         [Fact]

@@ -13,6 +13,7 @@ using DorriNo.Common.Audit;
 using DorriNo.Common.Cipher;
 using DorriNo.Common.Token;
 using DorriNo.Common.Types;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RestEase;
 
@@ -77,7 +78,16 @@ namespace DorriNo.Common.Client
 
                     if (msgString.Length > 0)
                     {
-                        var jsonMsg = JObject.Parse(msgString);
+                        JObject jsonMsg;
+                        try
+                        {
+                            jsonMsg = JObject.Parse(msgString);
+                        }
+                        catch (JsonReaderException)
+                        {
+                            // Not a JSON object (an HTML error page, plain text): the text is the message.
+                            jsonMsg = new JObject { ["Message"] = msgString };
+                        }
 
                         msg = jsonMsg["Message"]?.ToString();
 
