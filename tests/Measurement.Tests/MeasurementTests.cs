@@ -210,6 +210,7 @@ namespace Measurement.Tests
             Assert.Equal("second", (string)list.SelectToken("ImageCaptures[0].NotesAsText"));
             Assert.Equal(2, read.Version);
             Assert.Equal(new byte[] { 1, 2, 3 }, await host.Http.GetByteArrayAsync("imageCapture/ic1/file"));
+            Assert.Equal(System.Net.HttpStatusCode.NotFound, (await host.Http.GetAsync("imageCapture/none/file")).StatusCode);
             Assert.NotNull(await host.Call(c => c.StartsWith("POST /api/events") && c.Contains("ImageCapture")));
         }
     }

@@ -117,7 +117,7 @@ namespace MeasurementService.Services.Private
         public async Task<byte[]> GetImageCaptureFile(string imageCaptureId)
         {
             var imageCapture = this.GetImageCapture(imageCaptureId);
-            return await blobRepositoryClient.GetBlob(Repository.DefaultTenant, imageCapture.Path);
+            return imageCapture == null ? null : await blobRepositoryClient.GetBlob(Repository.DefaultTenant, imageCapture.Path);
         }
     }
 }
