@@ -56,16 +56,24 @@ namespace DorriNo.StandaloneApp.Frontend.SystemReport.Modules
             {
                 EventHandler<EventDto> eventCallback = async (sender, eventDto) =>
                 {
-                    if (eventDto.EventType == EventType.DeviceDeubLogs)
+                    // The handler is async void: an exception left in it would end the process.
+                    try
                     {
-                        var itemUrl = eventDto.ItemData;
-                        var parts = itemUrl.Split('/');
-                        if (parts[1] == device.IndicatorId)
+                        if (eventDto.EventType == EventType.DeviceDeubLogs)
                         {
-                            debugLogs = await blobRepositoryClient.GetBlob(Repository.DefaultTenant, itemUrl);
-                            logId = parts[2];
-                            debugLogsPosted.Set();
+                            var itemUrl = eventDto.ItemData;
+                            var parts = itemUrl.Split('/');
+                            if (parts[1] == device.IndicatorId)
+                            {
+                                debugLogs = await blobRepositoryClient.GetBlob(Repository.DefaultTenant, itemUrl);
+                                logId = parts[2];
+                                debugLogsPosted.Set();
+                            }
                         }
+                    }
+                    catch (Exception e)
+                    {
+                        log.Error("Debug logs could not be read.", e);
                     }
                 };
                 eventCallbackService.Event += eventCallback;
