@@ -957,11 +957,9 @@ namespace MeasurementService.Services.Private
                 // Adjust the time zone to the client. There is a bug in MS SQL where the time is always handled as
                 // a UTC time even if the datetime is set to another time zone.
                 var offset = delta.MeasurementData.Time.Offset;
-                // Example: stored offset +02:00, incoming 10:00Z, server clock in UTC.
-                // LocalDateTime gives 10:00 with Unspecified kind, and the result is 10:00+02:00.
-                // The wall time depends on the server's local zone, and the offset always comes
-                // from the stored item.
-                var localTime = System.DateTime.SpecifyKind(libraryItem.MeasurementData.Time.LocalDateTime, DateTimeKind.Unspecified);
+                // Example: stored offset +02:00, incoming 10:00Z: the result is 12:00+02:00, the same
+                // instant at the stored item's offset, whatever the server's local zone.
+                var localTime = System.DateTime.SpecifyKind(libraryItem.MeasurementData.Time.ToOffset(offset).DateTime, DateTimeKind.Unspecified);
                 libraryItem.MeasurementData.Time = new DateTimeOffset(localTime, offset);
             }
 
