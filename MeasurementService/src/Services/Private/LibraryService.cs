@@ -959,8 +959,7 @@ namespace MeasurementService.Services.Private
                 var offset = delta.MeasurementData.Time.Offset;
                 // Example: stored offset +02:00, incoming 10:00Z: the result is 12:00+02:00, the same
                 // instant at the stored item's offset, whatever the server's local zone.
-                var localTime = System.DateTime.SpecifyKind(libraryItem.MeasurementData.Time.ToOffset(offset).DateTime, DateTimeKind.Unspecified);
-                libraryItem.MeasurementData.Time = new DateTimeOffset(localTime, offset);
+                libraryItem.MeasurementData.Time = libraryItem.MeasurementData.Time.ToOffset(offset);
             }
 
             var newData = libraryItem.SubstanceLanguageSpecificData;

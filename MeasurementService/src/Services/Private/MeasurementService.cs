@@ -169,10 +169,7 @@ namespace MeasurementService.Services.Private
 
       // make sure we keep the local timezone when comparing with eg. unregistered
       var timeOffset = measurement.MeasurementData.Time.Offset;
-      // Unspecified kind lets the constructor accept any offset; a Local kind throws unless the
-      // offset matches the machine's own.
-      var clockTime = DateTime.SpecifyKind(measurementData.Time.ToOffset(timeOffset).DateTime, DateTimeKind.Unspecified);
-      measurementData.Time = new DateTimeOffset(clockTime, timeOffset);
+      measurementData.Time = measurementData.Time.ToOffset(timeOffset);
 
       //restore these from the stored measurement
       measurementData.Background = measurement.MeasurementData.Background;
